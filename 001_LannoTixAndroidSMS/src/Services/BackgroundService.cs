@@ -1,0 +1,85 @@
+using System;
+
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Java.Util;
+using LannoTix.AndroidSMS.Activities;
+using LannoTix.AndroidSMS.Helpers;
+using Debug = System.Diagnostics.Debug;
+
+namespace LannoTix.AndroidSMS.Services
+{
+    /// <summary>
+    /// Legacy service started by repeating alarms; each start runs one background sync and SMS
+    /// pass.
+    /// </summary>
+    public class BackgroundService : Service
+    {
+        public static bool IsLaunched { get; private set; }
+
+        /// <summary>
+        /// No binding, just handle started intents.
+        /// </summary>
+        public override IBinder OnBind(Intent intent)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Registers the alarms only once per process, because IsLaunched is static and reset only
+        /// when the process restarts.
+        /// </summary>
+        public static void Launch()
+        {
+            if (IsLaunched)
+                return;
+            IsLaunched = true;
+
+            var localNow = DateTime.Now;
+            var utcNow = DateTime.UtcNow;
+            var timeZoneOffset = localNow.Hour - utcNow.Hour;
+
+            // Three alarms at 08:05, 14:05 and 19:05 local time.
+            SetAlarm(8);
+            SetAlarm(14);
+            SetAlarm(19);
+        }
+
+        private static void SetAlarm(int hour)
+        {
+            // The calendar starts from the current time, so an hour already past today gives a
+            // trigger in the past, and SetRepeating then fires it right away.
+            var calendar = Calendar.GetInstance(Java.Util.TimeZone.Default);
+            calendar.Set(CalendarField.HourOfDay, hour);
+            calendar.Set(CalendarField.Minute, 5);
+            calendar.Set(CalendarField.Second, 0);
+            var aIntent = new Intent(Android.App.Application.Context, typeof(BackgroundService));
+            var flags = Build.VERSION.SdkInt >= BuildVersionCodes.S ? PendingIntentFlags.Immutable | PendingIntentFlags.UpdateCurrent : PendingIntentFlags.UpdateCurrent;
+            // All three calls use request code 0 and the same intent, so each call replaces the
+            // previous alarm and only the 19:05 one stays set.
+            var pendingIntent = PendingIntent.GetService(Android.App.Application.Context, 0, aIntent, flags);
+            var alarmManager = (AlarmManager)Android.App.Application.Context.GetSystemService(Context.AlarmService);
+            alarmManager.SetRepeating(AlarmType.RtcWakeup, calendar.TimeInMillis, AlarmManager.IntervalDay, pendingIntent);
+        }
+
+        public override StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId)
+        {
+            try
+            {
+                var ctsToken = new System.Threading.CancellationTokenSource();
+                // Blocks the calling thread until the sync finishes; BackgroundTask already
+                // serialises concurrent runs with its semaphore.
+                SyncService.BackgroundTask(ctsToken.Token).GetAwaiter().GetResult();
+            }
+            catch (Exception ex)
+            {
+                DebugHelper.DebugMessage("Background Exception", $"{ex.GetType()}", false);
+                MainActivity.SendException(ex, "Background service v1");
+            }
+
+            // Sticky asks the system to restart the service if it is killed.
+            return StartCommandResult.Sticky;
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using System.Linq;
+using Android.App;
+using Android.Media;
+using LannoTix.AndroidSMS.Activities;
+using LannoTix.AndroidSMS.Helpers;
+using LannoTix.AndroidSMS.Models;
+using LannoTix.Helpers;
+using LannoTix.Models.Api.Push;
+using LannoTix.Models.Local;
+using Firebase.Messaging;
+using Xamarin.Forms;
+
+namespace LannoTix.AndroidSMS.Services
+{
+    [Service(Name = "lannotix.AndroidSMS.Services.MyFirebaseMessagingService", Exported = true)]
+    [IntentFilter(new[] { "com.google.firebase.MESSAGING_EVENT" })]
+    public class MyFirebaseMessagingService : FirebaseMessagingService
+    {
+        // async void, so any exception from saving the token is not observed by the caller.
+        public override async void OnNewToken(string p0)
+        {
+            base.OnNewToken(p0);
+            // Token refresh can arrive while no UI has started, so services and settings are set
+            // up before the token is saved.
+            if (GlobalSettings.Current == null)
+            {
+                MainActivity.RegisterServices();
+                GlobalSettings.Initialize(true);
+            }
+            await PushTokenService.SaveAndSendToken(p0);
+        }
+
+        public override void OnMessageReceived(RemoteMessage remoteMessage)
+        {
+            base.OnMessageReceived(remoteMessage);
+            var pushData = new PushNotificationDataModel(remoteMessage.Data);
+            var currentPage = Xamarin.Forms.Application.Current?.MainPage;
+            // Messages are shown only when the Forms app runs with a NavigationPage root;
+            // otherwise they are ignored.
+            if (currentPage is not NavigationPage navigationPage) return;
+
+            // Last throws if no page on the stack has a ViewModelBase binding context.
+            var lastPage = navigationPage.Navigation.NavigationStack.Last(x => x.BindingContext is ViewModels.ViewModelBase);
+            var lastPageBindingBase = (ViewModels.ViewModelBase)lastPage.BindingContext;
+            lastPageBindingBase.MessageBox.SetMessage(pushData);
+            PlaySound(pushData);
+        }
+
+        private static void PlaySound(PushNotificationDataModel pushData)
+        {
+            var soundId = ChannelSound(pushData);
+
+            var alarmSoundUri = Android.Net.Uri.Parse("android.resource://" + global::Android.App.Application.Context.PackageName + "/" + soundId.ToString());
+            // Disposing right after Start can stop the sound before it plays fully.
+            using (var player = MediaPlayer.Create(global::Android.App.Application.Context, alarmSoundUri))
+            {
+#pragma warning disable CA1416    // This call site is reachable on all platforms. 'MediaPlayer.Start()' is unsupported on: 'ios'
+                player.Start();
+#pragma warning restore CA1416
+            }
+        }
+
+        // Unknown or empty channel ids fall back to the normal ringtone.
+        private static int ChannelSound(PushNotificationDataModel pushData)
+        {
+            if (string.IsNullOrEmpty(pushData.ChannelId))
+                return Resource.Raw.normal_priority_ringtone_01;
+
+            var channelInfo = MainActivity.ChannelInfos.FirstOrDefault(x => x.Id == pushData.ChannelId);
+            return channelInfo?.ResourceId ?? Resource.Raw.normal_priority_ringtone_01;
+        }
+    }
+}

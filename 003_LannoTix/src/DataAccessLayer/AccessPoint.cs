@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+
+namespace LannoTix.DataAccessLayer
+{
+    public class AccessPoint
+    {
+        /// <summary>
+        /// Relative API paths for each endpoint; an endpoint missing from this map makes the
+        /// dictionary lookup throw.
+        /// </summary>
+        public static readonly Dictionary<ApiAccessPoint, string > ApiName=new Dictionary<ApiAccessPoint, string>
+        {
+            { ApiAccessPoint.Error, "api/error" },
+            { ApiAccessPoint.Contact, "api/contact" },
+            { ApiAccessPoint.Account, "api/account" },
+            
+        };
+    }
+}

@@ -7,7 +7,7 @@ namespace Mobile.Forms.Core.Views.Utils
 {
     public static class AnimationHelper
     {
-        public static async Task TapButtonAnimation(object sender)
+        public static async Task TapButtonAnimation(this object sender)
         {
             
             var button = (VisualElement)sender;

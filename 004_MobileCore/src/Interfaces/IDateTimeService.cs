@@ -1,0 +1,9 @@
+using System;
+
+namespace Mobile.Core.Interfaces
+{
+    public interface IDateTimeService
+    {
+        DateTime Now { get; }
+    }
+}

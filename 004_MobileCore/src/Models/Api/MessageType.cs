@@ -1,0 +1,10 @@
+namespace Mobile.Core.Models.Api
+{
+    public enum MessageType
+    {
+        Info,
+        Success,
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,313 @@
+// Stands in for the window / device screen: prints the current page as text and takes the user's typed commands.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace LannoTix.Host
+{
+    /// <summary>
+    /// The text screen over whatever Application runs on <see cref="HostPlatform"/>. A start that has more to show or
+    /// more commands (devices, broadcasts...) overrides <see cref="Render"/> and <see cref="Execute"/>.
+    /// </summary>
+    public class Screen
+    {
+        protected virtual string Help => "commands: tap <name|text> | type <name|text> <text> | toggle <name|text> | pick <name|text> <item|n>"
+            + " | row <n> [list] | answer <button|n|text> | back | quit | (empty line: show again)";
+
+        private readonly TextReader _input;
+        private readonly TextWriter _output;
+
+        public Screen(TextReader input, TextWriter output)
+        {
+            _input = input;
+            _output = output;
+        }
+
+        /// <summary>Shows the page, reads a command, runs it, until quit or the end of the input.</summary>
+        public void Run()
+        {
+            _output.WriteLine(Help);
+            while (!HostPlatform.QuitRequested)
+            {
+                HostPlatform.Idle();
+                _output.Write(HostPlatform.Run(() => Task.FromResult(Render())));
+                _output.Write("> ");
+                var line = _input.ReadLine();
+                if (line == null || line.Trim() == "quit")
+                {
+                    return;
+                }
+                var match = Regex.Match(line.Trim(), @"^(\S*)\s*(.*)$");
+                var (verb, rest) = (match.Groups[1].Value, match.Groups[2].Value);
+                try
+                {
+                    if (verb != "" && !HostPlatform.Run(() => Task.FromResult(Execute(verb, rest))))
+                    {
+                        _output.WriteLine(Help);
+                    }
+                }
+                catch (Exception e)
+                {
+                    _output.WriteLine("!! " + e.Message);
+                }
+            }
+        }
+
+        /// <summary>Runs one command on the UI thread; false for an unknown verb.</summary>
+        protected virtual bool Execute(string verb, string rest)
+        {
+            var (target, value) = Split(rest);
+            switch (verb)
+            {
+                case "tap":
+                case "click":
+                    Tap(Find(rest));
+                    return true;
+                case "type":
+                    var field = Find(target);
+                    Focus(field, true);
+                    if (field is DatePicker datePicker)
+                    {
+                        datePicker.Date = DateTime.Parse(value, CultureInfo.InvariantCulture);
+                    }
+                    else
+                    {
+                        field.GetType().GetProperty("Text").SetValue(field, value);
+                    }
+                    (field as IEntryController)?.SendCompleted();
+                    (field as Editor)?.SendCompleted();
+                    Focus(field, false);
+                    return true;
+                case "toggle":
+                    var toggle = Find(rest);
+                    var property = toggle.GetType().GetProperty("IsChecked") ?? toggle.GetType().GetProperty("IsToggled");
+                    property.SetValue(toggle, !(bool)property.GetValue(toggle));
+                    return true;
+                case "pick":
+                    var picker = (Picker)Find(target);
+                    picker.SelectedIndex = int.TryParse(value, out var i) ? i - 1 : picker.Items.IndexOf(picker.Items.First(s => Same(s, value)));
+                    return true;
+                case "row":
+                    var list = value == "" ? Visible(HostPlatform.CurrentPage).OfType<ListView>().First() : (ListView)Find(value);
+                    var cell = Rows(list).Where(r => r.Index >= 0).ElementAt(int.Parse(target)).Cell;
+                    Tap(cell);
+                    return true;
+                case "answer":
+                    var dialog = HostPlatform.Dialog;
+                    HostPlatform.Answer(int.TryParse(rest, out var n) && dialog != null && n >= 1 && n <= dialog.Buttons.Count ? dialog.Buttons[n - 1] : rest);
+                    return true;
+                case "back":
+                    if (!HostPlatform.Back())
+                    {
+                        _output.WriteLine("(back: nothing to go back to)");
+                    }
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>The current page as text (runs on the UI thread).</summary>
+        public virtual string Render()
+        {
+            var page = HostPlatform.CurrentPage;
+            var text = new StringBuilder();
+            if (page == null)
+            {
+                return "(no page)\n";
+            }
+            text.AppendLine($"==== {page.Title} ({page.GetType().Name}{(HostPlatform.TopPage != Application.Current.MainPage ? ", modal" : "")}) ====");
+            if (page.ToolbarItems.Count > 0)
+            {
+                text.AppendLine("toolbar: " + string.Join(" ", page.ToolbarItems.Select(t => $"[{t.Text}]")));
+            }
+            Print(text, page, 0, page.Title);
+            var dialog = HostPlatform.Dialog;
+            if (dialog != null)
+            {
+                text.AppendLine($"**** {dialog.Title} ****  {dialog.Message}");
+                text.AppendLine("     " + string.Join("  ", dialog.Buttons.Select((b, n) => $"{n + 1}) {b}")) + "   (answer <button|n|text>)");
+            }
+            return text.ToString();
+        }
+
+        private static void Print(StringBuilder text, Element element, int depth, string parentText)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+            {
+                return;
+            }
+            var line = Describe(element, parentText);
+            if (line != null)
+            {
+                text.Append(' ', 2 * depth + 2).AppendLine(line);
+                depth++;
+            }
+            if (element is ListView list)
+            {
+                var row = 0;
+                foreach (var (group, index, cell) in Rows(list))
+                {
+                    var texts = Visible(cell).Select(TextOf).Where(t => !string.IsNullOrEmpty(t));
+                    text.Append(' ', 2 * depth + 2).AppendLine((index < 0 ? "-- " : $"{row++}: ") + string.Join(" | ", texts));
+                }
+                return;
+            }
+            if (!(element is Label))
+            {
+                foreach (var child in Children(element))
+                {
+                    Print(text, child, depth, TextOf(element) ?? parentText);
+                }
+            }
+        }
+
+        private static string Describe(Element element, string parentText)
+        {
+            var text = TextOf(element);
+            var state = element switch
+            {
+                Entry e when e.IsPassword && !string.IsNullOrEmpty(e.Text) => "\"*****\"",
+                Entry e => string.IsNullOrEmpty(e.Text) ? $"({e.Placeholder})" : $"\"{e.Text}\"",
+                Editor e => string.IsNullOrEmpty(e.Text) ? $"({e.Placeholder})" : $"\"{e.Text}\"",
+                Picker p => $"{p.Title}: {(p.SelectedIndex >= 0 ? p.Items[p.SelectedIndex] : "-")}  [{string.Join(" | ", p.Items)}]",
+                DatePicker d => d.Date.ToString("yyyy-MM-dd"),
+                ProgressBar p => p.Progress.ToString("P0"),
+                ActivityIndicator a => a.IsRunning ? "(busy)" : null,
+                ListView _ => "",
+                _ => text == null || text == parentText ? null : $"\"{text}\"",
+            };
+            var toggle = element.GetType().GetProperty("IsChecked") ?? element.GetType().GetProperty("IsToggled");
+            if (toggle?.PropertyType == typeof(bool))
+            {
+                state = ((bool)toggle.GetValue(element) ? "[x] " : "[ ] ") + state;
+            }
+            var tap = element is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any() || element is Button;
+            if (state == null && string.IsNullOrEmpty(element.StyleId) && !tap)
+            {
+                return null;
+            }
+            return element.GetType().Name + (string.IsNullOrEmpty(element.StyleId) ? "" : " #" + element.StyleId) + " " + state
+                + (tap ? " (tap)" : "") + (element is VisualElement ve && !ve.IsEnabled ? " (disabled)" : "");
+        }
+
+        private static string TextOf(Element element) => element is Label label
+            ? label.Text ?? label.FormattedText?.ToString()
+            : element.GetType().GetProperty("Text")?.GetValue(element) as string;
+
+        private static IEnumerable<Element> Children(Element element) => element is ListView list
+            ? Rows(list).Select(r => (Element)r.Cell)
+            : ((IElementController)element).LogicalChildren;
+
+        /// <summary>The list's rows as a renderer shows them (group headers have index -1).</summary>
+        private static IEnumerable<(int Group, int Index, Cell Cell)> Rows(ListView list)
+        {
+            var items = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
+            if (!list.IsGroupingEnabled)
+            {
+                return Enumerable.Range(0, items.Count).Select(i => (-1, i, items[i]));
+            }
+            return Enumerable.Range(0, items.Count).SelectMany(g => new[] { (g, -1, items[g]) }
+                .Concat(Enumerable.Range(0, items.GetGroup(g).Count).Select(i => (g, i, items.GetGroup(g)[i]))));
+        }
+
+        /// <summary>The visible elements under <paramref name="root"/>, ListView rows included.</summary>
+        private static IEnumerable<Element> Visible(Element root) => root is VisualElement v && !v.IsVisible
+            ? Enumerable.Empty<Element>()
+            : new[] { root }.Concat(Children(root).SelectMany(Visible));
+
+        /// <summary>By x:Name, else by text (whole, then part), on the current page and its toolbar.</summary>
+        protected static Element Find(string name)
+        {
+            var page = HostPlatform.CurrentPage;
+            var all = page.ToolbarItems.Cast<Element>().Concat(Visible(page)).ToList();
+            Func<Element, bool>[] tests =
+            {
+                e => e.StyleId == name,
+                e => Same(TextOf(e), name) || Same((e as Entry)?.Placeholder ?? (e as Picker)?.Title, name),
+                e => TextOf(e)?.Contains(name, StringComparison.OrdinalIgnoreCase) == true,
+            };
+            foreach (var test in tests)
+            {
+                var hit = all.FirstOrDefault(test);
+                if (hit != null)
+                {
+                    return test == tests[0] ? hit : Visible(hit).Last(test);
+                }
+            }
+            throw new InvalidOperationException($"'{name}' is not on the screen.");
+        }
+
+        /// <summary>A touch on <paramref name="element"/>: the nearest thing around it that takes a touch, else one inside it.</summary>
+        protected static void Tap(Element element)
+        {
+            var around = new List<Element>();
+            for (var e = element; e != null; e = e.Parent)
+            {
+                around.Add(e);
+            }
+            foreach (var e in around.Concat(Visible(element).Skip(1)))
+            {
+                if (e is VisualElement visual && !visual.IsEnabled)
+                {
+                    throw new InvalidOperationException($"{e.GetType().Name} is disabled.");
+                }
+                switch (e)
+                {
+                    case ToolbarItem item:
+                        ((IMenuItemController)item).Activate();
+                        return;
+                    case Button button:
+                        ((IButtonController)button).SendClicked();
+                        return;
+                    case View view when view.GestureRecognizers.OfType<TapGestureRecognizer>().Any():
+                        foreach (var gesture in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
+                        {
+                            gesture.SendTapped(view);
+                        }
+                        return;
+                    case Entry _:
+                    case Editor _:
+                    case DatePicker _:
+                    case Picker _:
+                        Focus((VisualElement)e, true);
+                        return;
+                    case Cell cell when cell.Parent is ListView list:
+                        var row = Rows(list).First(r => r.Cell == cell);
+                        if (row.Group < 0)
+                        {
+                            list.NotifyRowTapped(row.Index, cell);
+                        }
+                        else
+                        {
+                            list.NotifyRowTapped(row.Group, row.Index, cell);
+                        }
+                        return;
+                }
+            }
+            throw new InvalidOperationException($"{element.GetType().Name} takes no touch.");
+        }
+
+        private static void Focus(Element element, bool focused)
+        {
+            if (element is VisualElement visual)
+            {
+                ((IElementController)visual).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, focused);
+            }
+        }
+
+        private static (string Target, string Value) Split(string rest)
+        {
+            var match = Regex.Match(rest, "^(?:\"([^\"]*)\"|(\\S+))\\s*(.*)$");
+            return (match.Groups[1].Success ? match.Groups[1].Value : match.Groups[2].Value, match.Groups[3].Value);
+        }
+
+        private static bool Same(string a, string b) => a != null && string.Equals(a.Trim(), b.Trim(), StringComparison.OrdinalIgnoreCase);
+    }
+}

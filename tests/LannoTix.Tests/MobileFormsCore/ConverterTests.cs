@@ -1,0 +1,91 @@
+using System;
+using System.ComponentModel;
+using System.Globalization;
+using System.Linq;
+using LannoTix.Host;
+using Mobile.Core.Views.AwesomeV5;
+using Mobile.Core.Views.Materials;
+using Mobile.Forms.Core.Converters;
+using Mobile.Forms.Core.Views;
+using Xamarin.Forms;
+using Xunit;
+
+namespace LannoTix.Tests.MobileFormsCore
+{
+    public class ConverterTests
+    {
+        private static readonly DateTime Monday = new DateTime(2024, 5, 6, 14, 30, 5);
+
+        public static TheoryData<IValueConverter, object, object, object> Cases => new TheoryData<IValueConverter, object, object, object>
+        {
+            { new InverseBoolConverter(), true, null, false },
+            { new EmptyStringToCollapseConverter(), " ", null, false },
+            { new EmptyStringToCollapseConverter(), "Note", null, true },
+            { new EmptyListToVisibleConverter(), null, null, true },
+            { new EmptyListToCollapseConverter(), new[] { 1 }, null, true },
+            { new ListCountConverter(), Enumerable.Range(0, 3), null, 3 },
+            { new NullToVisibleConverter(), null, null, true },
+            { new NullToCollapseConverter(), null, null, false },
+            { new BoolToStringConverter(), true, null, "Oui" },
+            { new InverseBoolToStringConverter(), true, null, "Non" },
+            { new ShortDateConverter(), Monday, null, "06/05/2024" },
+            { new DateConverter(), Monday, null, "06/05 14:30" },
+            { new LongDateConverter(), Monday, null, "lundi 6 mai" },
+            { new LongDateUpperConverter(), Monday, null, "Lundi 6 mai" },
+            { new LongFullDateUpperConverter(), Monday, null, "Lundi 6 mai à 14:30" },
+            { new LogDateConverter(), Monday, null, "06/05/2024 14:30:05" },
+            { new DateFormatUpperConverter(), Monday, "dddd d MMMM à H:mm", "Lundi 6 mai à 14:30" },
+            { new DateFormatUpperConverter(), null, "dddd", null },
+            { new DurationConverter(), 125, null, "2:05" },
+            { new DurationConverter(), TimeSpan.FromMinutes(75), null, "1:15:00" },
+            { new HexToColorConverter(), "#FF0000", null, Color.Red },
+            { new HeightToHalfTopThicknessConverter(), 40d, null, new Thickness(0, 20, 0, 0) }
+        };
+
+        [Theory]
+        [MemberData(nameof(Cases))]
+        public void ConvertsWhatItsBindingFeedsIt(IValueConverter converter, object value, object parameter, object expected)
+        {
+            Assert.Equal(expected, converter.Convert(value, typeof(object), parameter, CultureInfo.InvariantCulture));
+        }
+
+        [Fact]
+        public void InverseBoolConvertsBackTheSameWay()
+        {
+            Assert.Equal(true, new InverseBoolConverter().ConvertBack(false, typeof(bool), null, CultureInfo.InvariantCulture));
+        }
+
+        [Theory]
+        [InlineData("239", MaterialColorEnum.Grey500)]
+        [InlineData("Grey300", MaterialColorEnum.Grey300)]
+        [InlineData("BLUE_GREY_500", MaterialColorEnum.BLUE_GREY_500)]
+        public void MaterialColorsComeFromNumbersAndNames(string text, MaterialColorEnum expected)
+        {
+            Assert.Equal(expected, TypeDescriptor.GetConverter(typeof(MaterialColorEnum)).ConvertFrom(text));
+        }
+
+        [Theory]
+        [InlineData("935", AwesomeCharV5.InfoCircle)]
+        [InlineData("Times", AwesomeCharV5.Times)]
+        [InlineData("TRASH_ALT", AwesomeCharV5.TRASH_ALT)]
+        public void IconsComeFromNumbersAndNames(string text, AwesomeCharV5 expected)
+        {
+            Assert.Equal(expected, TypeDescriptor.GetConverter(typeof(AwesomeCharV5)).ConvertFrom(text));
+        }
+
+        [Fact]
+        public void IconWritesItsGlyphAndStyleItsFontWhileAnIconlessLabelKeepsItsText()
+        {
+            HostPlatform.Init();
+            HostPlatform.Run(() =>
+            {
+                var icon = new AwesomeLabelV5 { AwesomeStyle = AwesomeStyle.Light, Icon = AwesomeCharV5.Bell };
+                Assert.Equal("\uf0f3", icon.Text);
+                Assert.Equal("FontAwesome5Regular", icon.FontFamily);
+                var glyphs = new AwesomeLabelV5 { Text = "\uf784\uf015" };
+                Assert.Equal("\uf784\uf015", glyphs.Text);
+                Assert.Equal("FontAwesome5Solid", glyphs.FontFamily);
+            });
+        }
+    }
+}

@@ -5,7 +5,9 @@ namespace LannoTix {
 
     public partial class AppWpf : Application {
 
-        private sealed partial class u {
+        private sealed partial class AppointmentCellTemplateLoader {
+            internal object[] parentValues;
+            internal AppWpf root;
 
             /// <summary>
             /// Builds the visual tree for one appointment row; the caller uses the returned

@@ -6,8 +6,10 @@ namespace LannoTix
 {
 	public partial class AppWpf : Xamarin.Forms.Application
 	{
-		private sealed partial class v
+		private sealed partial class AppointmentFullDateCellTemplateLoader
 		{
+			internal object[] parentValues;
+			internal AppWpf root;
 			/// <summary>
 			/// Builds one list cell for an appointment: the binding context is the appointment
 			/// itself, so every path below is read from that item.

@@ -4,6 +4,14 @@ using LannoTix.Views.UserControls;
 namespace LannoTix
 { public partial class AppWpf : Xamarin.Forms.Application {
 
+        private sealed class QueuePatientTemplateLoader
+        {
+            internal object[] parentValues;
+            internal AppWpf root;
+
+            internal object LoadDataTemplate() => root.LoadQueueEntryTemplate();
+        }
+
         /// <summary>
         /// Builds one cell for a queued appointment; the binding context is expected to expose
         /// Patient.FullName, QueueDate and Motive, and a missing path leaves that label empty.

@@ -50,6 +50,9 @@ namespace LannoTix {
             resources.Add("ListCountConverter", new CoreConverters.ListCountConverter());
             resources.Add("ButtonToggleConverter", new Converters.ButtonToggleConverter());
             resources.Add("SlotColorConverter", new Converters.SlotColorConverter());
+            resources.Add("SlotColorBackgroundConverter", new Converters.SlotColorBackgroundConverter());
+            resources.Add("BoolToAuthorizedConverter", new Converters.BoolToAuthorizedConverter());
+            resources.Add("BoolToColorConverter", new Converters.BoolToColorConverter());
             resources.Add("DurationConverter", new CoreConverters.DurationConverter());
             resources.Add("ListCountToColorConverter", new Converters.ListCountToColorConverter());
             resources.Add("CountToColorConverter", new Converters.CountToColorConverter());

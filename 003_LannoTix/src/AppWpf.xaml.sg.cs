@@ -5,8 +5,10 @@ namespace LannoTix
 {
     public partial class AppWpf
     {
-        private sealed partial class w
+        private sealed partial class NotificationCellTemplateLoader
         {
+            internal object[] parentValues;
+            internal AppWpf root;
             /// <summary>
             /// Builds one notification row as a ViewCell; every binding path resolves against the
             /// row's item, so that item must expose NotificationAuthor, NotificationType,

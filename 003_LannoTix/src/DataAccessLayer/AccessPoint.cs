@@ -13,7 +13,14 @@ namespace LannoTix.DataAccessLayer
             { ApiAccessPoint.Error, "api/error" },
             { ApiAccessPoint.Contact, "api/contact" },
             { ApiAccessPoint.Account, "api/account" },
-            
+            { ApiAccessPoint.PushToken, "api/account/token" },
+            { ApiAccessPoint.SmsSummary, "api/appointments/summary" },
+            { ApiAccessPoint.Appointments, "api/appointments" },
+            { ApiAccessPoint.Patients, "api/patients" },
+            { ApiAccessPoint.Notes, "api/notes" },
+            { ApiAccessPoint.SmsTrace, "api/smstrace" },
+            { ApiAccessPoint.Version, "api/version" },
+            { ApiAccessPoint.Upload, "api/upload" },
         };
     }
 }

@@ -25,7 +25,7 @@ namespace LannoTix.Extensions
             // written before the path is returned.
             using (var stream = await photo.OpenReadAsync())
             {
-                using (var newStream = File.OpenWrite(newFile))
+                using (var newStream = File.Create(newFile))
                 {
                     await stream.CopyToAsync(newStream);
                 }

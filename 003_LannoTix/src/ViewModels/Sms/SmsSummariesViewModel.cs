@@ -186,6 +186,7 @@ namespace LannoTix.ViewModels.Sms {
                                    // Offline, the list is cleared rather than left showing stale
                                    // results.
                                    Items = null;
+                                   IsRefreshing = false;
                                    return;
                                }
 

@@ -1,0 +1,14 @@
+namespace LannoTix.Interfaces.WebServices
+{
+    /// <summary>
+    /// A failed call (server unreachable, refused or in error) returns null and leaves IsSuccess
+    /// false; callers check it rather than catching.
+    /// </summary>
+    public interface IWebService
+    {
+        /// <summary>
+        /// State of the last call made through this service.
+        /// </summary>
+        bool IsSuccess { get; }
+    }
+}

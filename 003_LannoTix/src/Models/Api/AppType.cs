@@ -1,0 +1,10 @@
+namespace LannoTix.Models.Api
+{
+    public enum AppType
+    {
+        Android,
+        AndroidSms,
+        Ios,
+        Wpf
+    }
+}

@@ -1,0 +1,9 @@
+namespace LannoTix.Models.Api
+{
+    public class AppVersion
+    {
+        public int VersionCode { get; set; }
+
+        public string VersionName { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace LannoTix.Models.Api
+{
+    public enum AppointmentSummaryCriteria
+    {
+        Last,
+        BookedThatDay,
+        StartThatDay,
+        WithAppointmentThisWeek,
+        WithAppointmentNextWeek
+    }
+}

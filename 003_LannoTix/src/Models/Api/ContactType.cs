@@ -1,0 +1,7 @@
+namespace LannoTix.Models.Api
+{
+    public enum ContactType
+    {
+        Contact
+    }
+}

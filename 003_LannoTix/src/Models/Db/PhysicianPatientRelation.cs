@@ -1,0 +1,9 @@
+namespace LannoTix.Models.Db
+{
+    public class PhysicianPatientRelation
+    {
+        public string PhysicianId { get; set; }
+
+        public int PatientId { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace LannoTix.Models.Db
+{
+    public enum SmsType
+    {
+        Reminder,
+        Summary,
+        ByDay
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace LannoTix.Models.Db
+{
+    public class WeekDayFilter
+    {
+        public DayOfWeek Day { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace LannoTix.Models.Enums
+{
+    public enum NotificationType
+    {
+        NewAppointment,
+        AppointmentModified,
+        AppointmentCancelled,
+        Message
+    }
+}

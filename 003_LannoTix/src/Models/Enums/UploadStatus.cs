@@ -1,0 +1,10 @@
+namespace LannoTix.Models.Enums
+{
+    public enum UploadStatus
+    {
+        Waiting,
+        Uploading,
+        Uploaded,
+        Failed
+    }
+}

@@ -1,0 +1,8 @@
+namespace LannoTix.Models
+{
+    public enum HolidayRegion
+    {
+        Metropole,
+        AlsaceMoselle
+    }
+}

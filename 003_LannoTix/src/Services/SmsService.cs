@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading.Tasks;
+using LannoTix.DataAccessLayer;
+using LannoTix.Interfaces;
+using LannoTix.Models;
+using LannoTix.Models.Api;
+using LannoTix.Models.Db;
+using LannoTix.Models.Enums;
+using LannoTix.Models.Local;
+using Mobile.Core.Extensions;
+using Mobile.Core.Helpers;
+
+namespace LannoTix.Services
+{
+    /// <summary>
+    /// Sends SMS through the head's IDeviceSmsService, and the automatic appointment reminders.
+    /// </summary>
+    public static class SmsService
+    {
+        private static readonly CultureInfo French = new CultureInfo("fr-FR");
+
+        private static IDeviceSmsService Device => MobileUnity.Resolve<IDeviceSmsService>();
+
+        /// <summary>
+        /// A device that cannot send is let through without asking, so the caller can say so.
+        /// </summary>
+        public static async Task<bool> AskPermissions()
+        {
+            return !CanSendSms() || await Device.RequestSmsPermission();
+        }
+
+        public static bool CanSendSms()
+        {
+            return Device?.CanSendSms() == true;
+        }
+
+        public static void SendSms(string phone, string text)
+        {
+            Device.SendSms(phone, text);
+        }
+
+        /// <summary>
+        /// %%d becomes the appointments' dates ("lundi 6 mai à 14:30, ..."), %%p the physician's
+        /// name and %%c the office's, both from the first appointment.
+        /// </summary>
+        public static string FormatSmsText(IEnumerable<Appointment> appointments, string text)
+        {
+            List<Appointment> ordered = appointments.OrderBy(x => x.StartDateTime).ToList();
+            string dates = string.Join(", ", ordered.Select(x => x.StartDateTime.ToString("dddd d MMMM 'à' H:mm", French)));
+            return text.Replace("%%d", dates)
+                       .Replace("%%p", ordered.FirstOrDefault()?.PhysicianName ?? string.Empty)
+                       .Replace("%%c", ordered.FirstOrDefault()?.OfficeName ?? string.Empty);
+        }
+
+        /// <summary>
+        /// The number a text goes to: only a mobile can receive it.
+        /// </summary>
+        public static string MobilePhone(IEnumerable<PhoneNumber> phoneNumbers)
+        {
+            return phoneNumbers?.FirstOrDefault(x => x.PhoneNumberType == PhoneNumberType.Mobile)?.Phone;
+        }
+
+        /// <summary>
+        /// Morning reminders are for the same day's appointments, afternoon ones for the next day's.
+        /// </summary>
+        private static DateTime ReminderDay(MobileSmsTrigger trigger)
+        {
+            return trigger == MobileSmsTrigger.Morning ? DateTime.Today : DateTime.Today.AddDays(1);
+        }
+
+        /// <summary>
+        /// The reminder day's appointments from the locally stored data, by patient: confirmed
+        /// ones, plus those to confirm when the settings say so, without home visits when excluded.
+        /// A patient already reminded today is left out, so later runs the same day send nothing twice.
+        /// </summary>
+        public static async Task<List<PatientAppointmentSummary>> AppointmentsToRemindFromService()
+        {
+            UserSettings settings = UserSettings.Current;
+            DateTime day = ReminderDay(settings.MobileSmsTrigger);
+            List<int> reminded = (await DbAccessor.Current.GetAllAsync<SmsLogItem>()).Where(x => x.SmsType == SmsType.Reminder && x.Date >= DateTime.Today).Select(x => x.PatientId).ToList();
+            Dictionary<int, Patient> patients = (await DbAccessor.Current.GetAllAsync<Patient>()).ToDictionary(x => x.Id);
+            return (await DbAccessor.Current.GetAllAsync<Appointment>()).Where(x => x.StartDateTime.Date == day && !(settings.ExcludeHome && x.IsAtHome))
+                               .Where(x => x.Status == AppointmentStatus.Confirmed || (settings.SendSmsForNotConfirmed && x.Status == AppointmentStatus.ToBeConfirmed))
+                               .Where(x => !reminded.Contains(x.PatientId) && patients.ContainsKey(x.PatientId))
+                               .GroupBy(x => x.PatientId)
+                               .Select(x => new PatientAppointmentSummary { PatientId = x.Key, Patient = patients[x.Key], Appointments = x.ToList() })
+                               .ToList();
+        }
+
+        /// <summary>
+        /// Like a manual send: the bulk log (stored even when nobody is texted) first, then one SMS
+        /// per patient with a mobile, DelayBetweenSms apart, each logged.
+        /// </summary>
+        public static async Task<SmsBulkLog> SendBulkSmsReminder(List<PatientAppointmentSummary> summaries, bool isForOffice, bool isManual, MobileSmsTrigger trigger)
+        {
+            UserSettings settings = UserSettings.Current;
+            string text = settings.IsCustomSmsReminderText && !string.IsNullOrEmpty(settings.CustomSmsReminderText) ? settings.CustomSmsReminderText : AppConfig.ReminderSmsText;
+            List<PatientAppointmentSummary> recipients = summaries.Where(x => MobilePhone(x.Patient.PhoneNumbers) != null).ToList();
+            var smsBulkLog = new SmsBulkLog
+            {
+                AppointmentCount = summaries.Sum(x => x.Appointments.Count),
+                SmsSent = recipients.Count,
+                Date = DateTime.Now.ToUnspecified(),
+                CalendarDate = ReminderDay(trigger),
+                IsForOffice = isForOffice,
+                IsManual = isManual,
+                Type = SmsType.Reminder,
+                PhysicianId = isForOffice ? null : settings.OfficePhysicians?.Current?.Id,
+                PhysicianName = isForOffice ? null : settings.OfficePhysicians?.Current?.Name,
+                Text = text
+            };
+            await SmsLogRepository.Add(smsBulkLog);
+            int delayMs = settings.DelayBetweenSms >= 0 ? settings.DelayBetweenSms * 1000 : 1000;
+            for (int i = 0; i < recipients.Count; i++)
+            {
+                string phone = MobilePhone(recipients[i].Patient.PhoneNumbers).ToPhone();
+                SendSms(phone, FormatSmsText(recipients[i].Appointments, text));
+                await SmsLogRepository.Add(new SmsLogItem(DateTime.Now, smsBulkLog, recipients[i].PatientId, phone, recipients[i].Appointments[0].PhysicianName) { SmsType = SmsType.Reminder, IsSuccess = true });
+                if (i < recipients.Count - 1)
+                {
+                    await Task.Delay(delayMs);
+                }
+            }
+
+            return smsBulkLog;
+        }
+    }
+}

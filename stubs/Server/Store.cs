@@ -1,0 +1,125 @@
+// Stands in for the appointments server's database: one JSON file holding users, office data and what the app sends.
+using System.Globalization;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace LannoTix.Server
+{
+    public class Store
+    {
+        private static readonly JsonSerializerOptions Indented = new JsonSerializerOptions { WriteIndented = true };
+        private static readonly string[] Inactive = { "Free", "Cancelled" };
+        private readonly string _file;
+        private readonly JsonObject _root;
+
+        public Store(string file)
+        {
+            _file = file;
+            _root = File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file)).AsObject() : new JsonObject();
+        }
+
+        public JsonArray List(string name) => (_root[name] ??= new JsonArray()).AsArray();
+
+        /// <summary>
+        /// One request at a time under the store's lock. With auth, a missing or unknown session
+        /// token answers 401.
+        /// </summary>
+        public IResult Run(HttpContext context, bool auth, Func<JsonObject, object> handler)
+        {
+            lock (_root)
+            {
+                var token = context.Request.Headers.Authorization.ToString().Replace("Bearer ", "");
+                var username = S(_root["sessions"], token);
+                var user = List("users").FirstOrDefault(x => username != null && S(x, "Username") == username)?.AsObject();
+                if (auth && user == null)
+                    return Results.Unauthorized();
+                var result = handler(user);
+                return result as IResult ?? (result == null ? Results.Ok() : Results.Json(result));
+            }
+        }
+
+        public object SignIn(JsonObject body)
+        {
+            var user = List("users").FirstOrDefault(x => S(x, "Username") == S(body, "Username") && S(x, "Password") == S(body, "Password"));
+            if (user == null)
+                return Results.Unauthorized();
+            var token = Guid.NewGuid().ToString("N");
+            (_root["sessions"] ??= new JsonObject())[token] = S(user, "Username");
+            Save();
+            var physicianId = S(user, "PhysicianId");
+            var current = List("physicians").FirstOrDefault(x => S(x, "Id") == physicianId) ?? new JsonObject { ["Id"] = physicianId, ["Name"] = S(user, "Username"), ["HasReaderAccess"] = true };
+            return new { Token = token, Current = current, Physicians = List("physicians") };
+        }
+
+        public object SetPushToken(JsonObject user, JsonObject body)
+        {
+            user["PushToken"] = S(body, "Token");
+            Save();
+            return null;
+        }
+
+        /// <summary>
+        /// Keeps what the app sends, with who sent it and when it arrived.
+        /// </summary>
+        public object Add(string list, JsonObject body, JsonObject user)
+        {
+            body["Id"] = List(list).Count + 1;
+            body["Username"] = S(user, "Username");
+            body["Received"] = DateTime.Now;
+            List(list).Add(body);
+            Save();
+            return null;
+        }
+
+        /// <summary>
+        /// A null or empty physicianId means the user's own physician, "-1" the whole office.
+        /// </summary>
+        public List<JsonNode> Appointments(JsonObject user, string physicianId)
+        {
+            physicianId = string.IsNullOrEmpty(physicianId) ? S(user, "PhysicianId") : physicianId;
+            return List("appointments").Where(x => physicianId == "-1" || S(x, "PhysicianId") == physicianId).ToList();
+        }
+
+        public object Notes(JsonObject user) => List("notes").Where(x => S(x, "PhysicianId") == S(user, "PhysicianId")).ToList();
+
+        /// <summary>
+        /// Picks the patients by criterion, each with their active appointments in the listed
+        /// span: the chosen week for the week criteria, from the chosen day for StartThatDay,
+        /// from today otherwise. Last takes the patients of the 20 latest bookings.
+        /// </summary>
+        public object SmsSummary(JsonObject user, DateTime date, string criteria, string physicianId)
+        {
+            var day = date.Date;
+            var monday = day.AddDays(-(((int)day.DayOfWeek + 6) % 7));
+            var active = Appointments(user, physicianId).Where(x => !Inactive.Contains(S(x, "Status"))).ToList();
+            var (from, to) = criteria switch
+            {
+                "WithAppointmentThisWeek" => (monday, monday.AddDays(7)),
+                "WithAppointmentNextWeek" => (monday.AddDays(7), monday.AddDays(14)),
+                "StartThatDay" => (day, DateTime.MaxValue),
+                _ => (DateTime.Today, DateTime.MaxValue),
+            };
+            var picked = criteria switch
+            {
+                "Last" => active.OrderByDescending(x => D(x, "CreationDate")).Select(x => S(x, "PatientId")).Distinct().Take(20),
+                "BookedThatDay" => active.Where(x => D(x, "CreationDate").Date == day).Select(x => S(x, "PatientId")),
+                "StartThatDay" => active.Where(x => D(x, "StartDateTime").Date == day).Select(x => S(x, "PatientId")),
+                _ => active.Where(x => D(x, "StartDateTime") >= from && D(x, "StartDateTime") < to).Select(x => S(x, "PatientId")),
+            };
+            var listed = active.Where(x => D(x, "StartDateTime") >= from && D(x, "StartDateTime") < to).ToList();
+            var summaries = picked.Distinct().Select(id => List("patients").FirstOrDefault(x => S(x, "Id") == id)).Where(x => x != null).Select(patient => new
+            {
+                PatientId = patient["Id"],
+                Patient = patient,
+                Appointments = listed.Where(x => S(x, "PatientId") == S(patient, "Id")).OrderBy(x => D(x, "StartDateTime")).ToList(),
+            }).ToList();
+            return new { Summaries = summaries, Physicians = List("physicians") };
+        }
+
+        private void Save() => File.WriteAllText(_file, _root.ToJsonString(Indented));
+
+        private static string S(JsonNode node, string field) => string.IsNullOrEmpty(field) ? null : node?[field]?.ToString();
+
+        private static DateTime D(JsonNode node, string field) => DateTime.TryParse(S(node, field), CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date : DateTime.MinValue;
+    }
+}

@@ -26,7 +26,17 @@ namespace Mobile.Forms.Core.Views
             // The page's context set after the template is applied reaches the template only through this.
             root.SetBinding(BindableObject.BindingContextProperty, new Binding("BindingContext", source: RelativeBindingSource.TemplatedParent));
             root.Children.Add(message);
-            root.Children.Add(new ContentPresenter(), 0, 1);
+            // The page's content keeps the page as parent, so a context set before the template is
+            // applied is handed to it here.
+            var presenter = new ContentPresenter();
+            presenter.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == ContentPresenter.ContentProperty.PropertyName && presenter.Content != null)
+                {
+                    BindableObject.SetInheritedBindingContext(presenter.Content, presenter.BindingContext);
+                }
+            };
+            root.Children.Add(presenter, 0, 1);
             root.Children.Add(busy, 0, 1);
             return root;
         }

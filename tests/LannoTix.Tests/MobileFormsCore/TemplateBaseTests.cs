@@ -33,5 +33,19 @@ namespace LannoTix.Tests.MobileFormsCore
                 Assert.Equal(hasState, root.Children[2].IsVisible);
             });
         }
+
+        [Fact]
+        public void HandsAContextSetBeforeTheTemplateToTheBody()
+        {
+            HostPlatform.Init();
+            HostPlatform.Run(() =>
+            {
+                var body = new Label();
+                body.SetBinding(Label.TextProperty, "Message");
+                var page = new ContentPage { Content = body, BindingContext = new Context { Message = "Bonjour" } };
+                page.ControlTemplate = new TemplateBase();
+                Assert.Equal("Bonjour", body.Text);
+            });
+        }
     }
 }

@@ -1,6 +1,7 @@
 using Mobile.Core.Views.Materials;
 using Mobile.Forms.Core.Views;
 using LannoTix.Extensions;
+using LannoTix.Views.PagesBase;
 using LannoTix.Views.UserControls;
 using LannoTix.Views.Xaml;
 using Xamarin.Forms;
@@ -13,10 +14,11 @@ namespace LannoTix {
     public partial class AppWpf : Application {
         /// <summary>
         /// Resources are built in code here, so every style and template key exists once the
-        /// constructor returns.
+        /// constructor returns. The login page comes after them, as its controls look them up.
         /// </summary>
         public AppWpf() {
             InitializeComponent();
+            MainPage = new NavigationPageBase(new LoginView(null));
         }
 
         /// <summary>

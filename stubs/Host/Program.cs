@@ -8,8 +8,16 @@ namespace LannoTix.Host
         public static int Main(string[] args)
         {
             var mode = args.Length > 0 ? args[0] : null;
-            // The wpf and android starts come with the start and Android issues.
-            Console.Error.WriteLine(mode == "wpf" || mode == "android" ? $"'{mode}' is not available yet." : "usage: Host wpf|android");
+            if (mode == "android")
+            {
+                return Droid.AndroidScreen.Start();
+            }
+            if (mode == "wpf")
+            {
+                Wpf.WpfStart.Run(Console.In, Console.Out);
+                return 0;
+            }
+            Console.Error.WriteLine("usage: Host wpf|android");
             return 1;
         }
     }

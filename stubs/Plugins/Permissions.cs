@@ -26,6 +26,10 @@ namespace Plugin.Permissions
     {
     }
 
+    public class PhonePermission : BasePermission
+    {
+    }
+
     public class PermissionsImplementation
     {
         /// <summary>

@@ -21,6 +21,8 @@ namespace LannoTix.Server
         /// Listens on 127.0.0.1 only, on the url's port; port 0 picks a free one, read back from Urls.
         /// Stop it with StopAsync or DisposeAsync.
         /// </summary>
+        private static string S(JsonNode node) => node?.ToString();
+
         public static WebApplication Start(string url, string storeFile)
         {
             var builder = WebApplication.CreateBuilder();
@@ -34,10 +36,23 @@ namespace LannoTix.Server
             app.MapPost("api/account/token", (HttpContext c, JsonObject body) => store.Run(c, true, u => store.SetPushToken(u, body)));
             app.MapGet("api/appointments/summary", (HttpContext c, DateTime date, string criteria, string physicianId) => store.Run(c, true, u => store.SmsSummary(u, date, criteria, physicianId)));
             app.MapGet("api/appointments", (HttpContext c, bool office) => store.Run(c, true, u => store.Appointments(u, office ? "-1" : null)));
+            app.MapPost("api/appointments", (HttpContext c, JsonObject body) => store.Run(c, true, _ => store.SaveAppointment(body)));
+            app.MapPost("api/appointments/week", (HttpContext c, JsonObject body) => store.Run(c, true, _ => store.AssignWeek(body)));
             app.MapGet("api/patients", (HttpContext c) => store.Run(c, true, _ => store.List("patients")));
+            app.MapPost("api/patients", (HttpContext c, JsonObject body) => store.Run(c, true, _ => store.Put("patients", body)));
             app.MapGet("api/notes", (HttpContext c) => store.Run(c, true, u => store.Notes(u)));
+            app.MapPost("api/notes", (HttpContext c, JsonObject body) => store.Run(c, true, _ => store.SaveNote(body)));
+            app.MapPost("api/notes/delete", (HttpContext c, JsonObject body) => store.Run(c, true, _ => store.Remove("notes", S(body["Id"]))));
+            app.MapGet("api/documents", (HttpContext c, int patientId) => store.Run(c, true, u => store.Documents(u, patientId)));
+            app.MapGet("api/documents/{id}", (HttpContext c, int id) => store.Run(c, true, u => store.Documents(u, 0, id)));
+            app.MapPost("api/documents/delete", (HttpContext c, JsonObject body) => store.Run(c, true, _ => store.Remove("uploads", body["Ids"].AsArray().Select(S).ToArray())));
+            app.MapGet("api/notifications", (HttpContext c, int skip, int take) => store.Run(c, true, _ => store.Notifications(skip, take)));
             app.MapPost("api/smstrace", (HttpContext c, JsonObject body) => store.Run(c, true, u => store.Add("smsTraces", body, u)));
             app.MapPost("api/upload", (HttpContext c, JsonObject body) => store.Run(c, true, u => store.Add("uploads", body, u)));
+            app.MapGet("api/videos", (HttpContext c) => store.Run(c, true, _ => store.List("videos")));
+            app.MapGet("api/account/notifications", (HttpContext c) => store.Run(c, true, u => store.NotificationSettings(u, null)));
+            app.MapPost("api/account/notifications", (HttpContext c, JsonArray body) => store.Run(c, true, u => store.NotificationSettings(u, body)));
+            app.MapPost("api/account/sms", (HttpContext c, JsonObject body) => store.Run(c, true, u => store.Add("smsSettings", body, u)));
             app.MapPost("api/contact", (HttpContext c, JsonObject body) => store.Run(c, true, u => store.Add("contacts", body, u)));
             // Errors and versions are also asked for before any sign-in.
             app.MapPost("api/error", (HttpContext c, JsonObject body) => store.Run(c, false, u => store.Add("errors", body, u)));

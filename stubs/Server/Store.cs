@@ -59,17 +59,117 @@ namespace LannoTix.Server
         }
 
         /// <summary>
+        /// The notification choices the user's account offers (written in the store); a body replaces them.
+        /// </summary>
+        public object NotificationSettings(JsonObject user, JsonArray body)
+        {
+            if (body == null)
+                return user["NotificationSettings"] ?? new JsonArray();
+            user["NotificationSettings"] = body;
+            Save();
+            return null;
+        }
+
+        /// <summary>
         /// Keeps what the app sends, with who sent it and when it arrived.
         /// </summary>
         public object Add(string list, JsonObject body, JsonObject user)
         {
-            body["Id"] = List(list).Count + 1;
+            body["Id"] = NextId(list);
             body["Username"] = S(user, "Username");
             body["Received"] = DateTime.Now;
             List(list).Add(body);
             Save();
             return null;
         }
+
+        /// <summary>
+        /// Replaces the record with the same Id, or adds it; one sent without an Id (or 0) gets the next. Answers the record.
+        /// </summary>
+        public object Put(string list, JsonObject body)
+        {
+            if (S(body, "Id") is null or "0")
+                body["Id"] = NextId(list);
+            List(list).Remove(List(list).FirstOrDefault(x => S(x, "Id") == S(body, "Id")));
+            List(list).Add(body);
+            Save();
+            return body;
+        }
+
+        /// <summary>
+        /// Adds an appointment sent without an Id (or 0), with the next one and booked now, else updates the fields sent of
+        /// the one with its Id, so the booking time stays. Answers the appointment.
+        /// </summary>
+        public JsonObject SaveAppointment(JsonObject body)
+        {
+            var stored = List("appointments").FirstOrDefault(x => S(body, "Id") is not (null or "0") && S(x, "Id") == S(body, "Id"))?.AsObject();
+            if (stored == null)
+            {
+                stored = new JsonObject { ["Id"] = NextId("appointments"), ["CreationDate"] = DateTime.Now };
+                List("appointments").Add(stored);
+            }
+            foreach (var (key, value) in body.Where(x => x.Key != "Id").ToList())
+                stored[key] = value?.DeepClone();
+            Save();
+            return stored;
+        }
+
+        /// <summary>
+        /// Adds the physician's week template (weekTemplates: [{ "PhysicianId", "Day": "Monday", "Time": "09:00", "Duration" }])
+        /// to the week of Date as free slots, skipping times already taken. Answers the slots added.
+        /// </summary>
+        public object AssignWeek(JsonObject body)
+        {
+            var date = D(body, "Date").Date;
+            var monday = date.AddDays(-(((int)date.DayOfWeek + 6) % 7));
+            var physicianId = S(body, "PhysicianId");
+            var added = new List<JsonObject>();
+            foreach (var slot in List("weekTemplates").Where(x => S(x, "PhysicianId") == physicianId).ToList())
+            {
+                var start = monday.AddDays(((int)Enum.Parse<DayOfWeek>(S(slot, "Day")) + 6) % 7) + TimeSpan.Parse(S(slot, "Time"), CultureInfo.InvariantCulture);
+                if (Appointments(null, physicianId).All(x => D(x, "StartDateTime") != start))
+                    added.Add(SaveAppointment(new JsonObject { ["PatientId"] = 0, ["PhysicianId"] = physicianId, ["StartDateTime"] = start, ["Duration"] = slot["Duration"]?.DeepClone(), ["Status"] = "Free" }));
+            }
+            return added;
+        }
+
+        private int NextId(string list) => List(list).Select(x => int.TryParse(S(x, "Id"), out var id) ? id : 0).DefaultIfEmpty().Max() + 1;
+
+        /// <summary>
+        /// Sent back, so the app learns a new note's Id.
+        /// </summary>
+        public object SaveNote(JsonObject body)
+        {
+            Put("notes", body);
+            return body;
+        }
+
+        public object Remove(string list, params string[] ids)
+        {
+            foreach (var item in List(list).Where(x => ids.Contains(S(x, "Id"))).ToList())
+                List(list).Remove(item);
+            Save();
+            return null;
+        }
+
+        /// <summary>
+        /// The user's uploads without their content, those of one patient unless patientId is 0; with
+        /// an id, that upload with its content.
+        /// </summary>
+        public object Documents(JsonObject user, int patientId, int? id = null)
+        {
+            var mine = List("uploads").Where(x => S(x, "Username") == S(user, "Username"));
+            if (id != null)
+                return (object)mine.FirstOrDefault(x => S(x, "Id") == id.ToString()) ?? Results.NotFound();
+            return mine.Where(x => patientId == 0 || S(x, "PatientId") == patientId.ToString())
+                       .Select(x => new { Id = x["Id"], Title = x["Title"], FileName = x["FileName"], PatientId = x["PatientId"], Received = x["Received"], Size = Convert.FromBase64String(S(x, "Content") ?? "").Length })
+                       .ToList();
+        }
+
+        /// <summary>
+        /// The office's notifications (written in the store), newest first.
+        /// </summary>
+        public object Notifications(int skip, int take) => List("notifications").OrderByDescending(x => D(x, "CreationDate")).Skip(skip).Take(take).ToList();
 
         /// <summary>
         /// A null or empty physicianId means the user's own physician, "-1" the whole office.

@@ -16,7 +16,6 @@ using LannoTix.AndroidSMS.Services;
 using LannoTix.DataAccessLayer;
 using LannoTix.Helpers;
 using LannoTix.Models;
-using LannoTix.Resources.Strings;
 using Plugin.CurrentActivity;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -63,7 +62,7 @@ namespace LannoTix.AndroidSMS.Dependencies
             }
             else
             {
-                new AlertDialog.Builder(Application.Context)
+                new AlertDialog.Builder(CrossCurrentActivity.Current.Activity)
                     .SetPositiveButton("OK", delegate {
                     })
                     .SetMessage("Numéro de téléphone invalide.")
@@ -86,7 +85,7 @@ namespace LannoTix.AndroidSMS.Dependencies
             else
             {
                 {
-                    new AlertDialog.Builder(Application.Context)
+                    new AlertDialog.Builder(CrossCurrentActivity.Current.Activity)
                         .SetPositiveButton("OK", delegate {
                         })
                         .SetMessage("Numéro de téléphone invalide.")
@@ -188,6 +187,7 @@ namespace LannoTix.AndroidSMS.Dependencies
         {
             var uri = "fb://page/000000000000000";
             var intent = new Intent(Intent.ActionView, Uri.Parse(uri));
+            intent.SetFlags(ActivityFlags.NewTask);
 
             // The Facebook app link is used only when an installed app can resolve it; otherwise
             // the page URL opens in the browser.

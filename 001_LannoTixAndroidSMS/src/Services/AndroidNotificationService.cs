@@ -89,7 +89,7 @@ namespace LannoTix.AndroidSMS.Services
 
             // From API 31 exact alarms need the user's permission; without it, an inexact alarm
             // that still fires while idle is used.
-            if (Build.VERSION.SdkInt >= BuildVersionCodes.S && alarmManager.CanScheduleExactAlarms())
+            if (Build.VERSION.SdkInt < BuildVersionCodes.S || alarmManager.CanScheduleExactAlarms())
                 alarmManager.SetExactAndAllowWhileIdle(alarmType, triggerTime, pendingIntent);
             else
                 alarmManager.SetAndAllowWhileIdle(alarmType, triggerTime, pendingIntent);

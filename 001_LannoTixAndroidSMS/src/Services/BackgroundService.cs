@@ -56,9 +56,8 @@ namespace LannoTix.AndroidSMS.Services
             calendar.Set(CalendarField.Second, 0);
             var aIntent = new Intent(Android.App.Application.Context, typeof(BackgroundService));
             var flags = Build.VERSION.SdkInt >= BuildVersionCodes.S ? PendingIntentFlags.Immutable | PendingIntentFlags.UpdateCurrent : PendingIntentFlags.UpdateCurrent;
-            // All three calls use request code 0 and the same intent, so each call replaces the
-            // previous alarm and only the 19:05 one stays set.
-            var pendingIntent = PendingIntent.GetService(Android.App.Application.Context, 0, aIntent, flags);
+            // The hour is the request code, so the three alarms do not replace each other.
+            var pendingIntent = PendingIntent.GetService(Android.App.Application.Context, hour, aIntent, flags);
             var alarmManager = (AlarmManager)Android.App.Application.Context.GetSystemService(Context.AlarmService);
             alarmManager.SetRepeating(AlarmType.RtcWakeup, calendar.TimeInMillis, AlarmManager.IntervalDay, pendingIntent);
         }

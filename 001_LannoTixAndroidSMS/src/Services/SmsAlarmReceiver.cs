@@ -59,10 +59,10 @@ namespace LannoTix.AndroidSMS.Services
             });
         }
 
-        // Runs only once per process; IsLaunched is static.
-        public static void Launch()
+        // Runs only once per process (IsLaunched is static), unless forced to set the alarms again.
+        public static void Launch(bool force = false)
         {
-            if (IsLaunched)
+            if (IsLaunched && !force)
                 return;
             IsLaunched = true;
 

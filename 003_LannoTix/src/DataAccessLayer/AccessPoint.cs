@@ -21,6 +21,14 @@ namespace LannoTix.DataAccessLayer
             { ApiAccessPoint.SmsTrace, "api/smstrace" },
             { ApiAccessPoint.Version, "api/version" },
             { ApiAccessPoint.Upload, "api/upload" },
+            { ApiAccessPoint.AssignWeek, "api/appointments/week" },
+            { ApiAccessPoint.NoteDelete, "api/notes/delete" },
+            { ApiAccessPoint.Documents, "api/documents" },
+            { ApiAccessPoint.DocumentsDelete, "api/documents/delete" },
+            { ApiAccessPoint.Notifications, "api/notifications" },
+            { ApiAccessPoint.Videos, "api/videos" },
+            { ApiAccessPoint.NotificationSettings, "api/account/notifications" },
+            { ApiAccessPoint.SmsSettings, "api/account/sms" },
         };
     }
 }

@@ -16,5 +16,13 @@ namespace LannoTix.DataAccessLayer
         SmsTrace,
         Version,
         Upload,
+        AssignWeek,
+        NoteDelete,
+        Documents,
+        DocumentsDelete,
+        Notifications,
+        Videos,
+        NotificationSettings,
+        SmsSettings,
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
@@ -29,6 +30,8 @@ namespace LannoTix.DataAccessLayer
 
         public bool IsSuccess { get; private set; }
 
+        public bool IsUnauthorized { get; private set; }
+
         protected Task<T> Get<T>(ApiAccessPoint accessPoint, string query = "") => Send<T>(HttpMethod.Get, accessPoint, query, null);
 
         protected Task<T> Post<T>(ApiAccessPoint accessPoint, object body) => Send<T>(HttpMethod.Post, accessPoint, "", body);
@@ -36,6 +39,7 @@ namespace LannoTix.DataAccessLayer
         private async Task<T> Send<T>(HttpMethod method, ApiAccessPoint accessPoint, string query, object body)
         {
             IsSuccess = false;
+            IsUnauthorized = false;
             var request = new HttpRequestMessage(method, new Uri(BaseAddress, AccessPoint.ApiName[accessPoint] + query));
             if (Token != null)
                 request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", Token);
@@ -45,6 +49,7 @@ namespace LannoTix.DataAccessLayer
             {
                 using (var response = await Client.SendAsync(request))
                 {
+                    IsUnauthorized = response.StatusCode == HttpStatusCode.Unauthorized;
                     if (!response.IsSuccessStatusCode)
                         return default;
                     var result = JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync(), JsonSettings);

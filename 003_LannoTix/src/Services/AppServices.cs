@@ -38,6 +38,11 @@ namespace LannoTix.Services
             MobileUnity.Register<IErrorWebService, ErrorWebService>();
             MobileUnity.Register<IContactWebService, ContactWebService>();
             MobileUnity.Register<IUploadWebService, UploadWebService>();
+            MobileUnity.Register<IAgendaWebService, AgendaWebService>();
+            MobileUnity.Register<INoteWebService, NoteWebService>();
+            MobileUnity.Register<IDocumentWebService, DocumentWebService>();
+            MobileUnity.Register<INotificationWebService, NotificationWebService>();
+            MobileUnity.Register<IDocumentationWebService, DocumentationWebService>();
             MobileUnity.Register<UploadService, UploadService>();
         }
     }

@@ -19,6 +19,7 @@ namespace LannoTix.Services
             try
             {
                 GlobalSettings.Initialize(false);
+                WebServiceBase.Token = WebServiceBase.Token ?? GlobalSettings.Current.Token;
                 string username = GlobalSettings.Current.LastUsername;
                 if (!string.IsNullOrEmpty(username) && (UserSettings.Current == null || DbAccessor.Current.Username != username))
                 {

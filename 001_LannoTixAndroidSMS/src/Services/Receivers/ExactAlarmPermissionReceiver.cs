@@ -32,7 +32,7 @@ namespace LannoTix.AndroidSMS.Services.Receivers
                 if (settings.AutoConnect && !string.IsNullOrEmpty(settings.LastUsername))
                 {
                     Log.Debug(LogTagName, "Permission granted, rescheduling alarms");
-                    SmsAlarmReceiver.Launch();
+                    SmsAlarmReceiver.Launch(true);
                 }
                 else
                 {

@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using LannoTix.Models.Api;
+using LannoTix.Models.Local;
 
 namespace LannoTix.Interfaces.WebServices
 {
@@ -12,5 +14,14 @@ namespace LannoTix.Interfaces.WebServices
         Task<OfficePhysicians> SignIn(string username, string password);
 
         Task SendPushToken(string token);
+
+        Task<List<NotificationSetting>> NotificationSettings();
+
+        Task SaveNotificationSettings(List<NotificationSetting> settings);
+
+        /// <summary>
+        /// How this phone sends the reminders (SMS app).
+        /// </summary>
+        Task SendSmsSettings(UserSettings settings);
     }
 }

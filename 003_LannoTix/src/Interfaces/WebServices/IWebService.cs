@@ -10,5 +10,10 @@ namespace LannoTix.Interfaces.WebServices
         /// State of the last call made through this service.
         /// </summary>
         bool IsSuccess { get; }
+
+        /// <summary>
+        /// The server refused the last call's session (or the sign-in), as opposed to not answering.
+        /// </summary>
+        bool IsUnauthorized { get; }
     }
 }

@@ -31,5 +31,15 @@ namespace LannoTix.Models.Db
         public bool BillReminder { get; set; }
 
         public bool IsBlocked { get; set; }
+
+        /// <summary>
+        /// A personal appointment of the physician, with no patient; the agenda counts leave it out.
+        /// </summary>
+        public bool IsPrivate { get; set; }
+
+        /// <summary>
+        /// Minutes.
+        /// </summary>
+        public int Duration { get; set; }
     }
 }

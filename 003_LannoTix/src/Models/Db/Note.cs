@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using Mobile.Core.Views.Materials;
+using Newtonsoft.Json;
 using SQLite;
 
 namespace LannoTix.Models.Db
@@ -24,5 +27,26 @@ namespace LannoTix.Models.Db
         public bool ShowInHome { get; set; }
 
         public bool ShowInAgenda { get; set; }
+
+        /// <summary>
+        /// White unless chosen, as the note card needs a palette colour.
+        /// </summary>
+        public MaterialColorEnum Color { get; set; } = MaterialColorEnum.White;
+
+        /// <summary>
+        /// AwesomeCharV5 numbers, as IconsSelectorView and IntToIcon read them.
+        /// </summary>
+        [Ignore]
+        public List<int> Icons { get; set; } = new List<int>();
+
+        /// <summary>
+        /// The column that stores Icons.
+        /// </summary>
+        [JsonIgnore]
+        public string IconsJson
+        {
+            get => JsonConvert.SerializeObject(Icons);
+            set => Icons = JsonConvert.DeserializeObject<List<int>>(value ?? "[]");
+        }
     }
 }

@@ -4,6 +4,7 @@ namespace LannoTix.Models.Db
     {
         Reminder,
         Summary,
-        ByDay
+        ByDay,
+        All
     }
 }

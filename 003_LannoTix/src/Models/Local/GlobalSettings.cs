@@ -30,6 +30,11 @@ namespace LannoTix.Models.Local
 
         public string LastUsername { get; set; }
 
+        /// <summary>
+        /// LastUsername's session token, kept so the remembered user's session survives a restart.
+        /// </summary>
+        public string Token { get; set; }
+
         public DateTime LastSmsBackground { get; set; }
 
         public DateTime LastNewVersionNotification { get; set; }

@@ -36,6 +36,31 @@ namespace LannoTix.Models.Local
 
         public bool SyncOffice { get; set; }
 
+        public bool HideCancelledAppointments { get; set; }
+
+        public bool HideAvailableAppointments { get; set; }
+
+        public bool HidePhysicianNotifications { get; set; }
+
+        public int AgendaStartHour { get; set; } = 7;
+
+        public int AgendaEndHour { get; set; } = 20;
+
+        public int AgendaDayCountPortrait { get; set; } = 1;
+
+        public int AgendaDayCountLandscape { get; set; } = 5;
+
+        public int AgendaLineHeight { get; set; } = 60;
+
+        /// <summary>
+        /// Slots an hour is divided into: 4 gives quarters of an hour.
+        /// </summary>
+        public int AgendaStep { get; set; } = 4;
+
+        public PhoneBookSynchronization PhoneBookSynchronization { get; set; }
+
+        public bool PhoneBookIncludePatientsWithoutPhones { get; set; }
+
         public bool IsAutoSmsReminderActivated { get; set; }
 
         public bool ShowSmsReminderNotification { get; set; }
@@ -56,6 +81,27 @@ namespace LannoTix.Models.Local
         public bool IsCustomSmsReminderText { get; set; }
 
         public string CustomSmsReminderText { get; set; }
+
+        public bool SplitSmsBulk { get; set; }
+
+        public int SmsBulkLength { get; set; }
+
+        /// <summary>
+        /// Which SIM sends each office physician's reminders (SmsParametersView's table, as JSON).
+        /// </summary>
+        public string SimMappingJson { get; set; }
+
+        public bool UseMorphing { get; set; }
+
+        public string MorphingTailText { get; set; }
+
+        public bool IsCustomSmsBillReminderProposalText { get; set; }
+
+        public string CustomSmsBillReminderText { get; set; }
+
+        public bool IsCustomSmsProposalText { get; set; }
+
+        public string CustomSmsProposalText { get; set; }
 
         public string LastMessageSmsSummary { get; set; }
 

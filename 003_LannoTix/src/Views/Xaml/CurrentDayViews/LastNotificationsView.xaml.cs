@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using LannoTix.Extensions;
-using LannoTix.Resources.Strings;
 using LannoTix.Services;
-using LannoTix.Services.Interfaces;
 using LannoTix.ViewModels;
 using LannoTix.Views.PagesBase;
 using Refractored.XamForms.PullToRefresh;

@@ -1,0 +1,9 @@
+namespace LannoTix.Models.Enums
+{
+    public enum PhoneBookSynchronization
+    {
+        None,
+        Automatic,
+        Manual
+    }
+}

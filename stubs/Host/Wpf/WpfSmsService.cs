@@ -1,0 +1,24 @@
+// Stands in for the WPF head's IDeviceSmsService: a PC cannot send SMS; it shows notifications without asking.
+using System;
+using System.Threading.Tasks;
+using LannoTix.Interfaces;
+
+namespace LannoTix.Host.Wpf
+{
+    public class WpfSmsService : IDeviceSmsService
+    {
+        public bool CanSendSms() => false;
+
+        public Task<bool> RequestSmsPermission() => Task.FromResult(false);
+
+        public void SendSms(string phone, string text) => throw new NotSupportedException("Ce PC ne peut pas envoyer de SMS.");
+
+        public Task<bool> HasNotificationPermission() => Task.FromResult(true);
+
+        public Task<bool> RequestPhoneStatePermission() => Task.FromResult(false);
+
+        public Task<bool> RequestScheduleExactAlarmPermission() => Task.FromResult(true);
+
+        public Task<bool> RequestIgnoreBatteryOptimizationsPermission() => Task.FromResult(true);
+    }
+}

@@ -1,0 +1,215 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using LannoTix.DataAccessLayer;
+using LannoTix.Host;
+using LannoTix.Interfaces;
+using LannoTix.Models.Api;
+using LannoTix.Models.Db;
+using LannoTix.Models.Local;
+using LannoTix.Services;
+using LannoTix.Tests.Core;
+using LannoTix.ViewModels;
+using LannoTix.ViewModels.Parameters;
+using LannoTix.ViewModels.Reminders;
+using LannoTix.ViewModels.Sms;
+using LannoTix.ViewModels.Sync;
+using LannoTix.Views.Xaml;
+using LannoTix.Views.Xaml.Parameters;
+using LannoTix.Views.Xaml.Reminders;
+using LannoTix.Views.Xaml.SMS;
+using Mobile.Core.Helpers;
+using Mobile.Core.Interfaces;
+using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
+using Xunit;
+using Permissions = Xamarin.Essentials.Permissions;
+
+namespace LannoTix.Tests.Screens7
+{
+    /// <summary>
+    /// The user's side: one page in the app on the platform stand-in, driven with the text screen's commands.
+    /// </summary>
+    internal sealed class Ui : Screen
+    {
+        private Ui() : base(TextReader.Null, TextWriter.Null)
+        {
+        }
+
+        public static T Open<T>(Func<T> create) where T : Page
+        {
+            HostPlatform.Init();
+            T page = null;
+            HostPlatform.Start(() => new AppWpf { MainPage = new NavigationPage(page = create()) });
+            HostPlatform.Idle();
+            return page;
+        }
+
+        public static void Do(string verb, string target)
+        {
+            HostPlatform.Run(() => Task.FromResult(new Ui().Execute(verb, target)));
+            HostPlatform.Idle();
+        }
+
+        public static string Shown() => HostPlatform.Run(() => Task.FromResult(new Ui().Render()));
+    }
+
+    /// <summary>
+    /// A device answering the members named, else granted / false.
+    /// </summary>
+    public class FakeDevice : DispatchProxy
+    {
+        private (string Member, object Answer)[] _answers;
+
+        public static T Create<T>(params (string, object)[] answers)
+        {
+            T device = Create<T, FakeDevice>();
+            ((FakeDevice)(object)device)._answers = answers;
+            return device;
+        }
+
+        protected override object Invoke(MethodInfo method, object[] args) => _answers.FirstOrDefault(x => x.Member == method.Name).Answer
+            ?? (method.ReturnType == typeof(Task<bool>) ? Task.FromResult(true) : method.ReturnType == typeof(bool) ? false : null);
+    }
+
+    public class SmsScreensTests : IDisposable
+    {
+        public void Dispose()
+        {
+            AppConfig.IsSmsApp = false;
+            Permissions.Granted.Clear();
+            Permissions.GrantOnRequest = false;
+        }
+
+        private static async Task<CoreRun> Start(params JObject[] appointments)
+        {
+            CoreRun run = await CoreRun.Start(store =>
+            {
+                store["patients"] = new JArray(CoreRun.Patient(1, "06 11 11 11 11"), CoreRun.Patient(2, "01 22 22 22 22"), CoreRun.Patient(3, "06 33 33 33 33"));
+                store["appointments"] = new JArray(appointments);
+            });
+            await new SynchronizationViewModel(true).RefreshAll();
+            return run;
+        }
+
+        private static T Vm<T>(Page page) => (T)page.BindingContext;
+
+        [Fact]
+        public async Task RemindersPageSendsTheDueRemindersOncePerPatientWithTheirTrace()
+        {
+            DateTime tomorrow = DateTime.Today.AddDays(1).AddHours(9);
+            await using CoreRun run = await Start(CoreRun.Appointment(1, 1, tomorrow), CoreRun.Appointment(2, 1, tomorrow.AddHours(2)), CoreRun.Appointment(3, 3, tomorrow), CoreRun.Appointment(4, 3, tomorrow.AddDays(1)));
+            var page = Ui.Open(() => new SendRemindersView());
+            Assert.Equal(new[] { 1, 3 }, Vm<SendRemindersViewModel>(page).Appointments.Select(x => x.PatientId).OrderBy(x => x));
+
+            Ui.Do("tap", "Envoyer les rappels");
+            Assert.Equal(new[] { "0611111111", "0633333333" }, run.Sent.Select(x => x.Phone).OrderBy(x => x));
+            Assert.Equal((2, true), (run.Store()["smsTraces"].Single()["Items"].Count(), (bool)run.Store()["smsTraces"][0]["Log"]["IsManual"]));
+            Assert.Contains("2 rappels SMS envoyés", Ui.Shown());
+
+            Ui.Do("tap", "Envoyer les rappels");
+            Assert.Equal(2, run.Sent.Count);
+            Assert.Contains("0 rappels SMS envoyés", Ui.Shown());
+        }
+
+        [Fact]
+        public async Task SmsOfADayGoesToThatDaysPatientsWithAMobileAndIsLogged()
+        {
+            DateTime day = DateTime.Today.AddDays(3).AddHours(10);
+            await using CoreRun run = await Start(CoreRun.Appointment(1, 1, day), CoreRun.Appointment(2, 2, day, "ToBeConfirmed"), CoreRun.Appointment(3, 3, day, "Cancelled"), CoreRun.Appointment(4, 3, day.AddDays(1)));
+            var vm = Vm<SmsPatientsViewModel>(Ui.Open(() => new SmsByDayView(SmsType.ByDay)));
+            HostPlatform.Run(() => vm.Date = day.Date);
+            HostPlatform.Idle();
+            Assert.Equal(new[] { (1, true), (2, false) }, vm.Items.Select(x => (x.Info.PatientId, x.IsSelected)));
+
+            vm.Text = "Rdv le %%d";
+            Ui.Do("tap", "Envoyer");
+            Assert.Equal(("0611111111", "Rdv le " + day.ToString("dddd d MMMM 'à' H:mm", new System.Globalization.CultureInfo("fr-FR"))), run.Sent.Select(x => (x.Phone, x.Text)).Single());
+            SmsBulkLog log = (await DbAccessor.Current.GetAllAsync<SmsBulkLog>()).Single();
+            Assert.Equal((SmsType.ByDay, day.Date, 1, true), (log.Type, log.CalendarDate, log.SmsSent, log.IsUploaded));
+            Assert.Contains("Envoyé le", Ui.Shown());
+        }
+
+        [Fact]
+        public async Task HistoryShowsEmptySendsOnlyWhenAskedAndCleansAfterConfirmation()
+        {
+            await using CoreRun run = await CoreRun.Start();
+            await SmsLogRepository.Add(new SmsBulkLog { Date = DateTime.Now, SmsSent = 2 });
+            await SmsLogRepository.Add(new SmsBulkLog { Date = DateTime.Now.AddHours(-1), SmsSent = 0 });
+            var page = Ui.Open(() => new SmsLogsView(true));
+            Assert.Contains("16h30", Ui.Shown());
+            Assert.Single(Vm<RemindersSummaryViewModel>(page).Traces);
+
+            HostPlatform.Run(() => ((StackLayout)((StackLayout)page.Content).Children[1]).Children.OfType<Switch>().Single().IsToggled = true);
+            HostPlatform.Idle();
+            Assert.Equal(new[] { 2, 0 }, Vm<RemindersSummaryViewModel>(page).Traces.Select(x => x.SmsSent));
+
+            Ui.Do("tap", "Effacer l'historique");
+            Ui.Do("answer", "Effacer");
+            Assert.Empty(Vm<RemindersSummaryViewModel>(page).Traces);
+            Assert.Empty(await DbAccessor.Current.GetAllAsync<SmsBulkLog>());
+        }
+
+        private static SmsParametersViewModel OpenSmsParameters()
+        {
+            AppConfig.IsSmsApp = true;
+            UserSettings.Current.OfficePhysicians = new OfficePhysicians { Physicians = new[] { new OfficePhysician { Id = "p2", Name = "Dr Leroy" } }.ToList() };
+            return Vm<SmsParametersViewModel>(Ui.Open(() => new PageWrapper<SmsParametersView>()));
+        }
+
+        [Fact]
+        public async Task SmsSettingsAreSavedOnLeavingReloadedAndSentToTheServer()
+        {
+            await using CoreRun run = await CoreRun.Start();
+            var vm = OpenSmsParameters();
+            HostPlatform.Run(() =>
+            {
+                (vm.DelayBetweenSms, vm.SelectedTrigger, vm.CustomSmsReminderText) = (3, vm.Trigger.Last(), "Rdv %%d avec %%p");
+                vm.SimMapping.Single().Sim1 = false;
+            });
+            Ui.Do("tap", "Configurer le texte du sms de rappel");
+            HostPlatform.Run(() => HostPlatform.CurrentPage.SendDisappearing());
+            HostPlatform.Idle();
+
+            UserSettings.Initialize(run.Username);
+            var reloaded = new SmsParametersViewModel();
+            await reloaded.Initialize();
+            Assert.Equal((3, Models.Enums.MobileSmsTrigger.Morning, true, "Rdv %%d avec %%p"), (reloaded.DelayBetweenSms, reloaded.SelectedTrigger.Key, reloaded.IsCustomSmsReminderText, reloaded.CustomSmsReminderText));
+            Assert.Equal(("Dr Leroy", false), (reloaded.SimMapping.Single().FullName, reloaded.SimMapping.Single().Sim1));
+            Assert.Equal("Morning", (string)run.Store()["smsSettings"].Single()["MobileSmsTrigger"]);
+        }
+
+        [Fact]
+        public async Task AutomaticRemindersFollowTheirOwnBoxAndTurnOffWhenSmsIsRefused()
+        {
+            await using CoreRun run = await CoreRun.Start();
+            var vm = OpenSmsParameters();
+            Ui.Do("tap", "Activer les rappel SMS automatiques");
+            Assert.True(UserSettings.Current.IsAutoSmsReminderActivated);
+            Ui.Do("tap", "Ne pas envoyer pour les domiciles");
+            Ui.Do("tap", "Ne pas envoyer pour les domiciles");
+            Assert.Equal((true, false), (UserSettings.Current.IsAutoSmsReminderActivated, UserSettings.Current.ExcludeHome));
+
+            MobileUnity.RegisterInstance(FakeDevice.Create<IDeviceSmsService>(("CanSendSms", true), ("RequestSmsPermission", Task.FromResult(false))));
+            Ui.Do("tap", "Envoyer les SMS de tous les praticiens");
+            Assert.Equal((false, false, true), (vm.IsAutoSmsReminderActivated, UserSettings.Current.IsAutoSmsReminderActivated, UserSettings.Current.SendOfficeReminder));
+        }
+
+        [Fact]
+        public void PermissionCheckShowsTheDevicesStatusesAndGetsTheSmsPermissionOnRequest()
+        {
+            MobileUnity.RegisterInstance(FakeDevice.Create<IDeviceApi>(("IsBatteryOptimized", true), ("HasBatteryPage", true)));
+            Permissions.Granted.Add(typeof(Plugin.Permissions.PhonePermission));
+            Permissions.GrantOnRequest = true;
+            var vm = Vm<SmsPermissionCheckViewModel>(Ui.Open(() => new PageWrapper<SmsPermissionCheckView>()));
+            Assert.Equal((true, false, true, true, false), (vm.HasReadPhoneStatePermission, vm.HasSmsPermission, vm.IsBatteryOptimized, vm.HasBatteryParameters, vm.HasScheduleExactAlarmPermission));
+            Assert.Contains("Refusé", Ui.Shown());
+
+            Ui.Do("tap", "Vérifier");
+            Assert.True(vm.HasSmsPermission);
+            Assert.DoesNotContain("Refusé", Ui.Shown());
+        }
+    }
+}

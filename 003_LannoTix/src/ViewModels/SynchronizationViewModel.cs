@@ -4,6 +4,8 @@ using System.Threading.Tasks;
 using LannoTix.DataAccessLayer;
 using LannoTix.Interfaces.WebServices;
 using LannoTix.Models.Db;
+using LannoTix.Models.Enums;
+using LannoTix.ViewModels.Parameters;
 using Mobile.Core.Helpers;
 using Mobile.Core.Models.Api;
 
@@ -60,6 +62,10 @@ namespace LannoTix.ViewModels {
                 await DbAccessor.Current.ReplaceAllAsync(appointments);
                 if (notes != null) {
                     await DbAccessor.Current.ReplaceAllAsync(notes);
+                }
+
+                if (UserSettings.PhoneBookSynchronization == PhoneBookSynchronization.Automatic) {
+                    await new PhoneBookParametersViewModel().AddAllContacts();
                 }
 
                 Progress = 1;

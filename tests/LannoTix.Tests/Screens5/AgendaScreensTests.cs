@@ -29,24 +29,6 @@ namespace LannoTix.Tests.Screens5
 {
     public class AgendaScreensTests
     {
-        /// <summary>
-        /// The text screen's commands, as a user types them.
-        /// </summary>
-        private sealed class User : Screen
-        {
-            public User() : base(TextReader.Null, TextWriter.Null)
-            {
-            }
-
-            public void Do(string verb, string rest)
-            {
-                Assert.True(HostPlatform.Run(() => Task.FromResult(Execute(verb, rest))));
-                Assert.True(HostPlatform.Idle());
-            }
-
-            public string Text => HostPlatform.Run(() => Task.FromResult(Render()));
-        }
-
         private readonly User _user = new User();
 
         public AgendaScreensTests()

@@ -25,21 +25,6 @@ namespace LannoTix.Tests.Screens6
 {
     public class DocumentsNotesTests
     {
-        private sealed class User : Screen
-        {
-            public User() : base(TextReader.Null, TextWriter.Null)
-            {
-            }
-
-            public void Do(string verb, string rest)
-            {
-                Assert.True(HostPlatform.Run(() => Task.FromResult(Execute(verb, rest))));
-                Assert.True(HostPlatform.Idle());
-            }
-
-            public string Text => HostPlatform.Run(() => Task.FromResult(Render()));
-        }
-
         private readonly User _user = new User();
 
         public DocumentsNotesTests()

@@ -11,7 +11,7 @@ using Mobile.Core.Models;
 namespace LannoTix.ViewModels.Parameters {
     /// <summary>
     /// Keeps the patients in the device's address book: not at all, automatically (written when chosen, when the rule
-    /// changes and for each patient created in the app) or by hand (the page's buttons). A false result means that
+    /// changes, after each sync and for each patient created in the app) or by hand (the page's buttons). A false result means that
     /// contact access was refused.
     /// </summary>
     public class PhoneBookParametersViewModel : ViewModelBase {

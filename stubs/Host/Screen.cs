@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using LannoTix.Views.Utils;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -19,7 +20,7 @@ namespace LannoTix.Host
     public class Screen
     {
         protected virtual string Help => "commands: tap <name|text> | type <name|text> <text> | toggle <name|text> | pick <name|text> <item|n>"
-            + " | row <n> [list] | answer <button|n|text> | back | quit | (empty line: show again)";
+            + " | row <n> [list] | tapat <n> <x> <y> (the n-th located-tap surface) | answer <button|n|text> | back | quit | (empty line: show again)";
 
         private readonly TextReader _input;
         private readonly TextWriter _output;
@@ -77,6 +78,10 @@ namespace LannoTix.Host
                     {
                         datePicker.Date = DateTime.Parse(value, CultureInfo.InvariantCulture);
                     }
+                    else if (field is TimePicker timePicker)
+                    {
+                        timePicker.Time = TimeSpan.Parse(value, CultureInfo.InvariantCulture);
+                    }
                     else
                     {
                         field.GetType().GetProperty("Text").SetValue(field, value);
@@ -87,7 +92,11 @@ namespace LannoTix.Host
                     return true;
                 case "toggle":
                     var toggle = Find(rest);
-                    var property = toggle.GetType().GetProperty("IsChecked") ?? toggle.GetType().GetProperty("IsToggled");
+                    while (ToggleOf(toggle) == null)
+                    {
+                        toggle = toggle.Parent;
+                    }
+                    var property = ToggleOf(toggle);
                     property.SetValue(toggle, !(bool)property.GetValue(toggle));
                     return true;
                 case "pick":
@@ -98,6 +107,11 @@ namespace LannoTix.Host
                     var list = value == "" ? Visible(HostPlatform.CurrentPage).OfType<ListView>().First() : (ListView)Find(value);
                     var cell = Rows(list).Where(r => r.Index >= 0).ElementAt(int.Parse(target)).Cell;
                     Tap(cell);
+                    return true;
+                case "tapat":
+                    var at = value.Split(' ').Select(x => double.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+                    var surface = Visible(HostPlatform.CurrentPage).OfType<View>().Where(v => LocatedTap(v) != null).ElementAt(int.Parse(target) - 1);
+                    LocatedTap(surface).SendTapped(at[0], at[1]);
                     return true;
                 case "answer":
                     var dialog = HostPlatform.Dialog;
@@ -178,23 +192,36 @@ namespace LannoTix.Host
                 Editor e => string.IsNullOrEmpty(e.Text) ? $"({e.Placeholder})" : $"\"{e.Text}\"",
                 Picker p => $"{p.Title}: {(p.SelectedIndex >= 0 ? p.Items[p.SelectedIndex] : "-")}  [{string.Join(" | ", p.Items)}]",
                 DatePicker d => d.Date.ToString("yyyy-MM-dd"),
+                TimePicker t => t.Time.ToString(@"hh\:mm"),
                 ProgressBar p => p.Progress.ToString("P0"),
                 ActivityIndicator a => a.IsRunning ? "(busy)" : null,
                 ListView _ => "",
                 _ => text == null || text == parentText ? null : $"\"{text}\"",
             };
-            var toggle = element.GetType().GetProperty("IsChecked") ?? element.GetType().GetProperty("IsToggled");
-            if (toggle?.PropertyType == typeof(bool))
+            var toggle = ToggleOf(element);
+            if (toggle != null)
             {
                 state = ((bool)toggle.GetValue(element) ? "[x] " : "[ ] ") + state;
             }
             var tap = element is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any() || element is Button;
+            if (element is View located && LocatedTap(located) != null)
+            {
+                state += " (tapat)";
+            }
             if (state == null && string.IsNullOrEmpty(element.StyleId) && !tap)
             {
                 return null;
             }
             return element.GetType().Name + (string.IsNullOrEmpty(element.StyleId) ? "" : " #" + element.StyleId) + " " + state
                 + (tap ? " (tap)" : "") + (element is VisualElement ve && !ve.IsEnabled ? " (disabled)" : "");
+        }
+
+        private static LocatedTappedGestureRecognizer LocatedTap(View view) => view.GestureRecognizers.OfType<LocatedTappedGestureRecognizer>().FirstOrDefault();
+
+        private static System.Reflection.PropertyInfo ToggleOf(Element element)
+        {
+            var property = element.GetType().GetProperty("IsChecked") ?? element.GetType().GetProperty("IsToggled");
+            return property?.PropertyType == typeof(bool) ? property : null;
         }
 
         private static string TextOf(Element element) => element is Label label
@@ -230,7 +257,8 @@ namespace LannoTix.Host
             Func<Element, bool>[] tests =
             {
                 e => e.StyleId == name,
-                e => Same(TextOf(e), name) || Same((e as Entry)?.Placeholder ?? (e as Picker)?.Title, name),
+                e => Same(TextOf(e), name) || Same((e as Entry)?.Placeholder ?? (e as Picker)?.Title, name)
+                    || e is Picker p && p.SelectedIndex >= 0 && Same(p.Items[p.SelectedIndex], name),
                 e => TextOf(e)?.Contains(name, StringComparison.OrdinalIgnoreCase) == true,
             };
             foreach (var test in tests)
@@ -275,6 +303,7 @@ namespace LannoTix.Host
                     case Entry _:
                     case Editor _:
                     case DatePicker _:
+                    case TimePicker _:
                     case Picker _:
                         Focus((VisualElement)e, true);
                         return;
@@ -305,7 +334,7 @@ namespace LannoTix.Host
         private static (string Target, string Value) Split(string rest)
         {
             var match = Regex.Match(rest, "^(?:\"([^\"]*)\"|(\\S+))\\s*(.*)$");
-            return (match.Groups[1].Success ? match.Groups[1].Value : match.Groups[2].Value, match.Groups[3].Value);
+            return (match.Groups[1].Success ? match.Groups[1].Value : match.Groups[2].Value, Regex.Replace(match.Groups[3].Value, "^\"(.*)\"$", "$1"));
         }
 
         private static bool Same(string a, string b) => a != null && string.Equals(a.Trim(), b.Trim(), StringComparison.OrdinalIgnoreCase);

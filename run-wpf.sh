@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Starts the server replacement and the app as the WPF window would (text screen). Store: $1, else a copy of
+# Starts the server replacement and the app as the WPF window of a French practice PC would (text screen). Store: $1, else a copy of
 # stubs/Server/sample-store.json in the app's data folder (sign in as kine / kine).
 set -e
 cd "$(dirname "$0")"
@@ -13,4 +13,4 @@ dotnet stubs/Server/bin/Debug/net10.0/LannoTix.Server.dll --urls http://127.0.0.
 server=$!
 trap 'kill $server' EXIT
 until (exec 3<>/dev/tcp/127.0.0.1/5080) 2>/dev/null; do sleep 0.5; done
-LANNOTIX_SERVER_URL=http://127.0.0.1:5080/ dotnet stubs/Host/bin/Debug/net10.0/Host.dll wpf
+LANG=fr_FR.UTF-8 LANNOTIX_SERVER_URL=http://127.0.0.1:5080/ dotnet stubs/Host/bin/Debug/net10.0/Host.dll wpf

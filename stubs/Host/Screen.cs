@@ -69,7 +69,7 @@ namespace LannoTix.Host
             {
                 case "tap":
                 case "click":
-                    Tap(Find(rest));
+                    Tap(Find(rest.Trim('"')));
                     return true;
                 case "type":
                     var field = Find(target);
@@ -91,17 +91,24 @@ namespace LannoTix.Host
                     Focus(field, false);
                     return true;
                 case "toggle":
-                    var toggle = Find(rest);
+                    var toggle = Find(rest.Trim('"'));
                     while (ToggleOf(toggle) == null)
                     {
                         toggle = toggle.Parent;
                     }
                     var property = ToggleOf(toggle);
+                    if (toggle is View touched && touched.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+                    {
+                        // A check box that takes a touch raises Toggled only for the user's touch.
+                        Tap(touched);
+                        return true;
+                    }
                     property.SetValue(toggle, !(bool)property.GetValue(toggle));
                     return true;
                 case "pick":
-                    var picker = (Picker)Find(target);
-                    picker.SelectedIndex = int.TryParse(value, out var i) ? i - 1 : picker.Items.IndexOf(picker.Items.First(s => Same(s, value)));
+                    var picker = Find(target) as Picker ?? Visible(HostPlatform.CurrentPage).OfType<Picker>().First(p => Same(p.Title, target));
+                    var item = picker.Items.FirstOrDefault(s => Same(s, value));
+                    picker.SelectedIndex = item != null ? picker.Items.IndexOf(item) : int.Parse(value) - 1;
                     return true;
                 case "row":
                     var list = value == "" ? Visible(HostPlatform.CurrentPage).OfType<ListView>().First() : (ListView)Find(value);
@@ -171,6 +178,10 @@ namespace LannoTix.Host
                     var texts = Visible(cell).Select(TextOf).Where(t => !string.IsNullOrEmpty(t));
                     text.Append(' ', 2 * depth + 2).AppendLine((index < 0 ? "-- " : $"{row++}: ") + string.Join(" | ", texts));
                 }
+                if (list.FooterElement != null)
+                {
+                    Print(text, list.FooterElement, depth, parentText);
+                }
                 return;
             }
             if (!(element is Label))
@@ -195,6 +206,7 @@ namespace LannoTix.Host
                 TimePicker t => t.Time.ToString(@"hh\:mm"),
                 ProgressBar p => p.Progress.ToString("P0"),
                 ActivityIndicator a => a.IsRunning ? "(busy)" : null,
+                WebView w => (w.Source as UrlWebViewSource)?.Url,
                 ListView _ => "",
                 _ => text == null || text == parentText ? null : $"\"{text}\"",
             };
@@ -229,7 +241,7 @@ namespace LannoTix.Host
             : element.GetType().GetProperty("Text")?.GetValue(element) as string;
 
         private static IEnumerable<Element> Children(Element element) => element is ListView list
-            ? Rows(list).Select(r => (Element)r.Cell)
+            ? Rows(list).Select(r => (Element)r.Cell).Concat(new[] { list.FooterElement }.Where(f => f != null))
             : ((IElementController)element).LogicalChildren;
 
         /// <summary>The list's rows as a renderer shows them (group headers have index -1).</summary>
@@ -257,7 +269,7 @@ namespace LannoTix.Host
             Func<Element, bool>[] tests =
             {
                 e => e.StyleId == name,
-                e => Same(TextOf(e), name) || Same((e as Entry)?.Placeholder ?? (e as Picker)?.Title, name)
+                e => Same(TextOf(e), name) || Same((e as Entry)?.Placeholder ?? (e as Editor)?.Placeholder ?? (e as Picker)?.Title, name)
                     || e is Picker p && p.SelectedIndex >= 0 && Same(p.Items[p.SelectedIndex], name),
                 e => TextOf(e)?.Contains(name, StringComparison.OrdinalIgnoreCase) == true,
             };

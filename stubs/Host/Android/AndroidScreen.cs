@@ -24,7 +24,7 @@ namespace LannoTix.Host.Droid
         private readonly ConditionalWeakTable<Element, Renderer> _renderers = new();
         private readonly Dictionary<int, global::Android.App.Notification> _notifications = new();
         private readonly List<string> _notes = new();
-        private readonly int[] _seen = new int[6];
+        private readonly int[] _seen = new int[7];
         private readonly TextWriter _output;
 
         public AndroidScreen(TextReader input, TextWriter output) : base(input, output) => _output = output;
@@ -87,6 +87,7 @@ namespace LannoTix.Host.Droid
                 case "allow":
                 case "deny":
                     AndroidDevice.AnswerPermissions(verb == "allow");
+                    SyncGrants();
                     return true;
                 case "set":
                     Set(args[0], rest.Substring(args[0].Length).Trim());
@@ -116,13 +117,7 @@ namespace LannoTix.Host.Droid
         /// <summary>The page (with a renderer for each element whose type has an exported one), then what the app asked the OS to do since the last look.</summary>
         public override string Render()
         {
-            // The app checks some permissions through Plugin.Permissions: one device grant for both.
-            foreach (var (permission, type) in new[] { (global::Android.Manifest.Permission.SendSms, typeof(Plugin.Permissions.SmsPermission)), (global::Android.Manifest.Permission.ReadPhoneState, typeof(Plugin.Permissions.PhonePermission)) })
-                if (AndroidDevice.Granted.Contains(permission) || Xamarin.Essentials.Permissions.Granted.Contains(type))
-                {
-                    AndroidDevice.Granted.Add(permission);
-                    Xamarin.Essentials.Permissions.Granted.Add(type);
-                }
+            SyncGrants();
             Renderers().ToList();
             var text = new StringBuilder(base.Render());
             Take(text, 0, AndroidDevice.StartedActivities, i => $"[activity] {i}");
@@ -131,6 +126,7 @@ namespace LannoTix.Host.Droid
             Take(text, 3, AndroidDevice.Outbox, s => $"[sms] to {s.To} ({(s.Result == -1 ? "sent" : "error " + s.Result)}): {s.Text}");
             Take(text, 4, AndroidDevice.Sounds, s => $"[sound] {s}");
             Take(text, 5, AndroidDevice.Logcat, l => $"[log] {l}");
+            Take(text, 6, Xamarin.Essentials.Browser.Opened, u => $"[browser] {u}");
             lock (AndroidDevice.Notifications)
             {
                 foreach (var (id, notification) in AndroidDevice.Notifications.Where(n => _notifications.GetValueOrDefault(n.Key) != n.Value))
@@ -150,7 +146,18 @@ namespace LannoTix.Host.Droid
             return text.ToString();
         }
 
-        private void Take<T>(StringBuilder text, int kind, List<T> list, Func<T, string> describe)
+        /// <summary>The app checks some permissions through Plugin.Permissions: one device grant for both.</summary>
+        private static void SyncGrants()
+        {
+            foreach (var (permission, type) in new[] { (global::Android.Manifest.Permission.SendSms, typeof(Plugin.Permissions.SmsPermission)), (global::Android.Manifest.Permission.ReadPhoneState, typeof(Plugin.Permissions.PhonePermission)) })
+                if (AndroidDevice.Granted.Contains(permission) || Xamarin.Essentials.Permissions.Granted.Contains(type))
+                {
+                    AndroidDevice.Granted.Add(permission);
+                    Xamarin.Essentials.Permissions.Granted.Add(type);
+                }
+        }
+
+        private void Take<T>(StringBuilder text, int kind, IList<T> list, Func<T, string> describe)
         {
             lock (list)
             {

@@ -16,6 +16,9 @@ namespace LannoTix.Host.Wpf
         public static void Run(TextReader input, TextWriter output)
         {
             HostPlatform.Init(Device.WPF, TargetIdiom.Desktop);
+            // A desktop asks no photo permission; its file dialog gives the photo file LANNOTIX_PHOTO names.
+            Xamarin.Essentials.Permissions.GrantOnRequest = true;
+            Xamarin.Essentials.MediaPicker.PhotoPath = System.Environment.GetEnvironmentVariable("LANNOTIX_PHOTO");
             AppServices.Register();
             WpfServices.Register();
             var appInfo = (AppConfig)MobileUnity.Resolve<IAppInfo>();

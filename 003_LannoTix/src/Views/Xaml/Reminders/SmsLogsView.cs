@@ -18,7 +18,7 @@ namespace LannoTix.Views.Xaml.Reminders
         public SmsLogsView(bool help = false)
         {
             Title = "Historique";
-            var includeLogsAt0 = new Switch();
+            var includeLogsAt0 = new Switch { StyleId = "IncludeLogsAt0" };
             includeLogsAt0.SetBinding(Switch.IsToggledProperty, "IncludeLogsAt0");
             // The view model does not reload by itself when the filter changes.
             includeLogsAt0.Toggled += async (s, e) => await _viewModel.Initialize();

@@ -27,6 +27,8 @@ namespace AndroidStandIn
         public static Assembly App { get; set; }
         public static string PackageName { get; set; } = "lannotix.androidsms";
         public static bool AirplaneMode { get; set; }
+        /// <summary>The result the radio gives each SMS sent out of airplane mode: -1 (Ok) or an SmsManager error code.</summary>
+        public static int Radio { get; set; } = -1;
         public static bool Online { get; set; } = true;
         public static bool BatteryExempt { get; set; }
         public static float Density { get; set; } = 2f;
@@ -243,6 +245,6 @@ namespace AndroidStandIn
             + $"{(Interval > 0 ? $" every {TimeSpan.FromMilliseconds(Interval)}" : "")} {(Operation.IsService ? "service" : "broadcast")} #{Operation.RequestCode} {Operation.Intent}";
     }
 
-    /// <summary>An SMS as the radio took it; Result is the code its sent PendingIntent got (-1 sent, 2 radio off).</summary>
+    /// <summary>An SMS as the radio took it; Result is the code its sent PendingIntent got (-1 sent, else an SmsManager error code).</summary>
     public record SentSms(string To, string Text, DateTime Time, int Result);
 }

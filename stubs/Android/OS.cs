@@ -139,7 +139,7 @@ namespace Android.Media
 
 namespace Android.Telephony
 {
-    /// <summary>Sends into AndroidDevice.Outbox, then fires the sent PendingIntent with the radio's result (Ok, or 2 = radio off in airplane mode).</summary>
+    /// <summary>Sends into AndroidDevice.Outbox, then fires the sent PendingIntent with the radio's result (2 = radio off in airplane mode, else AndroidDevice.Radio).</summary>
     public class SmsManager : Java.Lang.Object
     {
         public static SmsManager Default { get; } = new();
@@ -150,7 +150,7 @@ namespace Android.Telephony
                 throw new ArgumentException(string.IsNullOrEmpty(text) ? "Invalid message body" : "Invalid destinationAddress");
             if (!AndroidDevice.IsGranted(Manifest.Permission.SendSms))
                 throw new Java.Lang.SecurityException("Sending SMS message: caller does not have android.permission.SEND_SMS.");
-            var result = AndroidDevice.AirplaneMode ? 2 : (int)Result.Ok;
+            var result = AndroidDevice.AirplaneMode ? 2 : AndroidDevice.Radio;
             AndroidDevice.Add(AndroidDevice.Outbox, new SentSms(destinationAddress, text, DateTime.Now, result));
             if (sentIntent != null)
                 AndroidDevice.Send(sentIntent, result);

@@ -14,6 +14,7 @@ namespace LannoTix.AndroidSMS.Services
     /// Legacy service started by repeating alarms; each start runs one background sync and SMS
     /// pass.
     /// </summary>
+    [Service(Name = "lannotix.androidsms.services.BackgroundService", Exported = false)]
     public class BackgroundService : Service
     {
         public static bool IsLaunched { get; private set; }

@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using LannoTix.AndroidSMS.Helpers;
 using LannoTix.AndroidSMS.Activities;
 using LannoTix.Helpers;
+using LannoTix.Services;
 using JavaSystem = Java.Lang.JavaSystem;
 
 
@@ -37,6 +38,9 @@ namespace LannoTix.AndroidSMS.Services
             {
                 try
                 {
+                    // The process may be started for this alarm alone, so the remembered user's
+                    // settings, which set the daily alarm's time, are loaded first, as at boot.
+                    await RepoService.Initialize();
                     // Rescheduling comes before the sync, so a failure in the sync still leaves
                     // the next alarms set.
                     if (intent?.Action == DayActionName)

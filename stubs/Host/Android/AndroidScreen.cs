@@ -41,6 +41,7 @@ namespace LannoTix.Host.Droid
         }
 
         protected override string Help => base.Help + "\ndevice: launch | boot | alarms | fire <n> | work | service | push <channel> <title> [| <body>] | token <token>"
+            + " | set radio <ok|generic|noservice|nullpdu|radiooff>"
             + " | grant <send_sms|read_phone_state|post_notifications|schedule_exact_alarm> | allow | deny | touch <down|move|up> <x> <y> | renderers | device"
             + " | set <tz|sdk|airplane|network|battery-exempt|manufacturer> <value> | install <package> <scheme|action|class>... | uninstall <package>";
 
@@ -197,6 +198,9 @@ namespace LannoTix.Host.Droid
                     break;
                 case "airplane":
                     AndroidDevice.AirplaneMode = on;
+                    break;
+                case "radio":
+                    AndroidDevice.Radio = value switch { "ok" => -1, "generic" => 1, "radiooff" => 2, "nullpdu" => 3, "noservice" => 4, _ => throw new ArgumentException("unknown radio result " + value) };
                     break;
                 case "network":
                     AndroidDevice.Online = on;

@@ -33,28 +33,28 @@ namespace LannoTix.Tests.AndroidSms
         [Fact]
         public async Task AlarmsAreSetOncePerProcessAndAgainExactOnceExactAlarmsAreGranted()
         {
-            await using var run = await Phone.Start(10);
+            await using var run = await Phone.Start(10, trigger: MobileSmsTrigger.Morning);
             SmsAlarmReceiver.Launch();
             Assert.Equal(2, AndroidDevice.Alarms.Count(a => !a.Exact));
             AndroidDevice.Alarms.Clear();
             SmsAlarmReceiver.Launch();
             Assert.Empty(AndroidDevice.Alarms);
             await AndroidDevice.Grant(Android.Manifest.Permission.ScheduleExactAlarm);
-            Assert.True(Phone.Alarm(1001).Exact && Phone.Alarm(1002).Exact);
+            Assert.True(Phone.Alarm(1001).Exact && Phone.Alarm(1002).Exact && Phone.Alarm(1001).When.Hour == 8);
         }
 
         [Theory]
-        [InlineData(5)]
-        [InlineData(10)]
-        [InlineData(22)]
-        public async Task DayAlarmSetsTheNextAlarmsThenRunsThePass(int hour)
+        [InlineData(5, MobileSmsTrigger.Afternoon)]
+        [InlineData(10, MobileSmsTrigger.Morning)]
+        [InlineData(22, MobileSmsTrigger.Afternoon)]
+        public async Task DayAlarmSetsTheNextAlarmsThenRunsThePass(int hour, MobileSmsTrigger trigger)
         {
-            await using var run = await Phone.Start(hour);
+            await using var run = await Phone.Start(hour, trigger: trigger);
             SmsAlarmReceiver.Launch();
             await AndroidDevice.Fire(Phone.Alarm(1001));
             var next = hour == 10 ? DateTime.Now.AddHours(1) : DateTime.Today.AddDays(hour / 19).AddHours(8);
             Assert.InRange((Phone.Alarm(1002).When - next.AddSeconds(20)).TotalSeconds, -2, 2);
-            Assert.Equal(16, Phone.Alarm(1001).When.Hour);
+            Assert.Equal(trigger == MobileSmsTrigger.Morning ? 8 : 16, Phone.Alarm(1001).When.Hour);
             Assert.Contains(GlobalSettings.Current.SyncTraces, t => t.Type == Models.Sync.SyncType.SmsBackground);
         }
 

@@ -7,6 +7,7 @@ using Android.OS;
 using AndroidStandIn;
 using LannoTix.AndroidSMS.Activities;
 using LannoTix.AndroidSMS.Services;
+using LannoTix.DataAccessLayer;
 using LannoTix.Models.Enums;
 using LannoTix.Models.Local;
 using LannoTix.Interfaces;
@@ -43,7 +44,7 @@ namespace LannoTix.Tests.AndroidSms
             MobileUnity.RegisterInstance<IDeviceSmsService>(null);
         }
 
-        /// <summary>A new process (MainApplication.OnCreate) on a device with nothing granted, set or shown.</summary>
+        /// <summary>A new process (MainApplication.OnCreate, no user settings or session loaded) on a device with nothing granted, set or shown.</summary>
         public static void Reset(BuildVersionCodes sdk = BuildVersionCodes.UpsideDownCake)
         {
             new IList[] { AndroidDevice.Alarms, AndroidDevice.StartedActivities, AndroidDevice.Dialogs, AndroidDevice.Toasts, AndroidDevice.Outbox, AndroidDevice.Sounds }.ToList().ForEach(l => l.Clear());
@@ -58,6 +59,8 @@ namespace LannoTix.Tests.AndroidSms
             Android.App.Application.Context = null;
             typeof(SmsAlarmReceiver).GetProperty("IsLaunched").SetValue(null, false);
             typeof(BackgroundService).GetProperty("IsLaunched").SetValue(null, false);
+            typeof(UserSettings).GetProperty("Current").SetValue(null, null);
+            WebServiceBase.Token = null;
             AndroidDevice.StartProcess();
         }
 
@@ -70,6 +73,8 @@ namespace LannoTix.Tests.AndroidSms
             var settings = UserSettings.Current;
             settings.IsAutoSmsReminderActivated = settings.ShowSmsReminderNotification = true;
             settings.MobileSmsTrigger = trigger;
+            settings.Save();
+            GlobalSettings.Current.Token = WebServiceBase.Token;
             Reset();
             AndroidDevice.Granted.UnionWith(new[] { Permission.SendSms, Permission.PostNotifications });
             return run;

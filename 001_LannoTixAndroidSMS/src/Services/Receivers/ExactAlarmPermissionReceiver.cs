@@ -1,8 +1,10 @@
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Util;
 using LannoTix.Models.Local;
+using LannoTix.Services;
 
 namespace LannoTix.AndroidSMS.Services.Receivers
 {
@@ -23,26 +25,40 @@ namespace LannoTix.AndroidSMS.Services.Receivers
 
             Log.Debug(LogTagName, "Exact alarm permission state changed");
 
-            // The permission state is read again rather than assumed from the broadcast.
-            if (SmsAlarmReceiver.CanScheduleExactAlarms())
+            // The process may be started for this broadcast alone, so the remembered user's
+            // settings, which set the daily alarm's time, are loaded first, as at boot.
+            var pendingResult = GoAsync();
+            Task.Run(async () =>
             {
-                var settings = GlobalSettings.Current;
-                // Same login condition as at boot: alarms are scheduled only for a remembered user
-                // with auto-connect on.
-                if (settings.AutoConnect && !string.IsNullOrEmpty(settings.LastUsername))
+                try
                 {
-                    Log.Debug(LogTagName, "Permission granted, rescheduling alarms");
-                    SmsAlarmReceiver.Launch(true);
+                    await RepoService.Initialize();
+                    // The permission state is read again rather than assumed from the broadcast.
+                    if (SmsAlarmReceiver.CanScheduleExactAlarms())
+                    {
+                        var settings = GlobalSettings.Current;
+                        // Same login condition as at boot: alarms are scheduled only for a remembered user
+                        // with auto-connect on.
+                        if (settings.AutoConnect && !string.IsNullOrEmpty(settings.LastUsername))
+                        {
+                            Log.Debug(LogTagName, "Permission granted, rescheduling alarms");
+                            SmsAlarmReceiver.Launch(true);
+                        }
+                        else
+                        {
+                            Log.Debug(LogTagName, "User not logged in, skipping alarm scheduling");
+                        }
+                    }
+                    else
+                    {
+                        Log.Debug(LogTagName, "Permission still not granted");
+                    }
                 }
-                else
+                finally
                 {
-                    Log.Debug(LogTagName, "User not logged in, skipping alarm scheduling");
+                    pendingResult.Finish();
                 }
-            }
-            else
-            {
-                Log.Debug(LogTagName, "Permission still not granted");
-            }
+            });
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -14,7 +13,7 @@ namespace LannoTix.AndroidSMS.Services.Receivers
     {
         private const string LogTagName = "ExactAlarmPermissionReceiver";
 
-        public override void OnReceive(Context? context, Intent? intent)
+        public override async void OnReceive(Context? context, Intent? intent)
         {
             // Exact-alarm permission exists only from Android 12 (S), so older versions ignore the
             // broadcast.
@@ -28,37 +27,30 @@ namespace LannoTix.AndroidSMS.Services.Receivers
             // The process may be started for this broadcast alone, so the remembered user's
             // settings, which set the daily alarm's time, are loaded first, as at boot.
             var pendingResult = GoAsync();
-            Task.Run(async () =>
+            await RepoService.Initialize();
+
+            // The permission state is read again rather than assumed from the broadcast.
+            if (SmsAlarmReceiver.CanScheduleExactAlarms())
             {
-                try
+                var settings = GlobalSettings.Current;
+                // Same login condition as at boot: alarms are scheduled only for a remembered user
+                // with auto-connect on.
+                if (settings.AutoConnect && !string.IsNullOrEmpty(settings.LastUsername))
                 {
-                    await RepoService.Initialize();
-                    // The permission state is read again rather than assumed from the broadcast.
-                    if (SmsAlarmReceiver.CanScheduleExactAlarms())
-                    {
-                        var settings = GlobalSettings.Current;
-                        // Same login condition as at boot: alarms are scheduled only for a remembered user
-                        // with auto-connect on.
-                        if (settings.AutoConnect && !string.IsNullOrEmpty(settings.LastUsername))
-                        {
-                            Log.Debug(LogTagName, "Permission granted, rescheduling alarms");
-                            SmsAlarmReceiver.Launch(true);
-                        }
-                        else
-                        {
-                            Log.Debug(LogTagName, "User not logged in, skipping alarm scheduling");
-                        }
-                    }
-                    else
-                    {
-                        Log.Debug(LogTagName, "Permission still not granted");
-                    }
+                    Log.Debug(LogTagName, "Permission granted, rescheduling alarms");
+                    SmsAlarmReceiver.Launch(true);
                 }
-                finally
+                else
                 {
-                    pendingResult.Finish();
+                    Log.Debug(LogTagName, "User not logged in, skipping alarm scheduling");
                 }
-            });
+            }
+            else
+            {
+                Log.Debug(LogTagName, "Permission still not granted");
+            }
+
+            pendingResult.Finish();
         }
     }
 }

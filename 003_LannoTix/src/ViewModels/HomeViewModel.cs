@@ -85,8 +85,8 @@ namespace LannoTix.ViewModels
             }
 
             var today = MobileUnity.Resolve<IDateTimeService>().Now.Date;
-            // Offline the notification count keeps its last value.
-            LastNotificationCount = notifications?.Count(x => x.CreationDate.Date == today) ?? LastNotificationCount;
+            // Offline the notification count keeps its last value; the agenda setting hides it.
+            LastNotificationCount = UserSettings.Current.HidePhysicianNotifications ? 0 : notifications?.Count(x => x.CreationDate.Date == today) ?? LastNotificationCount;
             NotesCount = await DbAccessor.Current.Table<Note>().CountAsync();
             AppointmentToDoCount = await DbAccessor.Current.Table<Appointment>()
                 .Where(x => x.Status == AppointmentStatus.ToBeConfirmed || x.Status == AppointmentStatus.ToBeCancelled).CountAsync();

@@ -158,6 +158,22 @@ namespace LannoTix.Tests.Screens6
         }
 
         [Fact]
+        public async Task AppointmentNotesAreListedAndSavedAsTheirDescription()
+        {
+            var noted = CoreRun.Appointment(1, 1, new DateTime(2030, 1, 8, 10, 0, 0));
+            noted["Description"] = "Apporter l'ordonnance";
+            await using var run = await Start(s => s["appointments"] = new JArray(noted));
+            await new SynchronizationViewModel(false).RefreshAll();
+            Show(() => new NotesListView());
+            _user.Do("tap", "Apporter l'ordonnance");
+            Assert.Contains("à 10:00", _user.Text);
+            _user.Do("type", "\"Note (obligatoire)\" Apporter la radio");
+            _user.Do("tap", "Mettre à jour");
+            Assert.Equal("Apporter la radio", (string)run.Store()["appointments"][0]["Description"]);
+            Assert.Contains("Apporter la radio", _user.Text);
+        }
+
+        [Fact]
         public void NoteCardCutsLongMessagesAt400CharactersOr8LinesUntilExpanded()
         {
             HostPlatform.Run(() => new AppWpf());

@@ -143,5 +143,18 @@ namespace LannoTix.Tests.Screens8
             await vm.Retry();
             Assert.Equal((true, true, false), (vm.IsSuccess, vm.HasOledbDrivers, vm.HasOdbcDrivers));
         }
+
+        [Fact]
+        public async Task WithNoSoftwareFoundTheCheckCanBeMadeAgain()
+        {
+            await using CoreRun run = await Start(null);
+            HostPlatform.Start(() => new AppWpf { MainPage = new NavigationPage(new WpfParametersView()) });
+            var user = new User();
+            user.Do("tap", "Synchronisation");
+            Assert.Contains("Logiciel introuvable", user.Text);
+            Practice(Software(new[] { "Odbc" }));
+            user.Do("tap", "Vérifier à nouveau");
+            Assert.Contains("Vérifier les nouveaux patients", user.Text);
+        }
     }
 }

@@ -9,6 +9,7 @@ using LannoTix.Interfaces.WebServices;
 using LannoTix.Models.Local;
 using LannoTix.Tests.Core;
 using LannoTix.ViewModels;
+using LannoTix.ViewModels.Parameters;
 using LannoTix.ViewModels.Tutorials;
 using LannoTix.Views.Xaml;
 using LannoTix.Views.Xaml.HomeView;
@@ -115,21 +116,31 @@ namespace LannoTix.Tests.Screens9
         [Fact]
         public async Task HomeAsksForNotificationsOnceAndRunsTheFirstSync()
         {
-            await using var run = await CoreRun.Start(store => store["notes"] = new JArray(new JObject { ["Id"] = 1, ["PhysicianId"] = "p1" }));
+            await using var run = await CoreRun.Start(store =>
+            {
+                store["notes"] = new JArray(new JObject { ["Id"] = 1, ["PhysicianId"] = "p1" });
+                store["versions"] = new JArray(JObject.FromObject(new { VersionCode = 2, VersionName = "9.0" }));
+            });
+            ((AppConfig)MobileUnity.Resolve<IAppInfo>()).VersionName = "1.0";
             Open(() => new HomeView(null));
             Assert.IsType<ActivatePushNotificationsView>(((ContentPage)HostPlatform.CurrentPage).Content);
             Ui.Do("tap", "Plus tard");
             Assert.Empty(Application.Current.NavigationProxy.ModalStack);
             Assert.True(UserSettings.Current.HasPopNotificationsParameters && UserSettings.Current.HasConfiguredApplication);
-            // Back on home from another page: the prompt stays closed and the counts are loaded.
-            HostPlatform.Run(() =>
-            {
-                HostPlatform.CurrentPage.SendDisappearing();
-                HostPlatform.CurrentPage.SendAppearing();
-            });
-            HostPlatform.Idle();
-            Assert.Empty(Application.Current.NavigationProxy.ModalStack);
-            Assert.Equal(1, ((HomeViewModel)HostPlatform.CurrentPage.BindingContext).NotesCount);
+            // Still on home once the prompt is closed: the synced counts and the update tile show.
+            var home = (HomeViewModel)HostPlatform.CurrentPage.BindingContext;
+            Assert.Equal((1, true), (home.NotesCount, home.ShowUpgrade));
+        }
+
+        [Fact]
+        public async Task HiddenPhysicianNotificationsLeaveHomeWithoutTheirCount()
+        {
+            await using var run = await CoreRun.Start(store => store["notifications"] = new JArray(JObject.FromObject(new { Description = "a", CreationDate = DateTime.Now })));
+            UserSettings.Current.HasConfiguredApplication = true;
+            new AgendaParametersViewModel { HidePhysicianNotifications = true }.Verify();
+            var home = new HomeViewModel();
+            Assert.False(await home.Initialize(false));
+            Assert.Equal(0, home.LastNotificationCount);
         }
 
         [Fact]

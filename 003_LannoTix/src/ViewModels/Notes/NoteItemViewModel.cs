@@ -17,6 +17,15 @@ namespace LannoTix.ViewModels.Notes
             Note = note;
         }
 
+        /// <summary>
+        /// An appointment's note: its description, under its subject and start.
+        /// </summary>
+        public NoteItemViewModel(Appointment appointment)
+            : this(new Note { Id = appointment.Id, Title = appointment.Subject, Date = appointment.StartDateTime, Message = appointment.Description })
+        {
+            IsAppointment = true;
+        }
+
         public Note Note { get; }
 
         public int Id => Note.Id;
@@ -35,10 +44,7 @@ namespace LannoTix.ViewModels.Notes
 
         public List<int> Icons => Note.Icons;
 
-        /// <summary>
-        /// The notes listed are the user's own; an appointment's note is edited from its appointment.
-        /// </summary>
-        public bool IsAppointment => false;
+        public bool IsAppointment { get; }
 
         public bool IsExpanded
         {

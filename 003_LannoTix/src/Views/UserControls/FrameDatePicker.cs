@@ -22,7 +22,9 @@ namespace LannoTix.Views.UserControls
         {
             var picker = new DatePicker { HorizontalOptions = LayoutOptions.FillAndExpand };
             this.Framed(new StackLayout { Orientation = StackOrientation.Horizontal, Children = { _placeholder, picker } });
-            picker.SetBinding(DatePicker.DateProperty, new Binding(nameof(Date), BindingMode.TwoWay, source: this));
+            picker.SetBinding(DatePicker.DateProperty, new Binding(nameof(Date), source: this));
+            // The picker drops the time: only a new day goes back, so a date's time stays shown elsewhere.
+            picker.DateSelected += (s, e) => Date = e.NewDate != Date.Date ? e.NewDate : Date;
         }
 
         public DateTime Date

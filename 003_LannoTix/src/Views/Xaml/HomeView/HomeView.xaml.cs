@@ -155,8 +155,8 @@ namespace LannoTix.Views.Xaml.HomeView
 
             // After a resync the modal sync view closes and this page appears again; the flag
             // skips one Initialize call on that return and is then cleared, so the next appearance
-            // checks again.
-            if (!_hasResynced)
+            // checks again. A sync that succeeded skips nothing: the counts load on that return.
+            if (!_hasResynced || UserSettings.Current.HasConfiguredApplication)
             {
                 // A true result means a resync is needed, and the sync view is shown modally over
                 // this page.

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using LannoTix.DataAccessLayer;
 using LannoTix.Models.Db;
+using LannoTix.Models.Local;
 using LannoTix.ViewModels.Notes;
 using Mobile.Forms.Core.Views.BindableLayouts;
 using Xamarin.Forms;
@@ -9,8 +10,8 @@ using Xamarin.Forms;
 namespace LannoTix.Views.Xaml.Notes
 {
     /// <summary>
-    /// The user's notes, newest first, as note cards (the home tile counts them all); a tap edits a
-    /// note and its bin deletes it once confirmed.
+    /// The user's notes and their appointments' notes (descriptions), newest first, as note cards (the
+    /// home tile counts the notes); a tap edits a note and its bin deletes it once confirmed.
     /// </summary>
     public class NotesListView : ContentPage
     {
@@ -37,8 +38,10 @@ namespace LannoTix.Views.Xaml.Notes
 
         private async Task Load()
         {
-            var notes = await DbAccessor.Current.GetAllAsync<Note>();
-            _list.ItemsSource = notes.OrderByDescending(x => x.Date).Select(x => new NoteItemViewModel(x)).ToList();
+            var notes = (await DbAccessor.Current.GetAllAsync<Note>()).Select(x => new NoteItemViewModel(x));
+            var userId = UserSettings.Current.OfficePhysicians?.Current?.Id;
+            var appointments = (await DbAccessor.Current.GetAllAsync<Appointment>()).Where(x => x.PhysicianId == userId && !string.IsNullOrEmpty(x.Description));
+            _list.ItemsSource = notes.Concat(appointments.Select(x => new NoteItemViewModel(x))).OrderByDescending(x => x.Date).ToList();
         }
 
         private async void Delete(object sender, NoteItemViewModel note)
@@ -48,7 +51,9 @@ namespace LannoTix.Views.Xaml.Notes
                 return;
             }
 
-            if (await CreateOrUpdateNoteViewModel.DeleteNote(note.Id))
+            var form = new CreateOrUpdateNoteViewModel();
+            await form.InitializeNote(note.Id, note.IsAppointment);
+            if (await form.Delete())
             {
                 await Load();
             }

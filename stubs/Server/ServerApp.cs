@@ -17,12 +17,12 @@ namespace LannoTix.Server
             app.WaitForShutdown();
         }
 
+        private static string S(JsonNode node) => node?.ToString();
+
         /// <summary>
         /// Listens on 127.0.0.1 only, on the url's port; port 0 picks a free one, read back from Urls.
         /// Stop it with StopAsync or DisposeAsync.
         /// </summary>
-        private static string S(JsonNode node) => node?.ToString();
-
         public static WebApplication Start(string url, string storeFile)
         {
             var builder = WebApplication.CreateBuilder();
@@ -41,7 +41,7 @@ namespace LannoTix.Server
             app.MapGet("api/patients", (HttpContext c) => store.Run(c, true, _ => store.List("patients")));
             app.MapPost("api/patients", (HttpContext c, JsonObject body) => store.Run(c, true, _ => store.Put("patients", body)));
             app.MapGet("api/notes", (HttpContext c) => store.Run(c, true, u => store.Notes(u)));
-            app.MapPost("api/notes", (HttpContext c, JsonObject body) => store.Run(c, true, _ => store.SaveNote(body)));
+            app.MapPost("api/notes", (HttpContext c, JsonObject body) => store.Run(c, true, _ => store.Put("notes", body)));
             app.MapPost("api/notes/delete", (HttpContext c, JsonObject body) => store.Run(c, true, _ => store.Remove("notes", S(body["Id"]))));
             app.MapGet("api/documents", (HttpContext c, int patientId) => store.Run(c, true, u => store.Documents(u, patientId)));
             app.MapGet("api/documents/{id}", (HttpContext c, int id) => store.Run(c, true, u => store.Documents(u, 0, id)));

@@ -135,15 +135,6 @@ namespace LannoTix.Server
 
         private int NextId(string list) => List(list).Select(x => int.TryParse(S(x, "Id"), out var id) ? id : 0).DefaultIfEmpty().Max() + 1;
 
-        /// <summary>
-        /// Sent back, so the app learns a new note's Id.
-        /// </summary>
-        public object SaveNote(JsonObject body)
-        {
-            Put("notes", body);
-            return body;
-        }
-
         public object Remove(string list, params string[] ids)
         {
             foreach (var item in List(list).Where(x => ids.Contains(S(x, "Id"))).ToList())

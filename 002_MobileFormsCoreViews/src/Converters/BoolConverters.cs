@@ -1,17 +1,9 @@
-using System;
-using System.Globalization;
-
 namespace Mobile.Forms.Core.Converters
 {
     public class InverseBoolConverter : ConverterBase
     {
         public InverseBoolConverter() : base((v, p) => !(v is bool b && b))
         {
-        }
-
-        public override object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            return Convert(value, targetType, parameter, culture);
         }
     }
 

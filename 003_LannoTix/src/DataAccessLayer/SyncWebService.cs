@@ -12,7 +12,5 @@ namespace LannoTix.DataAccessLayer
         public Task<List<Appointment>> Appointments(bool isForOffice) => Get<List<Appointment>>(ApiAccessPoint.Appointments, $"?office={isForOffice}");
 
         public Task<List<Note>> Notes() => Get<List<Note>>(ApiAccessPoint.Notes);
-
-        public Task SendPatient(Patient patient) => Post<object>(ApiAccessPoint.Patients, patient);
     }
 }

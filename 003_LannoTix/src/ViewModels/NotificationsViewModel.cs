@@ -7,19 +7,16 @@ using Mobile.Core.Helpers;
 using Mobile.Core.Models.Api;
 using Xamarin.Forms;
 
-namespace LannoTix.ViewModels
-{
+namespace LannoTix.ViewModels {
     /// <summary>
     /// The server's notifications, newest first, a page at a time as the list scrolls.
     /// </summary>
-    public class NotificationsViewModel : ViewModelBase
-    {
+    public class NotificationsViewModel : ViewModelBase {
         private const int PageSize = 20;
         private bool _hasMore;
         private bool _isLoading;
 
-        public NotificationsViewModel()
-        {
+        public NotificationsViewModel() {
             RefreshCommand = new Command(async () => await Initialize());
         }
 
@@ -30,8 +27,7 @@ namespace LannoTix.ViewModels
         /// <summary>
         /// Starts again from the first page.
         /// </summary>
-        public async Task Initialize()
-        {
+        public async Task Initialize() {
             Notifications.Clear();
             _hasMore = true;
             await LoadMoreNotifications();
@@ -40,10 +36,8 @@ namespace LannoTix.ViewModels
         /// <summary>
         /// A short page means the server has no more; a load already running is not doubled.
         /// </summary>
-        public async Task LoadMoreNotifications()
-        {
-            if (!_hasMore || _isLoading)
-            {
+        public async Task LoadMoreNotifications() {
+            if (!_hasMore || _isLoading) {
                 return;
             }
 
@@ -51,8 +45,7 @@ namespace LannoTix.ViewModels
             var page = await MobileUnity.Resolve<INotificationWebService>().Notifications(Notifications.Count, PageSize);
             _isLoading = false;
             IsRefreshing = false;
-            if (page == null)
-            {
+            if (page == null) {
                 MessageBox.SetMessage(MessageType.Error, "Les notifications n'ont pas pu être chargées.");
                 return;
             }

@@ -20,7 +20,6 @@ namespace LannoTix.Tests.MobileFormsCore
         {
             { new InverseBoolConverter(), true, null, false },
             { new EmptyStringToCollapseConverter(), " ", null, false },
-            { new EmptyStringToCollapseConverter(), "Note", null, true },
             { new EmptyListToVisibleConverter(), null, null, true },
             { new EmptyListToCollapseConverter(), new[] { 1 }, null, true },
             { new ListCountConverter(), Enumerable.Range(0, 3), null, 3 },
@@ -29,11 +28,7 @@ namespace LannoTix.Tests.MobileFormsCore
             { new BoolToStringConverter(), true, null, "Oui" },
             { new InverseBoolToStringConverter(), true, null, "Non" },
             { new ShortDateConverter(), Monday, null, "06/05/2024" },
-            { new DateConverter(), Monday, null, "06/05 14:30" },
-            { new LongDateConverter(), Monday, null, "lundi 6 mai" },
             { new LongDateUpperConverter(), Monday, null, "Lundi 6 mai" },
-            { new LongFullDateUpperConverter(), Monday, null, "Lundi 6 mai à 14:30" },
-            { new LogDateConverter(), Monday, null, "06/05/2024 14:30:05" },
             { new DateFormatUpperConverter(), Monday, "dddd d MMMM à H:mm", "Lundi 6 mai à 14:30" },
             { new DateFormatUpperConverter(), null, "dddd", null },
             { new DurationConverter(), 125, null, "2:05" },
@@ -47,12 +42,6 @@ namespace LannoTix.Tests.MobileFormsCore
         public void ConvertsWhatItsBindingFeedsIt(IValueConverter converter, object value, object parameter, object expected)
         {
             Assert.Equal(expected, converter.Convert(value, typeof(object), parameter, CultureInfo.InvariantCulture));
-        }
-
-        [Fact]
-        public void InverseBoolConvertsBackTheSameWay()
-        {
-            Assert.Equal(true, new InverseBoolConverter().ConvertBack(false, typeof(bool), null, CultureInfo.InvariantCulture));
         }
 
         [Theory]

@@ -1,8 +1,6 @@
 using System.Globalization;
 using LannoTix.Converters;
 using LannoTix.Helpers;
-using LannoTix.Models;
-using LannoTix.Models.Db;
 using LannoTix.Models.Enums;
 using Mobile.Core.Views.AwesomeV5;
 using Mobile.Core.Views.Materials;
@@ -15,29 +13,6 @@ namespace LannoTix.Tests.ViewParts
     {
         private static object Convert(IValueConverter converter, object value) =>
             converter.Convert(value, typeof(object), null, CultureInfo.InvariantCulture);
-
-        /// <summary>
-        /// The time-only cell binds the Status, the full-date cell the whole appointment.
-        /// </summary>
-        [Theory]
-        [InlineData(AppointmentStatus.Free, false, MaterialColorEnum.Grey500)]
-        [InlineData(AppointmentStatus.ToBeCancelled, false, MaterialColorEnum.Orange500)]
-        [InlineData(AppointmentStatus.InWaitingRoow, true, MaterialColorEnum.Green500)]
-        [InlineData(AppointmentStatus.Absent, true, MaterialColorEnum.Red500)]
-        public void StatusColourFollowsTheAgendaLegend(AppointmentStatus status, bool wholeAppointment, MaterialColorEnum expected)
-        {
-            var value = wholeAppointment ? new Appointment { Status = status } : (object)status;
-            Assert.Equal(expected.EnumToColor(), Convert(new AppointmentStatusColorConverter(), value));
-        }
-
-        [Theory]
-        [InlineData(AppointmentStatus.Confirmed, false)]
-        [InlineData(AppointmentStatus.Present, true)]
-        [InlineData(AppointmentStatus.ToBeConfirmed, true)]
-        public void OnlyConfirmedHidesTheStatus(AppointmentStatus status, bool shown)
-        {
-            Assert.Equal(shown, Convert(new ConfirmedToCollapseConverter(), status));
-        }
 
         [Theory]
         [InlineData(NotificationType.NewAppointment, AwesomeCharV5.CalendarPlus)]

@@ -20,6 +20,9 @@ namespace LannoTix.Interfaces.WebServices
         /// </summary>
         Task<List<Appointment>> AssignWeek(DateTime date, string physicianId);
 
+        /// <summary>
+        /// Adds the patient to the account, or replaces the one with the same id; answers it as stored.
+        /// </summary>
         Task<Patient> SavePatient(Patient patient);
     }
 }

@@ -17,10 +17,5 @@ namespace LannoTix.Interfaces.WebServices
         Task<List<Appointment>> Appointments(bool isForOffice);
 
         Task<List<Note>> Notes();
-
-        /// <summary>
-        /// Adds the patient to the account, or replaces the one with the same id.
-        /// </summary>
-        Task SendPatient(Patient patient);
     }
 }

@@ -11,13 +11,11 @@ using Mobile.Core.Helpers;
 using Mobile.Core.Models.Api;
 using Xamarin.Forms;
 
-namespace LannoTix.ViewModels.Documents
-{
+namespace LannoTix.ViewModels.Documents {
     /// <summary>
     /// The documents on the server, all of them or one patient's, sorted and selectable.
     /// </summary>
-    public class DocumentsViewModel : ViewModelBase
-    {
+    public class DocumentsViewModel : ViewModelBase {
         private int _patientId;
         private int _sortIndex;
         private string _title = "Documents";
@@ -26,13 +24,10 @@ namespace LannoTix.ViewModels.Documents
         private bool _isFilterDesc = true;
         private bool _isWorking;
 
-        public DocumentsViewModel()
-        {
+        public DocumentsViewModel() {
             RefreshCommand = new Command(async () => await Initialize(_patientId));
-            SortPicker.PropertyChanged += (s, e) =>
-            {
-                if (e.PropertyName == nameof(PickerViewModel.SelectedIndex))
-                {
+            SortPicker.PropertyChanged += (s, e) => {
+                if (e.PropertyName == nameof(PickerViewModel.SelectedIndex)) {
                     // Picking the current criterion again flips the direction; another one starts descending.
                     IsFilterDesc = SortPicker.SelectedIndex != _sortIndex || !IsFilterDesc;
                     _sortIndex = SortPicker.SelectedIndex;
@@ -45,32 +40,27 @@ namespace LannoTix.ViewModels.Documents
 
         public ICommand RefreshCommand { get; }
 
-        public string Title
-        {
+        public string Title {
             get => _title;
             private set => Set(ref _title, value);
         }
 
-        public List<FileViewModel> Documents
-        {
+        public List<FileViewModel> Documents {
             get => _documents;
             private set => Set(ref _documents, value);
         }
 
-        public bool IsSelecting
-        {
+        public bool IsSelecting {
             get => _isSelecting;
             private set => Set(ref _isSelecting, value);
         }
 
-        public bool IsFilterDesc
-        {
+        public bool IsFilterDesc {
             get => _isFilterDesc;
             private set => Set(ref _isFilterDesc, value);
         }
 
-        public bool IsWorking
-        {
+        public bool IsWorking {
             get => _isWorking;
             set => Set(ref _isWorking, value);
         }
@@ -78,22 +68,17 @@ namespace LannoTix.ViewModels.Documents
         /// <summary>
         /// A patientId of 0 lists every document.
         /// </summary>
-        public async Task Initialize(int patientId)
-        {
+        public async Task Initialize(int patientId) {
             _patientId = patientId;
             IsWorking = true;
-            if (patientId > 0)
-            {
+            if (patientId > 0) {
                 Title = "Documents de " + (await DbAccessor.Current.Connection.FindAsync<Patient>(patientId))?.FullName;
             }
 
             var files = await MobileUnity.Resolve<IDocumentWebService>().Documents(patientId);
-            if (files == null)
-            {
+            if (files == null) {
                 MessageBox.SetMessage(MessageType.Error, "Les documents n'ont pas pu être chargés.");
-            }
-            else
-            {
+            } else {
                 IsSelecting = false;
                 Documents = Sort(files.Select(x => new FileViewModel(x)));
             }
@@ -101,21 +86,17 @@ namespace LannoTix.ViewModels.Documents
             IsWorking = false;
         }
 
-        public async Task DownloadAll()
-        {
+        public async Task DownloadAll() {
             IsRunning = true;
-            foreach (var file in Documents.Where(x => !x.IsDownloaded))
-            {
+            foreach (var file in Documents.Where(x => !x.IsDownloaded)) {
                 await file.Download();
             }
 
             IsRunning = false;
         }
 
-        public Task DeleteLocally()
-        {
-            foreach (var file in Selected())
-            {
+        public Task DeleteLocally() {
+            foreach (var file in Selected()) {
                 file.DeleteLocally();
             }
 
@@ -126,13 +107,11 @@ namespace LannoTix.ViewModels.Documents
         /// <summary>
         /// Deletes the selected documents from the account, and their copies on this device.
         /// </summary>
-        public async Task DeleteRemote()
-        {
+        public async Task DeleteRemote() {
             var selected = Selected();
             var webService = MobileUnity.Resolve<IDocumentWebService>();
             await webService.Delete(selected.Select(x => x.File.Id));
-            if (!webService.IsSuccess)
-            {
+            if (!webService.IsSuccess) {
                 MessageBox.SetMessage(MessageType.Error, "Les documents n'ont pas pu être supprimés.");
                 return;
             }
@@ -141,21 +120,18 @@ namespace LannoTix.ViewModels.Documents
             await Initialize(_patientId);
         }
 
-        public void UpdateSelection()
-        {
+        public void UpdateSelection() {
             IsSelecting = Selected().Any();
         }
 
-        public void CancelSelection()
-        {
+        public void CancelSelection() {
             Documents.ForEach(x => x.IsSelected = false);
             IsSelecting = false;
         }
 
         private List<FileViewModel> Selected() => Documents.Where(x => x.IsSelected).ToList();
 
-        private List<FileViewModel> Sort(IEnumerable<FileViewModel> files)
-        {
+        private List<FileViewModel> Sort(IEnumerable<FileViewModel> files) {
             Func<FileViewModel, object> key = x => _sortIndex == 0 ? (object)x.File.Received : x.File.Title;
             return (IsFilterDesc ? files.OrderByDescending(key) : files.OrderBy(key)).ToList();
         }

@@ -5,17 +5,14 @@ using LannoTix.Models.Api;
 using LannoTix.Models.Local;
 using Mobile.Core.Helpers;
 
-namespace LannoTix.ViewModels.Documents
-{
+namespace LannoTix.ViewModels.Documents {
     /// <summary>
     /// One document of the list, with its copy on this device once downloaded.
     /// </summary>
-    public class FileViewModel : ViewModelBase
-    {
+    public class FileViewModel : ViewModelBase {
         private bool _isSelected;
 
-        public FileViewModel(DocumentFile file)
-        {
+        public FileViewModel(DocumentFile file) {
             File = file;
         }
 
@@ -25,8 +22,7 @@ namespace LannoTix.ViewModels.Documents
 
         public bool IsDownloaded => System.IO.File.Exists(LocalPath);
 
-        public bool IsSelected
-        {
+        public bool IsSelected {
             get => _isSelected;
             set => Set(ref _isSelected, value);
         }
@@ -35,11 +31,9 @@ namespace LannoTix.ViewModels.Documents
         /// Fetches the document with its content and keeps the copy; null when the server did not
         /// give it.
         /// </summary>
-        public async Task<DocumentFile> Download()
-        {
+        public async Task<DocumentFile> Download() {
             var file = await MobileUnity.Resolve<IDocumentWebService>().Document(File.Id);
-            if (file?.Content != null)
-            {
+            if (file?.Content != null) {
                 Directory.CreateDirectory(Path.GetDirectoryName(LocalPath));
                 System.IO.File.WriteAllBytes(LocalPath, file.Content);
             }
@@ -48,8 +42,7 @@ namespace LannoTix.ViewModels.Documents
             return file;
         }
 
-        public void DeleteLocally()
-        {
+        public void DeleteLocally() {
             System.IO.File.Delete(LocalPath);
             RaisePropertyChanged(nameof(IsDownloaded));
         }

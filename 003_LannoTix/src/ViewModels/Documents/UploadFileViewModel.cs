@@ -1,25 +1,20 @@
 using LannoTix.Models.Enums;
 using LannoTix.Models.Local;
 
-namespace LannoTix.ViewModels.Documents
-{
+namespace LannoTix.ViewModels.Documents {
     /// <summary>
     /// One row of the upload queue.
     /// </summary>
-    public class UploadFileViewModel : ViewModelBase
-    {
-        public UploadFileViewModel(UploadFile uploadFile)
-        {
+    public class UploadFileViewModel : ViewModelBase {
+        public UploadFileViewModel(UploadFile uploadFile) {
             UploadFile = uploadFile;
         }
 
         public UploadFile UploadFile { get; }
 
-        public UploadStatus UploadStatus
-        {
+        public UploadStatus UploadStatus {
             get => UploadFile.Status;
-            set
-            {
+            set {
                 UploadFile.Status = value;
                 RaisePropertyChanged(string.Empty);
             }

@@ -2,13 +2,11 @@ using LannoTix.Interfaces;
 using Mobile.Core.Helpers;
 using Xamarin.Forms;
 
-namespace LannoTix.ViewModels.Parameters
-{
+namespace LannoTix.ViewModels.Parameters {
     /// <summary>
     /// The settings menu (ParametersView on phones, WpfParametersView elsewhere).
     /// </summary>
-    public class ParametersViewModel : ViewModelBase
-    {
+    public class ParametersViewModel : ViewModelBase {
         private string _message;
 
         public string Version => MobileUnity.Resolve<IAppInfo>()?.VersionName;
@@ -30,8 +28,7 @@ namespace LannoTix.ViewModels.Parameters
         /// </summary>
         public bool ShowSyncParameters => Device.RuntimePlatform == Device.WPF;
 
-        public string Message
-        {
+        public string Message {
             get => _message;
             set => Set(ref _message, value);
         }

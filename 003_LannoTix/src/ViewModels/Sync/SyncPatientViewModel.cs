@@ -134,11 +134,11 @@ namespace LannoTix.ViewModels.Sync {
 
             IsBusy = ShowProgress = true;
             Progress = 0;
-            ISyncWebService service = MobileUnity.Resolve<ISyncWebService>();
+            IAgendaWebService service = MobileUnity.Resolve<IAgendaWebService>();
             var toSend = _results.ToList();
             for (int i = 0; i < toSend.Count; i++) {
                 ProgressMessage = $"Envoi de {toSend[i].Patient.FullName} ({i + 1}/{toSend.Count})";
-                await service.SendPatient(toSend[i].Patient);
+                await service.SavePatient(toSend[i].Patient);
                 if (service.IsSuccess) {
                     _results.Remove(toSend[i]);
                 }

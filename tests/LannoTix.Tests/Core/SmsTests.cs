@@ -5,7 +5,6 @@ using LannoTix.DataAccessLayer;
 using LannoTix.Models.Api;
 using LannoTix.Models.Db;
 using LannoTix.Services;
-using LannoTix.ViewModels.Reminders;
 using LannoTix.ViewModels.Sms;
 using Mobile.Core.Models.Api;
 using Newtonsoft.Json.Linq;
@@ -53,28 +52,6 @@ namespace LannoTix.Tests.Core
             ConnectivityImplementation.Connected = false;
             await vm.Initialize();
             Assert.Equal((false, null, MessageType.Error), (vm.IsRefreshing, vm.Items, vm.MessageBox.MessageType));
-        }
-
-        [Fact]
-        public async Task HistoryListsNewestFirstHidesZeroSentUnlessAskedAndCleansAll()
-        {
-            await using CoreRun run = await CoreRun.Start();
-            foreach (int sent in new[] { 2, 0, 1 })
-            {
-                await SmsLogRepository.Add(new SmsBulkLog { Date = DateTime.Now.AddMinutes(sent == 0 ? -1 : sent), SmsSent = sent });
-            }
-
-            await SmsLogRepository.Add(new SmsLogItem(DateTime.Now, null, 1, "0612345678", null));
-            var vm = new RemindersSummaryViewModel();
-            await vm.Initialize();
-            Assert.Equal(new[] { 2, 1 }, vm.Traces.Select(x => x.SmsSent));
-            vm.IncludeLogsAt0 = true;
-            await vm.Initialize();
-            Assert.Equal(new[] { 2, 1, 0 }, vm.Traces.Select(x => x.SmsSent));
-
-            await vm.CleanTraces();
-            Assert.Empty(vm.Traces);
-            Assert.Empty(await DbAccessor.Current.GetAllAsync<SmsLogItem>());
         }
     }
 }

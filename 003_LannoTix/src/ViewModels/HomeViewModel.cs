@@ -13,13 +13,11 @@ using Mobile.Core.Helpers;
 using Mobile.Core.Interfaces;
 using Xamarin.Forms;
 
-namespace LannoTix.ViewModels
-{
+namespace LannoTix.ViewModels {
     /// <summary>
     /// The home tiles' counts and whether a newer version is published.
     /// </summary>
-    public class HomeViewModel : ViewModelBase
-    {
+    public class HomeViewModel : ViewModelBase {
         private int _notesCount;
         private int _appointmentToDoCount;
         private int _lastNotificationCount;
@@ -27,10 +25,8 @@ namespace LannoTix.ViewModels
         private bool _showUpgrade;
         private bool _workInProgress;
 
-        public HomeViewModel()
-        {
-            RefreshCommand = new Command(async () =>
-            {
+        public HomeViewModel() {
+            RefreshCommand = new Command(async () => {
                 WorkInProgress = true;
                 await Initialize(true);
                 WorkInProgress = false;
@@ -63,24 +59,20 @@ namespace LannoTix.ViewModels
         /// Loads the counts; refresh first downloads the user's data again (pull to refresh). True
         /// when the local data was never synchronised, so home opens the synchronisation.
         /// </summary>
-        public async Task<bool> Initialize(bool refresh)
-        {
+        public async Task<bool> Initialize(bool refresh) {
             var service = MobileUnity.Resolve<INotificationWebService>();
             var notifications = await service.Notifications(0, 50);
-            if (service.IsUnauthorized)
-            {
+            if (service.IsUnauthorized) {
                 await Logout();
                 Disconnect?.Invoke(this, EventArgs.Empty);
                 return false;
             }
 
-            if (!UserSettings.Current.HasConfiguredApplication)
-            {
+            if (!UserSettings.Current.HasConfiguredApplication) {
                 return true;
             }
 
-            if (refresh)
-            {
+            if (refresh) {
                 await new SynchronizationViewModel(false).RefreshAll();
             }
 
@@ -100,8 +92,7 @@ namespace LannoTix.ViewModels
         /// <summary>
         /// Forgets the session and auto-connect; the username stays for the login page.
         /// </summary>
-        public static Task Logout()
-        {
+        public static Task Logout() {
             WebServiceBase.Token = null;
             GlobalSettings.Current.Token = null;
             GlobalSettings.Current.AutoConnect = false;

@@ -12,20 +12,17 @@ using Mobile.Core.Models;
 using Mobile.Core.Models.Api;
 using Mobile.Core.Views.Materials;
 
-namespace LannoTix.ViewModels.Notes
-{
+namespace LannoTix.ViewModels.Notes {
     /// <summary>
     /// The note form: a new note (for a patient, for "Mes notes" or for an agenda day), an existing
-    /// note, or an appointment's note (its description). The fields are plain properties: the
-    /// initializers tell the page once that all of them changed.
+    /// note, or an appointment's note (its description). The initializers also tell the page that
+    /// the mode (title, edition, appointment) changed.
     /// </summary>
-    public class CreateOrUpdateNoteViewModel : ViewModelBase
-    {
+    public class CreateOrUpdateNoteViewModel : ViewModelBase {
         private Note _note = new Note();
         private Appointment _appointment;
 
-        public CreateOrUpdateNoteViewModel()
-        {
+        public CreateOrUpdateNoteViewModel() {
             // Defaults are set here and not in Initialize, which runs after the agenda has set the
             // date, the agenda tick and the physician.
             Date = MobileUnity.Resolve<IDateTimeService>().Now;
@@ -42,18 +39,42 @@ namespace LannoTix.ViewModels.Notes
 
         public SelectPatientViewModel SelectPatient { get; } = new SelectPatientViewModel();
 
-        public DateTime Date { get; set; }
+        private DateTime _date;
 
-        public bool ShowInHome { get; set; }
+        public DateTime Date {
+            get => _date;
+            set => Set(ref _date, value);
+        }
 
-        public bool ShowInAgenda { get; set; }
+        private bool _showInHome;
 
-        public string NoteTitle { get; set; }
+        public bool ShowInHome {
+            get => _showInHome;
+            set => Set(ref _showInHome, value);
+        }
 
-        public string Message { get; set; }
+        private bool _showInAgenda;
 
-        public List<PickerItem<MaterialColorEnum>> Colors { get; } = new List<PickerItem<MaterialColorEnum>>
-        {
+        public bool ShowInAgenda {
+            get => _showInAgenda;
+            set => Set(ref _showInAgenda, value);
+        }
+
+        private string _noteTitle;
+
+        public string NoteTitle {
+            get => _noteTitle;
+            set => Set(ref _noteTitle, value);
+        }
+
+        private string _message;
+
+        public string Message {
+            get => _message;
+            set => Set(ref _message, value);
+        }
+
+        public List<PickerItem<MaterialColorEnum>> Colors { get; } = new List<PickerItem<MaterialColorEnum>> {
             new PickerItem<MaterialColorEnum>(MaterialColorEnum.White, "Blanc"),
             new PickerItem<MaterialColorEnum>(MaterialColorEnum.Blue500, "Bleu"),
             new PickerItem<MaterialColorEnum>(MaterialColorEnum.Green500, "Vert"),
@@ -62,34 +83,39 @@ namespace LannoTix.ViewModels.Notes
             new PickerItem<MaterialColorEnum>(MaterialColorEnum.Grey500, "Gris"),
         };
 
-        public PickerItem<MaterialColorEnum> SelectedColor { get; set; }
+        private PickerItem<MaterialColorEnum> _selectedColor;
 
-        public IEnumerable<int> Icons { get; set; }
+        public PickerItem<MaterialColorEnum> SelectedColor {
+            get => _selectedColor;
+            set => Set(ref _selectedColor, value);
+        }
+
+        private IEnumerable<int> _icons;
+
+        public IEnumerable<int> Icons {
+            get => _icons;
+            set => Set(ref _icons, value);
+        }
 
         /// <summary>
         /// Null: the signed-in physician.
         /// </summary>
         public string PhysicianId { get; set; }
 
-        public async Task Initialize(int patientId)
-        {
+        public async Task Initialize(int patientId) {
             await SetPatient(patientId);
             RaisePropertyChanged(string.Empty);
         }
 
-        public async Task InitializeNote(int noteId, bool isAppointment)
-        {
+        public async Task InitializeNote(int noteId, bool isAppointment) {
             IsEdition = true;
             IsAppointment = isAppointment;
-            if (isAppointment)
-            {
+            if (isAppointment) {
                 _appointment = await DbAccessor.Current.Connection.FindAsync<Appointment>(noteId);
                 Date = _appointment.StartDateTime;
                 Message = _appointment.Description;
                 await SetPatient(_appointment.PatientId);
-            }
-            else
-            {
+            } else {
                 _note = await DbAccessor.Current.Connection.FindAsync<Note>(noteId);
                 (Date, ShowInHome, ShowInAgenda, NoteTitle, Message, Icons, PhysicianId) =
                     (_note.Date, _note.ShowInHome, _note.ShowInAgenda, _note.Title, _note.Message, _note.Icons, _note.PhysicianId);
@@ -104,10 +130,8 @@ namespace LannoTix.ViewModels.Notes
         /// Saves on the server, then in the local database; false, with the reason shown, when the
         /// message is empty or the server did not take it.
         /// </summary>
-        public async Task<bool> Send()
-        {
-            if (string.IsNullOrWhiteSpace(Message))
-            {
+        public async Task<bool> Send() {
+            if (string.IsNullOrWhiteSpace(Message)) {
                 MessageBox.SetMessage(MessageType.Warning, "Veuillez saisir la note.");
                 return false;
             }
@@ -115,16 +139,13 @@ namespace LannoTix.ViewModels.Notes
             return await Save();
         }
 
-        public async Task<bool> Delete()
-        {
-            if (IsAppointment)
-            {
+        public async Task<bool> Delete() {
+            if (IsAppointment) {
                 Message = null;
                 return await Save();
             }
 
-            if (await DeleteNote(_note.Id))
-            {
+            if (await DeleteNote(_note.Id)) {
                 return true;
             }
 
@@ -135,12 +156,10 @@ namespace LannoTix.ViewModels.Notes
         /// <summary>
         /// Deletes on the server, then in the local database.
         /// </summary>
-        public static async Task<bool> DeleteNote(int id)
-        {
+        public static async Task<bool> DeleteNote(int id) {
             var webService = MobileUnity.Resolve<INoteWebService>();
             await webService.Delete(id);
-            if (webService.IsSuccess)
-            {
+            if (webService.IsSuccess) {
                 await DbAccessor.Current.Connection.DeleteAsync<Note>(id);
             }
 
@@ -150,17 +169,13 @@ namespace LannoTix.ViewModels.Notes
         /// <summary>
         /// An appointment's note is its description, saved with the appointment.
         /// </summary>
-        private async Task<bool> Save()
-        {
+        private async Task<bool> Save() {
             IsRunning = true;
             object saved;
-            if (IsAppointment)
-            {
+            if (IsAppointment) {
                 _appointment.Description = Message;
                 saved = await MobileUnity.Resolve<IAgendaWebService>().SaveAppointment(_appointment);
-            }
-            else
-            {
+            } else {
                 (_note.PatientId, _note.PhysicianId, _note.Date, _note.ShowInHome, _note.ShowInAgenda, _note.Title, _note.Message, _note.Color, _note.Icons) =
                     (SelectPatient.Patient?.Id, PhysicianId ?? UserSettings.OfficePhysicians?.Current?.Id, Date, ShowInHome, ShowInAgenda, NoteTitle, Message,
                      SelectedColor.Key, Icons?.ToList() ?? new List<int>());
@@ -168,8 +183,7 @@ namespace LannoTix.ViewModels.Notes
             }
 
             IsRunning = false;
-            if (saved == null)
-            {
+            if (saved == null) {
                 MessageBox.SetMessage(MessageType.Error, "La note n'a pas pu être envoyée.");
                 return false;
             }
@@ -178,10 +192,8 @@ namespace LannoTix.ViewModels.Notes
             return true;
         }
 
-        private async Task SetPatient(int patientId)
-        {
-            if (patientId > 0)
-            {
+        private async Task SetPatient(int patientId) {
+            if (patientId > 0) {
                 SelectPatient.SetPatient(await DbAccessor.Current.Connection.FindAsync<Patient>(patientId));
             }
         }

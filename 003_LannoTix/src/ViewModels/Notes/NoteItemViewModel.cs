@@ -3,17 +3,14 @@ using System.Collections.Generic;
 using LannoTix.Models.Db;
 using Mobile.Core.Views.Materials;
 
-namespace LannoTix.ViewModels.Notes
-{
+namespace LannoTix.ViewModels.Notes {
     /// <summary>
     /// One note card of NoteItemView; only IsExpanded changes while it is shown.
     /// </summary>
-    public class NoteItemViewModel : ViewModelBase
-    {
+    public class NoteItemViewModel : ViewModelBase {
         private bool _isExpanded;
 
-        public NoteItemViewModel(Note note)
-        {
+        public NoteItemViewModel(Note note) {
             Note = note;
         }
 
@@ -21,8 +18,7 @@ namespace LannoTix.ViewModels.Notes
         /// An appointment's note: its description, under its subject and start.
         /// </summary>
         public NoteItemViewModel(Appointment appointment)
-            : this(new Note { Id = appointment.Id, Title = appointment.Subject, Date = appointment.StartDateTime, Message = appointment.Description })
-        {
+            : this(new Note { Id = appointment.Id, Title = appointment.Subject, Date = appointment.StartDateTime, Message = appointment.Description }) {
             IsAppointment = true;
         }
 
@@ -46,8 +42,7 @@ namespace LannoTix.ViewModels.Notes
 
         public bool IsAppointment { get; }
 
-        public bool IsExpanded
-        {
+        public bool IsExpanded {
             get => _isExpanded;
             set => Set(ref _isExpanded, value);
         }

@@ -30,6 +30,7 @@ namespace AndroidStandIn
         public static bool Online { get; set; } = true;
         public static bool BatteryExempt { get; set; }
         public static float Density { get; set; } = 2f;
+        public static int Sims { get; set; } = 1;
         public static string CacheDir { get; set; } = Path.Combine(Path.GetTempPath(), "android-device", "cache");
         public static HashSet<string> Granted { get; } = new();
 
@@ -243,6 +244,6 @@ namespace AndroidStandIn
             + $"{(Interval > 0 ? $" every {TimeSpan.FromMilliseconds(Interval)}" : "")} {(Operation.IsService ? "service" : "broadcast")} #{Operation.RequestCode} {Operation.Intent}";
     }
 
-    /// <summary>An SMS as the radio took it; Result is the code its sent PendingIntent got (-1 sent, 2 radio off).</summary>
-    public record SentSms(string To, string Text, DateTime Time, int Result);
+    /// <summary>An SMS as the radio took it; Result is the code its sent PendingIntent got (-1 sent, 2 radio off); Sim the SIM it went through.</summary>
+    public record SentSms(string To, string Text, DateTime Time, int Result, int Sim);
 }

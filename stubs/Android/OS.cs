@@ -144,6 +144,11 @@ namespace Android.Telephony
     {
         public static SmsManager Default { get; } = new();
 
+        /// <summary>The SIM (its subscription id, from 1) this manager sends through; Default is the first.</summary>
+        public int SubscriptionId { get; private init; } = 1;
+
+        public static SmsManager GetSmsManagerForSubscriptionId(int subscriptionId) => new() { SubscriptionId = subscriptionId };
+
         public void SendTextMessage(string destinationAddress, string scAddress, string text, PendingIntent sentIntent, PendingIntent deliveryIntent)
         {
             if (string.IsNullOrEmpty(destinationAddress) || string.IsNullOrEmpty(text))
@@ -151,11 +156,25 @@ namespace Android.Telephony
             if (!AndroidDevice.IsGranted(Manifest.Permission.SendSms))
                 throw new Java.Lang.SecurityException("Sending SMS message: caller does not have android.permission.SEND_SMS.");
             var result = AndroidDevice.AirplaneMode ? 2 : (int)Result.Ok;
-            AndroidDevice.Add(AndroidDevice.Outbox, new SentSms(destinationAddress, text, DateTime.Now, result));
+            AndroidDevice.Add(AndroidDevice.Outbox, new SentSms(destinationAddress, text, DateTime.Now, result, SubscriptionId));
             if (sentIntent != null)
                 AndroidDevice.Send(sentIntent, result);
             if (deliveryIntent != null && result == (int)Result.Ok)
                 AndroidDevice.Send(deliveryIntent, result);
         }
+    }
+
+    /// <summary>The phone's SIM cards: AndroidDevice.Sims of them, with ids and names from 1.</summary>
+    public class SubscriptionManager : Java.Lang.Object
+    {
+        public static SubscriptionManager From(Context context) => new();
+
+        public IList<SubscriptionInfo> ActiveSubscriptionInfoList => Enumerable.Range(1, AndroidDevice.Sims).Select(i => new SubscriptionInfo { SubscriptionId = i, DisplayName = "SIM " + i }).ToList();
+    }
+
+    public class SubscriptionInfo : Java.Lang.Object
+    {
+        public int SubscriptionId { get; init; }
+        public string DisplayName { get; init; }
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
@@ -13,7 +15,7 @@ using Plugin.CurrentActivity;
 namespace LannoTix.AndroidSMS.Dependencies
 {
     /// <summary>
-    /// Sends through SmsManager; the radio's result for each SMS goes to SmsSentBroadcastReceiver.
+    /// Sends through SmsManager, by the phone's subscriptions (its SIMs); the radio's result for each SMS goes to SmsSentBroadcastReceiver.
     /// </summary>
     public class AndroidSmsService : IDeviceSmsService
     {
@@ -21,12 +23,20 @@ namespace LannoTix.AndroidSMS.Dependencies
 
         public Task<bool> RequestSmsPermission() => Request(Android.Manifest.Permission.SendSms);
 
-        public void SendSms(string phone, string text)
+        public List<string> SimNames() => Subscriptions().Select(x => x.DisplayName).ToList();
+
+        /// <summary>
+        /// A SIM the phone no longer has sends through the default one.
+        /// </summary>
+        public void SendSms(string phone, string text, int sim)
         {
             var context = Application.Context;
             var sentIntent = PendingIntent.GetBroadcast(context, 0, new Intent(context, typeof(SmsSentBroadcastReceiver)), PendingIntentFlags.Immutable);
-            SmsManager.Default.SendTextMessage(phone, null, text, sentIntent, null);
+            var subscription = Subscriptions().ElementAtOrDefault(sim - 1);
+            (subscription == null ? SmsManager.Default : SmsManager.GetSmsManagerForSubscriptionId(subscription.SubscriptionId)).SendTextMessage(phone, null, text, sentIntent, null);
         }
+
+        private static IList<SubscriptionInfo> Subscriptions() => SubscriptionManager.From(Application.Context).ActiveSubscriptionInfoList ?? new List<SubscriptionInfo>();
 
         /// <summary>
         /// From Android 13 notifications need a permission, asked for here when missing.

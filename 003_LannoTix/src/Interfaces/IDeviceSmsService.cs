@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Threading.Tasks;
 
 namespace LannoTix.Interfaces
@@ -18,9 +19,14 @@ namespace LannoTix.Interfaces
         Task<bool> RequestSmsPermission();
 
         /// <summary>
-        /// Hands the message to the device; the result is not waited for.
+        /// The phone's SIM cards, by name; none where it has no radio.
         /// </summary>
-        void SendSms(string phone, string text);
+        List<string> SimNames();
+
+        /// <summary>
+        /// Hands the message to the device, through its SIM number sim (from 1, in SimNames' order); the result is not waited for.
+        /// </summary>
+        void SendSms(string phone, string text, int sim);
 
         Task<bool> HasNotificationPermission();
 

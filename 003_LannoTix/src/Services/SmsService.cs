@@ -10,8 +10,10 @@ using LannoTix.Models.Api;
 using LannoTix.Models.Db;
 using LannoTix.Models.Enums;
 using LannoTix.Models.Local;
+using LannoTix.ViewModels.Parameters;
 using Mobile.Core.Extensions;
 using Mobile.Core.Helpers;
+using Newtonsoft.Json;
 
 namespace LannoTix.Services
 {
@@ -37,9 +39,12 @@ namespace LannoTix.Services
             return Device?.CanSendSms() == true;
         }
 
-        public static void SendSms(string phone, string text)
+        /// <summary>
+        /// Without a SIM number, through the SIM chosen in the SMS settings.
+        /// </summary>
+        public static void SendSms(string phone, string text, int sim = 0)
         {
-            Device.SendSms(phone, text);
+            Device.SendSms(phone, text, sim > 0 ? sim : UserSettings.Current.SelectedSim);
         }
 
         /// <summary>
@@ -91,14 +96,17 @@ namespace LannoTix.Services
         }
 
         /// <summary>
-        /// Like a manual send: the bulk log (stored even when nobody is texted) first, then one SMS
-        /// per patient with a mobile, DelayBetweenSms apart, each logged.
+        /// The bulk log (stored even when nobody is texted) first, then one SMS per patient with a
+        /// mobile, DelayBetweenSms apart, each logged. An automatic pass split by the settings sends
+        /// SmsBulkLength of them; the next pass sends the others. Office reminders go through the SIM
+        /// ticked for their physician, others through the selected one.
         /// </summary>
         public static async Task<SmsBulkLog> SendBulkSmsReminder(List<PatientAppointmentSummary> summaries, bool isForOffice, bool isManual, MobileSmsTrigger trigger)
         {
             UserSettings settings = UserSettings.Current;
             string text = settings.IsCustomSmsReminderText && !string.IsNullOrEmpty(settings.CustomSmsReminderText) ? settings.CustomSmsReminderText : AppConfig.ReminderSmsText;
-            List<PatientAppointmentSummary> recipients = summaries.Where(x => MobilePhone(x.Patient.PhoneNumbers) != null).ToList();
+            List<PatientAppointmentSummary> recipients = summaries.Where(x => MobilePhone(x.Patient.PhoneNumbers) != null).Take(!isManual && settings.SplitSmsBulk ? settings.SmsBulkLength : int.MaxValue).ToList();
+            List<SimMappingItem> sims = JsonConvert.DeserializeObject<List<SimMappingItem>>(settings.SimMappingJson ?? "[]");
             var smsBulkLog = new SmsBulkLog
             {
                 AppointmentCount = summaries.Sum(x => x.Appointments.Count),
@@ -112,20 +120,48 @@ namespace LannoTix.Services
                 PhysicianName = isForOffice ? null : settings.OfficePhysicians?.Current?.Name,
                 Text = text
             };
-            await SmsLogRepository.Add(smsBulkLog);
-            int delayMs = settings.DelayBetweenSms >= 0 ? settings.DelayBetweenSms * 1000 : 1000;
-            for (int i = 0; i < recipients.Count; i++)
+            await SendBulk(smsBulkLog, recipients.Select(x =>
             {
-                string phone = MobilePhone(recipients[i].Patient.PhoneNumbers).ToPhone();
-                SendSms(phone, FormatSmsText(recipients[i].Appointments, text));
-                await SmsLogRepository.Add(new SmsLogItem(DateTime.Now, smsBulkLog, recipients[i].PatientId, phone, recipients[i].Appointments[0].PhysicianName) { SmsType = SmsType.Reminder, IsSuccess = true });
-                if (i < recipients.Count - 1)
+                SimMappingItem sim = isForOffice ? sims.FirstOrDefault(s => s.PhysicianId == x.Appointments[0].PhysicianId) : null;
+                return (x.PatientId, MobilePhone(x.Patient.PhoneNumbers).ToPhone(), ReminderText(x, text), x.Appointments[0].PhysicianName, sim?.Sim1 != sim?.Sim2 ? (sim.Sim1 ? 1 : 2) : 0);
+            }).ToList());
+            return smsBulkLog;
+        }
+
+        /// <summary>
+        /// With morphing the default text names the patient and ends with the tail text; otherwise an
+        /// appointment with a bill reminder takes the billing text when one is set.
+        /// </summary>
+        private static string ReminderText(PatientAppointmentSummary summary, string text)
+        {
+            UserSettings settings = UserSettings.Current;
+            if (settings.UseMorphing)
+            {
+                return (FormatSmsText(summary.Appointments, AppConfig.ReminderSmsText.Replace("Bonjour,", $"Bonjour {summary.Patient.FirstName},")) + " " + settings.MorphingTailText).TrimEnd();
+            }
+
+            bool bill = settings.IsCustomSmsBillReminderProposalText && !string.IsNullOrEmpty(settings.CustomSmsBillReminderText) && summary.Appointments.Any(x => x.BillReminder);
+            return FormatSmsText(summary.Appointments, bill ? settings.CustomSmsBillReminderText : text);
+        }
+
+        /// <summary>
+        /// The one send loop of the bulk sends: the bulk log, then each message DelayBetweenSms apart,
+        /// logged under it; sent is told each message's index once it has gone.
+        /// </summary>
+        public static async Task SendBulk(SmsBulkLog smsBulkLog, List<(int PatientId, string Phone, string Text, string PhysicianName, int Sim)> messages, Action<int> sent = null)
+        {
+            await SmsLogRepository.Add(smsBulkLog);
+            int delayMs = UserSettings.Current.DelayBetweenSms >= 0 ? UserSettings.Current.DelayBetweenSms * 1000 : 1000;
+            for (int i = 0; i < messages.Count; i++)
+            {
+                SendSms(messages[i].Phone, messages[i].Text, messages[i].Sim);
+                await SmsLogRepository.Add(new SmsLogItem(DateTime.Now, smsBulkLog, messages[i].PatientId, messages[i].Phone, messages[i].PhysicianName) { SmsType = smsBulkLog.Type, IsSuccess = true });
+                sent?.Invoke(i);
+                if (i < messages.Count - 1)
                 {
                     await Task.Delay(delayMs);
                 }
             }
-
-            return smsBulkLog;
         }
     }
 }

@@ -12,21 +12,20 @@ namespace LannoTix.Services
     public class VersionService
     {
         /// <summary>
-        /// The published versions, in the server's order; null when the server cannot be reached.
+        /// The published versions newer than the running one, in the server's order; null when the server cannot be reached.
         /// </summary>
         public async Task<IEnumerable<AppVersion>> LastVersions()
         {
-            return await MobileUnity.Resolve<IVersionWebService>().LastVersions();
+            Version.TryParse(MobileUnity.Resolve<IAppInfo>().VersionName, out var running);
+            return (await MobileUnity.Resolve<IVersionWebService>().LastVersions())?.Where(x => Version.TryParse(x.VersionName, out var version) && version > running).ToList();
         }
 
         /// <summary>
-        /// The latest published version (highest VersionCode) when it is newer than the running one, else null.
+        /// The latest newer version (highest VersionCode), else null.
         /// </summary>
         public async Task<AppVersion> NewVersion()
         {
-            var last = (await LastVersions())?.OrderByDescending(x => x.VersionCode).FirstOrDefault();
-            return last != null && Version.TryParse(last.VersionName, out var version)
-                && Version.TryParse(MobileUnity.Resolve<IAppInfo>().VersionName, out var running) && version > running ? last : null;
+            return (await LastVersions())?.OrderByDescending(x => x.VersionCode).FirstOrDefault();
         }
     }
 }

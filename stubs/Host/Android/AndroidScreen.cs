@@ -123,7 +123,7 @@ namespace LannoTix.Host.Droid
             Take(text, 0, AndroidDevice.StartedActivities, i => $"[activity] {i}");
             Take(text, 1, AndroidDevice.Dialogs, d => $"[dialog] {d.Title}: {d.Message}");
             Take(text, 2, AndroidDevice.Toasts, t => $"[toast] {t}");
-            Take(text, 3, AndroidDevice.Outbox, s => $"[sms] to {s.To} ({(s.Result == -1 ? "sent" : "error " + s.Result)}): {s.Text}");
+            Take(text, 3, AndroidDevice.Outbox, s => $"[sms] to {s.To} by SIM {s.Sim} ({(s.Result == -1 ? "sent" : "error " + s.Result)}): {s.Text}");
             Take(text, 4, AndroidDevice.Sounds, s => $"[sound] {s}");
             Take(text, 5, AndroidDevice.Logcat, l => $"[log] {l}");
             Take(text, 6, Xamarin.Essentials.Browser.Opened, u => $"[browser] {u}");
@@ -194,6 +194,9 @@ namespace LannoTix.Host.Droid
                     break;
                 case "sdk":
                     Build.VERSION.SdkInt = (BuildVersionCodes)int.Parse(value);
+                    break;
+                case "sims":
+                    AndroidDevice.Sims = int.Parse(value);
                     break;
                 case "airplane":
                     AndroidDevice.AirplaneMode = on;

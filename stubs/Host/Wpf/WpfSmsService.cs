@@ -1,5 +1,6 @@
 // Stands in for the WPF head's IDeviceSmsService: a PC cannot send SMS; it shows notifications without asking.
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using LannoTix.Interfaces;
 
@@ -11,7 +12,9 @@ namespace LannoTix.Host.Wpf
 
         public Task<bool> RequestSmsPermission() => Task.FromResult(false);
 
-        public void SendSms(string phone, string text) => throw new NotSupportedException("Ce PC ne peut pas envoyer de SMS.");
+        public List<string> SimNames() => new List<string>();
+
+        public void SendSms(string phone, string text, int sim) => throw new NotSupportedException("Ce PC ne peut pas envoyer de SMS.");
 
         public Task<bool> HasNotificationPermission() => Task.FromResult(true);
 

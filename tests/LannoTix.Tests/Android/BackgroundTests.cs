@@ -7,8 +7,12 @@ using AndroidStandIn;
 using LannoTix.AndroidSMS.Dependencies;
 using LannoTix.AndroidSMS.Services;
 using LannoTix.AndroidSMS.Services.Receivers;
+using LannoTix.Interfaces.WebServices;
 using LannoTix.Models.Enums;
 using LannoTix.Models.Local;
+using LannoTix.Tests.Core;
+using LannoTix.ViewModels.Parameters;
+using Mobile.Core.Helpers;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using Application = Android.App.Application;
@@ -73,6 +77,69 @@ namespace LannoTix.Tests.AndroidSms
             Assert.Contains(AndroidDevice.Notifications.Values, n => n.Title == "Rappel SMS automatique" && n.Text == "Un rappel SMS envoyé.");
             Assert.Contains(AndroidDevice.Notifications.Values, n => n.Title == "Nouvelle version disponible!" && n.Text == "Version 1.3");
             Assert.Single(run.Store()["smsTraces"]);
+        }
+
+        [Fact]
+        public async Task NoVersionNoticeWhileTheLatestPublishedIsTheInstalledOne()
+        {
+            await using var run = await Phone.Start(17, s => s["versions"] = JArray.Parse("[{VersionCode:1,VersionName:'1.0'}]"));
+            Assert.True(await SyncService.BackgroundTask());
+            Assert.DoesNotContain(AndroidDevice.Notifications.Values, n => n.Title == "Nouvelle version disponible!");
+        }
+
+        /// <summary>Four patients with a mobile, each with a confirmed appointment tomorrow at 10:00 (patient 2's with a bill reminder).</summary>
+        private static void FourDue(JObject s)
+        {
+            s["patients"] = new JArray(Enumerable.Range(1, 4).Select(i => CoreRun.Patient(i, $"061111111{i}")));
+            s["appointments"] = new JArray(Enumerable.Range(1, 4).Select(i => CoreRun.Appointment(i, i, DateTime.Today.AddDays(1).AddHours(10))));
+            s["appointments"][1]["BillReminder"] = true;
+        }
+
+        [Fact]
+        public async Task SplitPassSendsSmsBulkLengthRemindersAndTheRestOnTheNextPass()
+        {
+            await using var run = await Phone.Start(17, FourDue);
+            (UserSettings.Current.SplitSmsBulk, UserSettings.Current.SmsBulkLength) = (true, 2);
+            await SyncService.BackgroundTask();
+            Assert.Equal(2, AndroidDevice.Outbox.Count);
+            await SyncService.BackgroundTask();
+            Assert.Equal(4, AndroidDevice.Outbox.Select(x => x.To).Distinct().Count());
+        }
+
+        [Fact]
+        public async Task MorphingGivesEachPatientTheirOwnTextEndingWithTheTail()
+        {
+            await using var run = await Phone.Start(17, FourDue);
+            (UserSettings.Current.UseMorphing, UserSettings.Current.MorphingTailText) = (true, "STOP au 36180");
+            await SyncService.BackgroundTask();
+            Assert.Equal(4, AndroidDevice.Outbox.Select(x => x.Text).Distinct().Count());
+            Assert.All(AndroidDevice.Outbox, x => Assert.EndsWith("Bonne journée! STOP au 36180", x.Text));
+        }
+
+        [Fact]
+        public async Task BillReminderAppointmentGetsTheBillingText()
+        {
+            await using var run = await Phone.Start(17, FourDue);
+            (UserSettings.Current.IsCustomSmsBillReminderProposalText, UserSettings.Current.CustomSmsBillReminderText) = (true, "Facture avec %%p");
+            await SyncService.BackgroundTask();
+            Assert.Equal(new[] { "0611111112" }, AndroidDevice.Outbox.Where(x => x.Text == "Facture avec Dr Martin").Select(x => x.To));
+        }
+
+        [Fact]
+        public async Task TwoSimPhoneOffersBothAndOfficeRemindersGoThroughTheirPhysiciansSimElseTheSelectedOne()
+        {
+            await using var run = await Phone.Start(17, s => { FourDue(s); s["appointments"][1]["PhysicianId"] = "p2"; });
+            AndroidDevice.Sims = 2;
+            UserSettings.Current.SendOfficeReminder = true;
+            UserSettings.Current.OfficePhysicians = await MobileUnity.Resolve<IAccountWebService>().SignIn(run.Username, "pw");
+            var vm = new SmsParametersViewModel();
+            await vm.Initialize();
+            Assert.Equal((true, "SIM 2"), (vm.ShowSimSelection, vm.SimList[1].DisplayValue));
+            vm.SelectedSim = vm.SimList[1];
+            vm.SimMapping[1].Sim1 = false;
+            vm.SaveSettings();
+            await SyncService.BackgroundTask();
+            Assert.Equal(new[] { 1, 2, 1, 1 }, AndroidDevice.Outbox.OrderBy(x => x.To).Select(x => x.Sim));
         }
 
         [Theory]

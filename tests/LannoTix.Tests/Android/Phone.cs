@@ -54,6 +54,7 @@ namespace LannoTix.Tests.AndroidSms
             apps.ForEach(a => AndroidDevice.Apps.Add(a.Key, a.Value));
             AndroidDevice.AirplaneMode = AndroidDevice.BatteryExempt = false;
             Build.VERSION.SdkInt = sdk;
+            AndroidDevice.Sims = 1;
             AndroidDevice.App = typeof(MainActivity).Assembly;
             Android.App.Application.Context = null;
             typeof(SmsAlarmReceiver).GetProperty("IsLaunched").SetValue(null, false);

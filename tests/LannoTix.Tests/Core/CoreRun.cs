@@ -74,7 +74,9 @@ namespace LannoTix.Tests.Core
 
         public Task<bool> RequestSmsPermission() => Task.FromResult(true);
 
-        public void SendSms(string phone, string text) => Sent.Add((phone, text, DateTime.Now));
+        public List<string> SimNames() => new List<string> { "SIM 1" };
+
+        public void SendSms(string phone, string text, int sim) => Sent.Add((phone, text, DateTime.Now));
 
         public Task<bool> HasNotificationPermission() => Task.FromResult(true);
 

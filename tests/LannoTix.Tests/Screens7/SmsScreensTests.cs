@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using AndroidStandIn;
 using LannoTix.DataAccessLayer;
 using LannoTix.Host;
 using LannoTix.Interfaces;
@@ -10,6 +11,7 @@ using LannoTix.Models.Api;
 using LannoTix.Models.Db;
 using LannoTix.Models.Local;
 using LannoTix.Services;
+using LannoTix.Tests.AndroidSms;
 using LannoTix.Tests.Core;
 using LannoTix.ViewModels;
 using LannoTix.ViewModels.Parameters;
@@ -78,6 +80,7 @@ namespace LannoTix.Tests.Screens7
     {
         public void Dispose()
         {
+            Phone.Leave();
             AppConfig.IsSmsApp = false;
             Permissions.Granted.Clear();
             Permissions.GrantOnRequest = false;
@@ -97,20 +100,26 @@ namespace LannoTix.Tests.Screens7
         private static T Vm<T>(Page page) => (T)page.BindingContext;
 
         [Fact]
-        public async Task RemindersPageSendsTheDueRemindersOncePerPatientWithTheirTrace()
+        public async Task RemindersPageSendsTheDueRemindersOncePerPatientWithTheirTraceWhateverTheAutomaticSettings()
         {
             DateTime tomorrow = DateTime.Today.AddDays(1).AddHours(9);
-            await using CoreRun run = await Start(CoreRun.Appointment(1, 1, tomorrow), CoreRun.Appointment(2, 1, tomorrow.AddHours(2)), CoreRun.Appointment(3, 3, tomorrow), CoreRun.Appointment(4, 3, tomorrow.AddDays(1)));
+            await using CoreRun run = await Phone.Start(10, store =>
+            {
+                store["patients"] = new JArray(CoreRun.Patient(1, "06 11 11 11 11"), CoreRun.Patient(3, "06 33 33 33 33"));
+                store["appointments"] = new JArray(CoreRun.Appointment(1, 1, tomorrow), CoreRun.Appointment(2, 1, tomorrow.AddHours(2)), CoreRun.Appointment(3, 3, tomorrow), CoreRun.Appointment(4, 3, tomorrow.AddDays(1)));
+            });
+            UserSettings.Current.IsAutoSmsReminderActivated = false;
+            await new SynchronizationViewModel(true).RefreshAll();
             var page = Ui.Open(() => new SendRemindersView());
             Assert.Equal(new[] { 1, 3 }, Vm<SendRemindersViewModel>(page).Appointments.Select(x => x.PatientId).OrderBy(x => x));
 
             Ui.Do("tap", "Envoyer les rappels");
-            Assert.Equal(new[] { "0611111111", "0633333333" }, run.Sent.Select(x => x.Phone).OrderBy(x => x));
+            Assert.Equal(new[] { "0611111111", "0633333333" }, AndroidDevice.Outbox.Select(x => x.To).OrderBy(x => x));
             Assert.Equal((2, true), (run.Store()["smsTraces"].Single()["Items"].Count(), (bool)run.Store()["smsTraces"][0]["Log"]["IsManual"]));
             Assert.Contains("2 rappels SMS envoyés", Ui.Shown());
 
             Ui.Do("tap", "Envoyer les rappels");
-            Assert.Equal(2, run.Sent.Count);
+            Assert.Equal(2, AndroidDevice.Outbox.Count);
             Assert.Contains("0 rappels SMS envoyés", Ui.Shown());
         }
 
@@ -155,7 +164,7 @@ namespace LannoTix.Tests.Screens7
         private static SmsParametersViewModel OpenSmsParameters()
         {
             AppConfig.IsSmsApp = true;
-            UserSettings.Current.OfficePhysicians = new OfficePhysicians { Physicians = new[] { new OfficePhysician { Id = "p2", Name = "Dr Leroy" } }.ToList() };
+            UserSettings.Current.OfficePhysicians = new OfficePhysicians { Physicians = new[] { new OfficePhysician { Id = "p2", Name = "Dr Leroy", HasReaderAccess = true }, new OfficePhysician { Id = "p3", Name = "Dr Sans Accès" } }.ToList() };
             return Vm<SmsParametersViewModel>(Ui.Open(() => new PageWrapper<SmsParametersView>()));
         }
 

@@ -91,6 +91,11 @@ namespace LannoTix.Models.Local
         /// </summary>
         public string SimMappingJson { get; set; }
 
+        /// <summary>
+        /// The SIM (from 1) that sends when no physician's SIM applies.
+        /// </summary>
+        public int SelectedSim { get; set; } = 1;
+
         public bool UseMorphing { get; set; }
 
         public string MorphingTailText { get; set; }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using LannoTix.Interfaces;
 using LannoTix.Interfaces.WebServices;
 using LannoTix.Models.Api;
 using LannoTix.Models.Enums;
@@ -51,9 +52,9 @@ namespace LannoTix.ViewModels.Parameters {
         public int SmsBulkLength { get => _smsBulkLength; set => Set(ref _smsBulkLength, value); }
 
         /// <summary>
-        /// The device tells of no other SIM, so there is one: its picker and the SIM 2 column stay hidden.
+        /// The phone's SIMs; with one or none, its picker and the SIM 2 column stay hidden.
         /// </summary>
-        public List<PickerItem<int>> SimList { get; } = new List<PickerItem<int>> { new PickerItem<int>(1, "SIM 1") };
+        public List<PickerItem<int>> SimList { get; } = (MobileUnity.Resolve<IDeviceSmsService>()?.SimNames() ?? new List<string>()).Select((x, i) => new PickerItem<int>(i + 1, x)).ToList();
 
         public bool HasManySim => SimList.Count > 1;
 
@@ -91,7 +92,7 @@ namespace LannoTix.ViewModels.Parameters {
             SelectedTrigger = Trigger.First(x => x.Key == settings.MobileSmsTrigger);
             SplitSmsBulk = settings.SplitSmsBulk;
             SmsBulkLength = settings.SmsBulkLength;
-            SelectedSim = SimList[0];
+            SelectedSim = SimList.FirstOrDefault(x => x.Key == settings.SelectedSim) ?? SimList.FirstOrDefault();
             SendOfficeReminder = settings.SendOfficeReminder;
             UseMorphing = settings.UseMorphing;
             MorphingTailText = settings.MorphingTailText;
@@ -99,12 +100,13 @@ namespace LannoTix.ViewModels.Parameters {
             // An unset text starts from the default one, for the user to edit.
             CustomSmsReminderText = settings.CustomSmsReminderText ?? AppConfig.ReminderSmsText;
             IsCustomSmsBillReminderProposalText = settings.IsCustomSmsBillReminderProposalText;
-            CustomSmsBillReminderText = settings.CustomSmsBillReminderText;
+            CustomSmsBillReminderText = settings.CustomSmsBillReminderText ?? AppConfig.ReminderSmsText;
             IsCustomSmsProposalText = settings.IsCustomSmsProposalText;
             CustomSmsProposalText = settings.CustomSmsProposalText ?? AppConfig.SuggestionSmsText;
-            // Saved rows are kept by physician id; a physician new to the office gets SIM 1.
+            // Saved rows are kept by physician id; a physician new to the office gets SIM 1. As in
+            // the summaries, only physicians with reader access are listed.
             List<SimMappingItem> saved = JsonConvert.DeserializeObject<List<SimMappingItem>>(settings.SimMappingJson ?? "[]");
-            SimMapping = (settings.OfficePhysicians?.Physicians ?? new List<OfficePhysician>()).Select(x => {
+            SimMapping = (settings.OfficePhysicians?.Physicians ?? new List<OfficePhysician>()).Where(x => x.HasReaderAccess).Select(x => {
                 SimMappingItem item = saved.FirstOrDefault(s => s.PhysicianId == x.Id) ?? new SimMappingItem { PhysicianId = x.Id };
                 item.FullName = x.Name;
                 item.HasManySim = HasManySim;
@@ -123,6 +125,7 @@ namespace LannoTix.ViewModels.Parameters {
             settings.MobileSmsTrigger = SelectedTrigger?.Key ?? settings.MobileSmsTrigger;
             settings.SplitSmsBulk = SplitSmsBulk;
             settings.SmsBulkLength = SmsBulkLength;
+            settings.SelectedSim = SelectedSim?.Key ?? 1;
             settings.SendOfficeReminder = SendOfficeReminder;
             settings.SimMappingJson = JsonConvert.SerializeObject(SimMapping);
             settings.UseMorphing = UseMorphing;

@@ -12,7 +12,7 @@ using Mobile.Core.Models.Api;
 
 namespace LannoTix.ViewModels.Reminders {
     /// <summary>
-    /// The reminders the automatic pass would send now, and that same pass run by hand.
+    /// The reminders the automatic pass would send now, and those reminders sent by hand.
     /// </summary>
     public class SendRemindersViewModel : ViewModelBase {
         private List<PatientAppointmentSummary> _appointments;
@@ -33,9 +33,8 @@ namespace LannoTix.ViewModels.Reminders {
         }
 
         /// <summary>
-        /// A head with a background service (ISmsService) runs its whole pass; otherwise the
-        /// reminders are sent here, marked manual. Either way the result is read from the reminder
-        /// logs stored since the start, and patients reminded today are not reminded again.
+        /// A manual send, whatever the automatic settings and hour: the due reminders go now, marked
+        /// manual, and their trace is uploaded at once. Patients reminded today are not reminded again.
         /// </summary>
         public async Task Send() {
             if (IsRunning) {
@@ -44,19 +43,14 @@ namespace LannoTix.ViewModels.Reminders {
 
             IsRunning = true;
             try {
-                DateTime start = DateTime.Now;
-                ISmsService smsService = MobileUnity.Resolve<ISmsService>();
-                if (smsService != null) {
-                    await smsService.LaunchSms();
-                } else if (SmsService.CanSendSms() && await SmsService.AskPermissions()) {
-                    await SmsTraceService.Send(await SmsService.SendBulkSmsReminder(await SmsService.AppointmentsToRemindFromService(), UserSettings.SendOfficeReminder, true, UserSettings.MobileSmsTrigger));
-                } else {
+                if (!(SmsService.CanSendSms() && await SmsService.AskPermissions())) {
                     MessageBox.SetMessage(MessageType.Warning, "Cet appareil ne semble pas pouvoir envoyer de SMS.");
                     return;
                 }
 
-                int sent = (await DbAccessor.Current.GetAllAsync<SmsBulkLog>()).Where(x => x.Type == SmsType.Reminder && x.Date >= start).Sum(x => x.SmsSent);
-                FeedBack = sent == 1 ? "Un rappel SMS envoyé." : $"{sent} rappels SMS envoyés";
+                SmsBulkLog log = await SmsService.SendBulkSmsReminder(await SmsService.AppointmentsToRemindFromService(), UserSettings.SendOfficeReminder, true, UserSettings.MobileSmsTrigger);
+                await SmsTraceService.Send(log);
+                FeedBack = log.SmsSent == 1 ? "Un rappel SMS envoyé." : $"{log.SmsSent} rappels SMS envoyés";
                 await Initialize();
             } finally {
                 IsRunning = false;

@@ -70,19 +70,11 @@ namespace LannoTix.ViewModels.Sms {
             try {
                 List<SelectionViewModel<PatientAppointmentSummary>> rows = (Items ?? new List<SelectionViewModel<PatientAppointmentSummary>>()).Where(x => x.IsSelected && x.HasPhone).ToList();
                 var smsBulkLog = new SmsBulkLog { AppointmentCount = rows.Count, SmsSent = rows.Count, Date = DateTime.Now.ToUnspecified(), CalendarDate = Date, IsManual = true, Type = _type, Text = Text };
-                await SmsLogRepository.Add(smsBulkLog);
-                int delayMs = UserSettings.DelayBetweenSms >= 0 ? UserSettings.DelayBetweenSms * 1000 : 1000;
-                for (int i = 0; i < rows.Count; i++) {
-                    string phone = rows[i].ReminderPhone.ToPhone();
-                    SmsService.SendSms(phone, SmsService.FormatSmsText(rows[i].Info.Appointments, Text));
+                await SmsService.SendBulk(smsBulkLog, rows.Select(x => (x.Info.PatientId, x.ReminderPhone.ToPhone(), SmsService.FormatSmsText(x.Info.Appointments, Text), (string)null, 0)).ToList(), i => {
                     rows[i].IsSent = true;
                     rows[i].SentDate = DateTime.Now;
-                    await SmsLogRepository.Add(new SmsLogItem(DateTime.Now, smsBulkLog, rows[i].Info.PatientId, phone, null) { SmsType = _type, IsSuccess = true });
                     FeedBack = $"Envoi en cours : {i + 1}/{rows.Count}\nNe quittez pas l'application.";
-                    if (i < rows.Count - 1) {
-                        await Task.Delay(delayMs);
-                    }
-                }
+                });
 
                 FeedBack = "Messages envoyés";
                 await SmsTraceService.Send(smsBulkLog);

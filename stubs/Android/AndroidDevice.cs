@@ -59,6 +59,7 @@ namespace AndroidStandIn
         public static List<string> Sounds { get; } = new();
         public static List<string> Logcat { get; } = new();
         public static List<(Activity Activity, string[] Permissions, int RequestCode)> PermissionRequests { get; } = new();
+        private static readonly List<TaskCompletionSource<bool>> PermissionAnswers = new();
 
         /// <summary>Called by Forms.Init with the activity: the host sets up the Forms platform here.</summary>
         public static Action<Context> FormsInit { get; set; }
@@ -83,6 +84,7 @@ namespace AndroidStandIn
                     return running;
                 var app = (Application)Create(App?.GetTypes().FirstOrDefault(t => t.IsDefined(typeof(ApplicationAttribute))) ?? typeof(Application));
                 Application.Context = app;
+                Xamarin.Essentials.Permissions.Dialog = PermissionDialog;
                 app.OnCreate();
                 return app;
             }
@@ -162,6 +164,8 @@ namespace AndroidStandIn
             {
                 requests = PermissionRequests.ToArray();
                 PermissionRequests.Clear();
+                PermissionAnswers.ForEach(answer => answer.TrySetResult(grant));
+                PermissionAnswers.Clear();
             }
             foreach (var (activity, permissions, requestCode) in requests)
             {
@@ -169,6 +173,20 @@ namespace AndroidStandIn
                     Grant(permission);
                 activity.OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => IsGranted(p) ? Permission.Granted : Permission.Denied).ToArray());
             }
+        }
+
+        /// <summary>Xamarin.Essentials (and Plugin.Permissions over it) ask on the current activity with the system dialog, as the app's own requests do.</summary>
+        private static Task<bool> PermissionDialog(Type type)
+        {
+            var permission = type == typeof(Plugin.Permissions.SmsPermission) ? Android.Manifest.Permission.SendSms
+                : type == typeof(Plugin.Permissions.PhonePermission) ? Android.Manifest.Permission.ReadPhoneState : null;
+            if (permission == null || IsGranted(permission) || Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity is not { } activity)
+                return Task.FromResult(permission != null && IsGranted(permission));
+            var answer = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            lock (PermissionRequests)
+                PermissionAnswers.Add(answer);
+            activity.RequestPermissions([permission], 0);
+            return answer.Task;
         }
 
         /// <summary>Before API 23 every permission is granted at install.</summary>

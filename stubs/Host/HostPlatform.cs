@@ -115,14 +115,14 @@ namespace LannoTix.Host
 
         /// <summary>
         /// Waits until the UI thread has had nothing to do for a moment and no handler is still running (unless it waits
-        /// for a dialog); false after <paramref name="max"/> milliseconds.
+        /// for a dialog, the phone's permission dialog too); false after <paramref name="max"/> milliseconds.
         /// </summary>
         public static bool Idle(int max = 5000)
         {
             var end = Environment.TickCount64 + max;
             while (Environment.TickCount64 < end)
             {
-                if (Loop.Pending == 0 && Environment.TickCount64 - Loop.LastWork >= 100 && (Loop.AsyncVoid == 0 || Dialog != null))
+                if (Loop.Pending == 0 && Environment.TickCount64 - Loop.LastWork >= 100 && (Loop.AsyncVoid == 0 || Dialog != null || AndroidStandIn.AndroidDevice.PermissionRequests.Count > 0))
                 {
                     return true;
                 }

@@ -17,7 +17,12 @@ namespace LannoTix.Host
                 Wpf.WpfStart.Run(Console.In, Console.Out);
                 return 0;
             }
-            Console.Error.WriteLine("usage: Host wpf|android");
+            if (mode == "datepicker")
+            {
+                DatePickerExample.Run();
+                return 0;
+            }
+            Console.Error.WriteLine("usage: Host wpf|android|datepicker");
             return 1;
         }
     }

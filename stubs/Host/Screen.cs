@@ -4,10 +4,12 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using LannoTix.Views.Utils;
+using Refractored.XamForms.PullToRefresh;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -19,7 +21,7 @@ namespace LannoTix.Host
     /// </summary>
     public class Screen
     {
-        protected virtual string Help => "commands: tap <name|text> | type <name|text> <text> | toggle <name|text> | pick <name|text> <item|n>"
+        protected virtual string Help => "commands: tap <name|text|type> [n] | pull | type <name|text> <text> | toggle <name|text> | pick <name|text> <item|n>"
             + " | row <n> [list] | tapat <n> <x> <y> (the n-th located-tap surface) | answer <button|n|text> | back | quit | (empty line: show again)";
 
         private readonly TextReader _input;
@@ -69,7 +71,19 @@ namespace LannoTix.Host
             {
                 case "tap":
                 case "click":
-                    Tap(Find(rest.Trim('"')));
+                    var nth = Regex.Match(rest, @"^(.+?)\s+(\d+)$");
+                    Tap(nth.Success ? Find(nth.Groups[1].Value.Trim('"'), int.Parse(nth.Groups[2].Value)) : Find(rest.Trim('"')));
+                    return true;
+                case "pull":
+                    var pulled = Visible(HostPlatform.CurrentPage).First(e => e is PullToRefreshLayout || e is ListView { IsPullToRefreshEnabled: true });
+                    if (pulled is ListView pulledList)
+                    {
+                        pulledList.BeginRefresh();
+                    }
+                    else
+                    {
+                        ((PullToRefreshLayout)pulled).SendRefreshing();
+                    }
                     return true;
                 case "type":
                     var field = Find(target);
@@ -122,7 +136,7 @@ namespace LannoTix.Host
                     return true;
                 case "answer":
                     var dialog = HostPlatform.Dialog;
-                    HostPlatform.Answer(int.TryParse(rest, out var n) && dialog != null && n >= 1 && n <= dialog.Buttons.Count ? dialog.Buttons[n - 1] : rest);
+                    HostPlatform.Answer(int.TryParse(rest, out var n) && dialog != null && n >= 1 && n <= dialog.Buttons.Count ? dialog.Buttons[n - 1] : rest.Trim('"'));
                     return true;
                 case "back":
                     if (!HostPlatform.Back())
@@ -175,6 +189,11 @@ namespace LannoTix.Host
                 var row = 0;
                 foreach (var (group, index, cell) in Rows(list))
                 {
+                    // The rows shown come into view once, as a list raises it when they scroll in.
+                    if (Appeared.TryAdd(cell, null))
+                    {
+                        list.SendCellAppearing(cell);
+                    }
                     var texts = Visible(cell).Select(TextOf).Where(t => !string.IsNullOrEmpty(t));
                     text.Append(' ', 2 * depth + 2).AppendLine((index < 0 ? "-- " : $"{row++}: ") + string.Join(" | ", texts));
                 }
@@ -228,6 +247,8 @@ namespace LannoTix.Host
                 + (tap ? " (tap)" : "") + (element is VisualElement ve && !ve.IsEnabled ? " (disabled)" : "");
         }
 
+        private static readonly ConditionalWeakTable<Cell, object> Appeared = new ConditionalWeakTable<Cell, object>();
+
         private static LocatedTappedGestureRecognizer LocatedTap(View view) => view.GestureRecognizers.OfType<LocatedTappedGestureRecognizer>().FirstOrDefault();
 
         private static System.Reflection.PropertyInfo ToggleOf(Element element)
@@ -256,13 +277,15 @@ namespace LannoTix.Host
                 .Concat(Enumerable.Range(0, items.GetGroup(g).Count).Select(i => (g, i, items.GetGroup(g)[i]))));
         }
 
+        private static IEnumerable<Element> All(Element root) => new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(All));
+
         /// <summary>The visible elements under <paramref name="root"/>, ListView rows included.</summary>
         private static IEnumerable<Element> Visible(Element root) => root is VisualElement v && !v.IsVisible
             ? Enumerable.Empty<Element>()
             : new[] { root }.Concat(Children(root).SelectMany(Visible));
 
-        /// <summary>By x:Name, else by text (whole, then part), on the current page and its toolbar.</summary>
-        protected static Element Find(string name)
+        /// <summary>By x:Name, else by text (whole, then part), else by type as printed, on the current page and its toolbar; the n-th of those found.</summary>
+        protected static Element Find(string name, int nth = 1)
         {
             var page = HostPlatform.CurrentPage;
             var all = page.ToolbarItems.Cast<Element>().Concat(Visible(page)).ToList();
@@ -272,10 +295,12 @@ namespace LannoTix.Host
                 e => Same(TextOf(e), name) || Same((e as Entry)?.Placeholder ?? (e as Editor)?.Placeholder ?? (e as Picker)?.Title, name)
                     || e is Picker p && p.SelectedIndex >= 0 && Same(p.Items[p.SelectedIndex], name),
                 e => TextOf(e)?.Contains(name, StringComparison.OrdinalIgnoreCase) == true,
+                e => e.GetType().Name == name,
             };
             foreach (var test in tests)
             {
-                var hit = all.FirstOrDefault(test);
+                var hits = all.Where(test).ToList();
+                var hit = hits.Where(h => !hits.Any(a => a != h && Visible(a).Contains(h))).ElementAtOrDefault(nth - 1);
                 if (hit != null)
                 {
                     return test == tests[0] ? hit : Visible(hit).Last(test);
@@ -287,6 +312,11 @@ namespace LannoTix.Host
         /// <summary>A touch on <paramref name="element"/>: the nearest thing around it that takes a touch, else one inside it.</summary>
         protected static void Tap(Element element)
         {
+            // A touch elsewhere takes the focus off the field that has it.
+            foreach (var focused in All(HostPlatform.CurrentPage).OfType<VisualElement>().Where(v => v.IsFocused && v != element))
+            {
+                Focus(focused, false);
+            }
             var around = new List<Element>();
             for (var e = element; e != null; e = e.Parent)
             {

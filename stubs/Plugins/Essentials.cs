@@ -65,22 +65,22 @@ namespace Xamarin.Essentials
         public static ISet<Type> Granted { get; } = new HashSet<Type>();
 
         /// <summary>
-        /// What the user answers when the app asks for a permission.
+        /// The device's permission dialog, ending with the user's answer; with none the request is refused at once.
         /// </summary>
-        public static bool GrantOnRequest { get; set; }
+        public static Func<Type, Task<bool>> Dialog { get; set; }
 
         public static Task<PermissionStatus> CheckStatusAsync<T>() where T : BasePermission
         {
             return Task.FromResult(Granted.Contains(typeof(T)) ? PermissionStatus.Granted : PermissionStatus.Denied);
         }
 
-        public static Task<PermissionStatus> RequestAsync<T>() where T : BasePermission
+        public static async Task<PermissionStatus> RequestAsync<T>() where T : BasePermission
         {
-            if (GrantOnRequest)
+            if (!Granted.Contains(typeof(T)) && Dialog != null && await Dialog(typeof(T)))
             {
                 Granted.Add(typeof(T));
             }
-            return CheckStatusAsync<T>();
+            return await CheckStatusAsync<T>();
         }
 
         public abstract class BasePermission

@@ -6,7 +6,7 @@ namespace Plugin.Messaging
     public class PhoneCallTask
     {
         /// <summary>
-        /// Whether the device can place calls (a phone can, a desktop cannot).
+        /// Whether the device can place calls (a phone can, a desktop cannot): the android start sets it.
         /// </summary>
         public bool CanMakePhoneCall { get; set; }
 

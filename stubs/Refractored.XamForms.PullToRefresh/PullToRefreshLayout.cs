@@ -44,12 +44,13 @@ namespace Refractored.XamForms.PullToRefresh
 
         /// <summary>
         /// The user's pull, sent by the platform: nothing happens while pulling is off or a refresh is
-        /// still running, as the spinner then blocks the gesture.
+        /// still running, as the spinner then blocks the gesture. A pull shows the spinner, then runs the command.
         /// </summary>
         public void SendRefreshing()
         {
             if (IsPullToRefreshEnabled && !IsRefreshing && RefreshCommand?.CanExecute(null) == true)
             {
+                IsRefreshing = true;
                 RefreshCommand.Execute(null);
             }
         }

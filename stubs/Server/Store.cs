@@ -218,7 +218,8 @@ namespace LannoTix.Server
 
         private void Save() => File.WriteAllText(_file, _root.ToJsonString(Indented));
 
-        private static string S(JsonNode node, string field) => string.IsNullOrEmpty(field) ? null : node?[field]?.ToString();
+        private static string S(JsonNode node, string field) => string.IsNullOrEmpty(field) ? null
+            : node?[field] is JsonValue value && value.GetValue<object>() is DateTime date ? date.ToString("O") : node?[field]?.ToString();
 
         private static DateTime D(JsonNode node, string field) => DateTime.TryParse(S(node, field), CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date : DateTime.MinValue;
     }

@@ -24,7 +24,7 @@ namespace LannoTix.Host.Droid
         private readonly ConditionalWeakTable<Element, Renderer> _renderers = new();
         private readonly Dictionary<int, global::Android.App.Notification> _notifications = new();
         private readonly List<string> _notes = new();
-        private readonly int[] _seen = new int[7];
+        private readonly int[] _seen = new int[8];
         private readonly TextWriter _output;
 
         public AndroidScreen(TextReader input, TextWriter output) : base(input, output) => _output = output;
@@ -35,6 +35,7 @@ namespace LannoTix.Host.Droid
             HostPlatform.Init(Device.Android, TargetIdiom.Phone);
             AndroidDevice.App = typeof(MainActivity).Assembly;
             AndroidDevice.FormsInit = _ => HostPlatform.Init(Device.Android, TargetIdiom.Phone);
+            Plugin.Messaging.CrossMessaging.Current.PhoneDialer.CanMakePhoneCall = true;
             AndroidDevice.ApplicationLoaded += app => HostPlatform.Start(() => app);
             new AndroidScreen(Console.In, Console.Out).Run();
             return 0;
@@ -127,6 +128,7 @@ namespace LannoTix.Host.Droid
             Take(text, 4, AndroidDevice.Sounds, s => $"[sound] {s}");
             Take(text, 5, AndroidDevice.Logcat, l => $"[log] {l}");
             Take(text, 6, Xamarin.Essentials.Browser.Opened, u => $"[browser] {u}");
+            Take(text, 7, Plugin.Messaging.CrossMessaging.Current.PhoneDialer.Calls, n => $"[call] {n}");
             lock (AndroidDevice.Notifications)
             {
                 foreach (var (id, notification) in AndroidDevice.Notifications.Where(n => _notifications.GetValueOrDefault(n.Key) != n.Value))

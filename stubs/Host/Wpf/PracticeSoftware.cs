@@ -34,9 +34,17 @@ namespace LannoTix.Host.Wpf
         public Task<List<PracticeSession>> SessionsToBill() => Task.FromResult(Read<PracticeSession>("SessionsToBill"));
 
         /// <summary>
-        /// There is no driver source here, so the download never starts.
+        /// Stands in for the download and the install: the progress goes to the end, then the driver is in the file's Drivers.
         /// </summary>
-        public Task<bool> InstallDriver(bool oledb, IProgress<double> progress) => Task.FromResult(false);
+        public Task<bool> InstallDriver(bool oledb, IProgress<double> progress)
+        {
+            var data = Data;
+            progress.Report(0.5);
+            ((JArray)(data["Drivers"] ??= new JArray())).Add(oledb ? "Oledb" : "Odbc");
+            File.WriteAllText(DataFile, data.ToString());
+            progress.Report(1);
+            return Task.FromResult(true);
+        }
 
         private static bool HasDriver(string name) => Data?["Drivers"]?.Values<string>().Contains(name) == true;
 

@@ -17,7 +17,7 @@ namespace LannoTix.Host.Wpf
         {
             HostPlatform.Init(Device.WPF, TargetIdiom.Desktop);
             // A desktop asks no photo permission; its file dialog gives the photo file LANNOTIX_PHOTO names.
-            Xamarin.Essentials.Permissions.GrantOnRequest = true;
+            Xamarin.Essentials.Permissions.Dialog = _ => System.Threading.Tasks.Task.FromResult(true);
             Xamarin.Essentials.MediaPicker.PhotoPath = System.Environment.GetEnvironmentVariable("LANNOTIX_PHOTO");
             AppServices.Register();
             WpfServices.Register();

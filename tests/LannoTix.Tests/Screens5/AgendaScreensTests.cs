@@ -11,6 +11,7 @@ using LannoTix.Models.Db;
 using LannoTix.Models.Local;
 using LannoTix.Tests.Core;
 using LannoTix.ViewModels;
+using LannoTix.ViewModels.Agenda;
 using LannoTix.ViewModels.Parameters;
 using LannoTix.Views.Layout;
 using LannoTix.Views.Utils;
@@ -91,6 +92,16 @@ namespace LannoTix.Tests.Screens5
             Assert.Equal((DateTime.Today.AddHours(9.5), 1, "Confirmed"), ((DateTime)stored["StartDateTime"], (int)stored["PatientId"], (string)stored["Status"]));
             Assert.Contains("Nom P1", _user.Text);
             Assert.Equal(1, All<AgendaHeaderView>(HostPlatform.CurrentPage).First().ConfirmedCount);
+        }
+
+        [Fact]
+        public async Task WeekTemplateAppliedTwiceAddsItsSlotsOnce()
+        {
+            await using CoreRun run = await CoreRun.Start(s => s["weekTemplates"] = new JArray(JObject.FromObject(new { PhysicianId = "p1", Day = "Monday", Time = "09:00", Duration = 30 })));
+            var viewModel = new NewSlotViewModel(DateTime.Today, "p1", false, AppointmentStatus.Free);
+            Assert.True(await viewModel.AssignWeek());
+            Assert.True(await viewModel.AssignWeek());
+            Assert.Single(run.Store()["appointments"]);
         }
 
         [Fact]

@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using AndroidStandIn;
+using LannoTix.AndroidSMS.Activities;
 using LannoTix.DataAccessLayer;
 using LannoTix.Host;
 using LannoTix.Interfaces;
@@ -10,6 +12,7 @@ using LannoTix.Models.Api;
 using LannoTix.Models.Db;
 using LannoTix.Models.Local;
 using LannoTix.Services;
+using LannoTix.Tests.AndroidSms;
 using LannoTix.Tests.Core;
 using LannoTix.ViewModels;
 using LannoTix.ViewModels.Parameters;
@@ -23,6 +26,7 @@ using LannoTix.Views.Xaml.SMS;
 using Mobile.Core.Helpers;
 using Mobile.Core.Interfaces;
 using Newtonsoft.Json.Linq;
+using Plugin.CurrentActivity;
 using Xamarin.Forms;
 using Xunit;
 using Permissions = Xamarin.Essentials.Permissions;
@@ -80,7 +84,8 @@ namespace LannoTix.Tests.Screens7
         {
             AppConfig.IsSmsApp = false;
             Permissions.Granted.Clear();
-            Permissions.GrantOnRequest = false;
+            CrossCurrentActivity.Current.Activity = null;
+            Phone.Leave();
         }
 
         private static async Task<CoreRun> Start(params JObject[] appointments)
@@ -200,14 +205,18 @@ namespace LannoTix.Tests.Screens7
         [Fact]
         public void PermissionCheckShowsTheDevicesStatusesAndGetsTheSmsPermissionOnRequest()
         {
+            Phone.Reset();
+            CrossCurrentActivity.Current.Activity = new MainActivity();
             MobileUnity.RegisterInstance(FakeDevice.Create<IDeviceApi>(("IsBatteryOptimized", true), ("HasBatteryPage", true)));
             Permissions.Granted.Add(typeof(Plugin.Permissions.PhonePermission));
-            Permissions.GrantOnRequest = true;
             var vm = Vm<SmsPermissionCheckViewModel>(Ui.Open(() => new PageWrapper<SmsPermissionCheckView>()));
             Assert.Equal((true, false, true, true, false), (vm.HasReadPhoneStatePermission, vm.HasSmsPermission, vm.IsBatteryOptimized, vm.HasBatteryParameters, vm.HasScheduleExactAlarmPermission));
             Assert.Contains("Refusé", Ui.Shown());
 
             Ui.Do("tap", "Vérifier");
+            Assert.False(vm.HasSmsPermission);
+            AndroidDevice.AnswerPermissions(true);
+            HostPlatform.Idle();
             Assert.True(vm.HasSmsPermission);
             Assert.DoesNotContain("Refusé", Ui.Shown());
         }

@@ -134,12 +134,11 @@ namespace LannoTix.Tests.Screens8
             await vm.Retry();
             Assert.Equal((false, "Pilote manquant", true, true), (vm.IsSuccess, vm.Title, vm.ShowDownloadButton, vm.ShowUploadButton));
             await vm.InstallDriver(true);
-            Assert.Equal((false, "Le téléchargement du pilote n'a pas pu démarrer."), (vm.IsDownloading, vm.SoftwareMessage));
+            Assert.Equal((false, "Installation lancée : vérifiez à nouveau une fois terminée."), (vm.IsDownloading, vm.SoftwareMessage));
             await vm.UploadViewModel.Upload();
             Assert.Equal((1.0, "1 fichier(s) envoyé(s)."), (vm.UploadViewModel.Progress, vm.UploadViewModel.Message));
             Assert.Equal("practice.json", run.Store()["uploads"].Single()["FileName"].ToString());
 
-            Practice(Software(new[] { "Oledb" }));
             await vm.Retry();
             Assert.Equal((true, true, false), (vm.IsSuccess, vm.HasOledbDrivers, vm.HasOdbcDrivers));
         }

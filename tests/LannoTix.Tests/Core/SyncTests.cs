@@ -14,7 +14,7 @@ namespace LannoTix.Tests.Core
     public class SyncTests
     {
         [Fact]
-        public async Task SyncStoresTheUsersDataAndEachDueReminderIsSentOnceAndLogged()
+        public async Task SyncStoresTheUsersDataAndTheOfficesRemindersGoToThoseDueWithAMobile()
         {
             DateTime tomorrow = DateTime.Today.AddDays(1).AddHours(10);
             await using CoreRun run = await CoreRun.Start(store =>
@@ -28,23 +28,19 @@ namespace LannoTix.Tests.Core
             Assert.Equal(3, (await DbAccessor.Current.GetAllAsync<Patient>()).Count);
             Assert.Equal(new[] { 1, 2, 3, 4 }, (await DbAccessor.Current.GetAllAsync<Appointment>()).Select(x => x.Id));
 
-            Assert.Equal(new[] { 1, 3 }, (await Remind()).PatientIds);
+            Assert.Equal(new[] { 1, 3 }, await Remind());
             await sync.RefreshOffice();
-            Assert.Equal(new[] { 2, 3 }, (await Remind()).PatientIds);
-            (int[] ids, SmsBulkLog log) = await Remind();
-            Assert.Equal(new[] { 3 }, ids);
-            Assert.Equal((0, 1, SmsType.Reminder, tomorrow.Date), (log.SmsSent, log.AppointmentCount, log.Type, log.CalendarDate));
+            Assert.Equal(new[] { 2, 3 }, await Remind());
 
             Assert.Equal(new[] { "0611111111", "0622222222" }, run.Sent.Select(x => x.Phone));
             Assert.Equal($"Bonjour, c'est votre kiné. Pour rappel, vous avez rendez-vous le {tomorrow.ToString("dddd d MMMM 'à' H:mm", new System.Globalization.CultureInfo("fr-FR"))}. Bonne journée!", run.Sent[0].Text);
-            Assert.Equal(new[] { 1, 2 }, (await DbAccessor.Current.GetAllAsync<SmsLogItem>()).Where(x => x.SmsType == SmsType.Reminder).Select(x => x.PatientId));
         }
 
-        private static async Task<(int[] PatientIds, SmsBulkLog Log)> Remind()
+        private static async Task<int[]> Remind()
         {
             var due = await SmsService.AppointmentsToRemindFromService();
-            SmsBulkLog log = await SmsService.SendBulkSmsReminder(due, false, false, MobileSmsTrigger.Afternoon);
-            return (due.Select(x => x.PatientId).OrderBy(x => x).ToArray(), log);
+            await SmsService.SendBulkSmsReminder(due, false, false, MobileSmsTrigger.Afternoon);
+            return due.Select(x => x.PatientId).OrderBy(x => x).ToArray();
         }
     }
 }

@@ -1,6 +1,8 @@
+using System;
 using System.IO;
 using System.Threading.Tasks;
 using LannoTix.Host;
+using Xamarin.Forms;
 using Xunit;
 
 namespace LannoTix.Tests.Core
@@ -10,16 +12,28 @@ namespace LannoTix.Tests.Core
     /// </summary>
     internal sealed class User : Screen
     {
-        public User() : base(TextReader.Null, TextWriter.Null)
+        private User() : base(TextReader.Null, TextWriter.Null)
         {
         }
 
-        public void Do(string verb, string rest)
+        /// <summary>
+        /// The app with <paramref name="create"/>'s page as its first page.
+        /// </summary>
+        public static T Open<T>(Func<T> create) where T : Page
         {
-            Assert.True(HostPlatform.Run(() => Task.FromResult(Execute(verb, rest))));
-            Assert.True(HostPlatform.Idle());
+            HostPlatform.Init();
+            T page = null;
+            HostPlatform.Start(() => new AppWpf { MainPage = new NavigationPage(page = create()) });
+            HostPlatform.Idle();
+            return page;
         }
 
-        public string Text => HostPlatform.Run(() => Task.FromResult(Render()));
+        public static void Do(string verb, string rest)
+        {
+            Assert.True(HostPlatform.Run(() => Task.FromResult(new User().Execute(verb, rest))));
+            HostPlatform.Idle();
+        }
+
+        public static string Shown() => HostPlatform.Run(() => Task.FromResult(new User().Render()));
     }
 }

@@ -30,8 +30,6 @@ namespace LannoTix.Tests.Screens5
 {
     public class AgendaScreensTests
     {
-        private readonly User _user = new User();
-
         public AgendaScreensTests()
         {
             HostPlatform.Init();
@@ -82,15 +80,15 @@ namespace LannoTix.Tests.Screens5
             // What the platform's renderer sends for a tap two and a half hour lines down the day.
             HostPlatform.Run(() => today.GestureRecognizers.OfType<LocatedTappedGestureRecognizer>().Single().SendTapped(10, 150));
             Assert.True(HostPlatform.Idle());
-            _user.Do("tap", "Un patient");
-            _user.Do("tap", "Choisir");
-            _user.Do("row", "0");
-            _user.Do("type", "Motif Bilan");
-            _user.Do("tap", "Enregistrer");
+            User.Do("tap", "Un patient");
+            User.Do("tap", "Choisir");
+            User.Do("row", "0");
+            User.Do("type", "Motif Bilan");
+            User.Do("tap", "Enregistrer");
 
             var stored = Stored(run, "appointments", 1);
             Assert.Equal((DateTime.Today.AddHours(9.5), 1, "Confirmed"), ((DateTime)stored["StartDateTime"], (int)stored["PatientId"], (string)stored["Status"]));
-            Assert.Contains("Nom P1", _user.Text);
+            Assert.Contains("Nom P1", User.Shown());
             Assert.Equal(1, All<AgendaHeaderView>(HostPlatform.CurrentPage).First().ConfirmedCount);
         }
 
@@ -108,11 +106,11 @@ namespace LannoTix.Tests.Screens5
         public async Task PatientIsCreatedWithItsPhonesTyped()
         {
             await using CoreRun run = await Start(() => new PatientEditView());
-            _user.Do("type", "Nom Durand");
-            _user.Do("type", "Prénom Anne");
-            _user.Do("type", "Téléphone 01.23.45.67.89");
-            _user.Do("type", "\"Autre téléphone\" 06 12 34 56 78");
-            _user.Do("tap", "Enregistrer");
+            User.Do("type", "Nom Durand");
+            User.Do("type", "Prénom Anne");
+            User.Do("type", "Téléphone 01.23.45.67.89");
+            User.Do("type", "\"Autre téléphone\" 06 12 34 56 78");
+            User.Do("tap", "Enregistrer");
 
             var stored = Stored(run, "patients", 2);
             Assert.Equal("Durand", (string)stored["LastName"]);
@@ -126,13 +124,13 @@ namespace LannoTix.Tests.Screens5
         {
             await using CoreRun run = await Start(() => new AppointmentToDoView(),
                 CoreRun.Appointment(7, 1, DateTime.Today.AddDays(1).AddHours(9), "ToBeConfirmed"), CoreRun.Appointment(8, 1, DateTime.Today.AddDays(2), "Confirmed"));
-            _user.Do("row", "0");
-            _user.Do("answer", "Confirmer le rdv");
+            User.Do("row", "0");
+            User.Do("answer", "Confirmer le rdv");
 
             Assert.Equal("Confirmed", (string)Stored(run, "appointments", 7)["Status"]);
             Assert.NotNull(Stored(run, "appointments", 7)["CreationDate"]);
             Assert.Equal(AppointmentStatus.Confirmed, (await DbAccessor.Current.Connection.FindAsync<Appointment>(7)).Status);
-            Assert.Contains("Aucun rendez-vous à confirmer.", _user.Text);
+            Assert.Contains("Aucun rendez-vous à confirmer.", User.Shown());
         }
 
         [Fact]

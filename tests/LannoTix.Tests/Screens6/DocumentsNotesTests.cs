@@ -25,8 +25,6 @@ namespace LannoTix.Tests.Screens6
 {
     public class DocumentsNotesTests
     {
-        private readonly User _user = new User();
-
         public DocumentsNotesTests()
         {
             HostPlatform.Init();
@@ -59,17 +57,17 @@ namespace LannoTix.Tests.Screens6
             await using var run = await Start(null, "B", "A", "C");
             UserSettings.Current.HideDocumentSlider = false;
             Show<Page>(() => new DocumentsView());
-            _user.Do("tap", "Ne plus afficher");
+            User.Do("tap", "Ne plus afficher");
             Assert.True(UserSettings.Current.HideDocumentSlider);
             Assert.Equal(DateTime.Today, UserSettings.Current.LastDocumentSliderView.Date);
             var vm = (DocumentsViewModel)HostPlatform.CurrentPage.BindingContext;
             Assert.Equal(new[] { "C", "A", "B" }, Titles(vm));
 
-            _user.Do("tap", "Trie par date");
-            _user.Do("row", "1");
+            User.Do("tap", "Trie par date");
+            User.Do("row", "1");
             Assert.Equal(new[] { "C", "B", "A" }, Titles(vm));
-            _user.Do("tap", "Trie par titre");
-            _user.Do("row", "1");
+            User.Do("tap", "Trie par titre");
+            User.Do("row", "1");
             Assert.Equal(new[] { "A", "B", "C" }, Titles(vm));
         }
 
@@ -78,20 +76,20 @@ namespace LannoTix.Tests.Screens6
         {
             await using var run = await Start(null, "A", "B");
             var vm = (DocumentsViewModel)Show(() => new DocumentsView()).BindingContext;
-            _user.Do("tap", "Tout télécharger");
+            User.Do("tap", "Tout télécharger");
             Assert.All(vm.Documents, x => Assert.True(x.IsDownloaded));
             FileViewModel a = vm.Documents.Single(x => x.File.Title == "A"), b = vm.Documents.Single(x => x.File.Title == "B");
 
             HostPlatform.Run(() => a.IsSelected = true);
             HostPlatform.Run(vm.UpdateSelection);
-            _user.Do("tap", "Supprimer du téléphone");
+            User.Do("tap", "Supprimer du téléphone");
             Assert.False(a.IsDownloaded);
             Assert.Equal(2, run.Store()["uploads"].Count());
 
             HostPlatform.Run(() => b.IsSelected = true);
             HostPlatform.Run(vm.UpdateSelection);
-            _user.Do("tap", "Supprimer");
-            _user.Do("answer", "Continuer");
+            User.Do("tap", "Supprimer");
+            User.Do("answer", "Continuer");
             Assert.Equal("A", (string)run.Store()["uploads"].Single()["Title"]);
             Assert.False(b.IsDownloaded);
             Assert.Equal(new[] { "A" }, Titles(vm));
@@ -105,12 +103,12 @@ namespace LannoTix.Tests.Screens6
             File.WriteAllBytes(MediaPicker.PhotoPath, new byte[] { 1, 2, 3 });
             Permissions.Granted.Add(typeof(Permissions.Photos));
             Show(() => new NewDocumentView(false));
-            _user.Do("type", "\"Titre (facultatif)\" Ordonnance");
-            _user.Do("tap", "Prendre une photo");
-            _user.Do("tap", "Envoyer");
+            User.Do("type", "\"Titre (facultatif)\" Ordonnance");
+            User.Do("tap", "Prendre une photo");
+            User.Do("tap", "Envoyer");
 
             Assert.IsType<CurrentUploadsView>(HostPlatform.CurrentPage);
-            Assert.Contains("Statut : Envoyé", _user.Text);
+            Assert.Contains("Statut : Envoyé", User.Shown());
             var upload = run.Store()["uploads"].Single();
             Assert.Equal(("Ordonnance", "AQID"), ((string)upload["Title"], (string)upload["Content"]));
         }
@@ -125,13 +123,13 @@ namespace LannoTix.Tests.Screens6
             await MobileUnity.Resolve<Services.UploadService>().Add(new UploadFile { Title = "Bilan", FileName = "b.jpg", Path = photo });
             WebServiceBase.Token = token;
             Show(() => new CurrentUploadsView(null));
-            Assert.Contains("Statut : Échec", _user.Text);
+            Assert.Contains("Statut : Échec", User.Shown());
 
-            _user.Do("tap", "Envoyer");
-            Assert.Contains("Statut : Envoyé", _user.Text);
+            User.Do("tap", "Envoyer");
+            Assert.Contains("Statut : Envoyé", User.Shown());
             Assert.Single(run.Store()["uploads"]);
-            _user.Do("tap", "Nettoyer");
-            Assert.Contains("Aucun document à envoyer.", _user.Text);
+            User.Do("tap", "Nettoyer");
+            Assert.Contains("Aucun document à envoyer.", User.Shown());
             Assert.Empty(await DbAccessor.Current.GetAllAsync<UploadFile>());
         }
 
@@ -141,18 +139,18 @@ namespace LannoTix.Tests.Screens6
             await using var run = await Start();
             var form = Show(() => new CreateOrUpdateNoteView());
             HostPlatform.Run(() => ((CreateOrUpdateNoteViewModel)form.BindingContext).Message = "Appeler le labo");
-            _user.Do("tap", "Ajouter");
+            User.Do("tap", "Ajouter");
             Assert.Equal(("Appeler le labo", "p1"), ((string)run.Store()["notes"].Single()["Message"], (string)run.Store()["notes"].Single()["PhysicianId"]));
 
             Show(() => new NotesListView());
-            _user.Do("tap", "Appeler le labo");
+            User.Do("tap", "Appeler le labo");
             HostPlatform.Run(() => ((CreateOrUpdateNoteViewModel)HostPlatform.CurrentPage.BindingContext).Message = "Rappeler le labo");
-            _user.Do("tap", "Mettre à jour");
+            User.Do("tap", "Mettre à jour");
             Assert.Equal("Rappeler le labo", (string)run.Store()["notes"].Single()["Message"]);
-            Assert.Contains("Rappeler le labo", _user.Text);
+            Assert.Contains("Rappeler le labo", User.Shown());
 
-            _user.Do("tap", "\uf2ed");
-            _user.Do("answer", "Supprimer");
+            User.Do("tap", "\uf2ed");
+            User.Do("answer", "Supprimer");
             Assert.Empty(run.Store()["notes"]);
             Assert.Empty(await DbAccessor.Current.GetAllAsync<Note>());
         }
@@ -165,12 +163,12 @@ namespace LannoTix.Tests.Screens6
             await using var run = await Start(s => s["appointments"] = new JArray(noted));
             await new SynchronizationViewModel(false).RefreshAll();
             Show(() => new NotesListView());
-            _user.Do("tap", "Apporter l'ordonnance");
-            Assert.Contains("à 10:00", _user.Text);
-            _user.Do("type", "\"Note (obligatoire)\" Apporter la radio");
-            _user.Do("tap", "Mettre à jour");
+            User.Do("tap", "Apporter l'ordonnance");
+            Assert.Contains("à 10:00", User.Shown());
+            User.Do("type", "\"Note (obligatoire)\" Apporter la radio");
+            User.Do("tap", "Mettre à jour");
             Assert.Equal("Apporter la radio", (string)run.Store()["appointments"][0]["Description"]);
-            Assert.Contains("Apporter la radio", _user.Text);
+            Assert.Contains("Apporter la radio", User.Shown());
         }
 
         [Fact]

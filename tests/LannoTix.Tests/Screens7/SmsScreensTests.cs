@@ -34,33 +34,6 @@ using Permissions = Xamarin.Essentials.Permissions;
 namespace LannoTix.Tests.Screens7
 {
     /// <summary>
-    /// The user's side: one page in the app on the platform stand-in, driven with the text screen's commands.
-    /// </summary>
-    internal sealed class Ui : Screen
-    {
-        private Ui() : base(TextReader.Null, TextWriter.Null)
-        {
-        }
-
-        public static T Open<T>(Func<T> create) where T : Page
-        {
-            HostPlatform.Init();
-            T page = null;
-            HostPlatform.Start(() => new AppWpf { MainPage = new NavigationPage(page = create()) });
-            HostPlatform.Idle();
-            return page;
-        }
-
-        public static void Do(string verb, string target)
-        {
-            HostPlatform.Run(() => Task.FromResult(new Ui().Execute(verb, target)));
-            HostPlatform.Idle();
-        }
-
-        public static string Shown() => HostPlatform.Run(() => Task.FromResult(new Ui().Render()));
-    }
-
-    /// <summary>
     /// A device answering the members named, else granted / false.
     /// </summary>
     public class FakeDevice : DispatchProxy
@@ -114,17 +87,17 @@ namespace LannoTix.Tests.Screens7
             await RepoService.Initialize();
             UserSettings.Current.IsAutoSmsReminderActivated = false;
             await new SynchronizationViewModel(true).RefreshAll();
-            var page = Ui.Open(() => new SendRemindersView());
+            var page = User.Open(() => new SendRemindersView());
             Assert.Equal(new[] { 1, 3 }, Vm<SendRemindersViewModel>(page).Appointments.Select(x => x.PatientId).OrderBy(x => x));
 
-            Ui.Do("tap", "Envoyer les rappels");
+            User.Do("tap", "Envoyer les rappels");
             Assert.Equal(new[] { "0611111111", "0633333333" }, AndroidDevice.Outbox.Select(x => x.To).OrderBy(x => x));
             Assert.Equal((2, true), (run.Store()["smsTraces"].Single()["Items"].Count(), (bool)run.Store()["smsTraces"][0]["Log"]["IsManual"]));
-            Assert.Contains("2 rappels SMS envoyés", Ui.Shown());
+            Assert.Contains("2 rappels SMS envoyés", User.Shown());
 
-            Ui.Do("tap", "Envoyer les rappels");
+            User.Do("tap", "Envoyer les rappels");
             Assert.Equal(2, AndroidDevice.Outbox.Count);
-            Assert.Contains("0 rappels SMS envoyés", Ui.Shown());
+            Assert.Contains("0 rappels SMS envoyés", User.Shown());
         }
 
         [Fact]
@@ -132,17 +105,17 @@ namespace LannoTix.Tests.Screens7
         {
             DateTime day = DateTime.Today.AddDays(3).AddHours(10);
             await using CoreRun run = await Start(CoreRun.Appointment(1, 1, day), CoreRun.Appointment(2, 2, day, "ToBeConfirmed"), CoreRun.Appointment(3, 3, day, "Cancelled"), CoreRun.Appointment(4, 3, day.AddDays(1)));
-            var vm = Vm<SmsPatientsViewModel>(Ui.Open(() => new SmsByDayView(SmsType.ByDay)));
+            var vm = Vm<SmsPatientsViewModel>(User.Open(() => new SmsByDayView(SmsType.ByDay)));
             HostPlatform.Run(() => vm.Date = day.Date);
             HostPlatform.Idle();
             Assert.Equal(new[] { (1, true), (2, false) }, vm.Items.Select(x => (x.Info.PatientId, x.IsSelected)));
 
             vm.Text = "Rdv le %%d";
-            Ui.Do("tap", "Envoyer");
+            User.Do("tap", "Envoyer");
             Assert.Equal(("0611111111", "Rdv le " + day.ToString("dddd d MMMM 'à' H:mm", new System.Globalization.CultureInfo("fr-FR"))), run.Sent.Select(x => (x.Phone, x.Text)).Single());
             SmsBulkLog log = (await DbAccessor.Current.GetAllAsync<SmsBulkLog>()).Single();
             Assert.Equal((SmsType.ByDay, day.Date, 1, true), (log.Type, log.CalendarDate, log.SmsSent, log.IsUploaded));
-            Assert.Contains("Envoyé le", Ui.Shown());
+            Assert.Contains("Envoyé le", User.Shown());
         }
 
         [Fact]
@@ -151,16 +124,16 @@ namespace LannoTix.Tests.Screens7
             await using CoreRun run = await CoreRun.Start();
             await SmsLogRepository.Add(new SmsBulkLog { Date = DateTime.Now, SmsSent = 2 });
             await SmsLogRepository.Add(new SmsBulkLog { Date = DateTime.Now.AddHours(-1), SmsSent = 0 });
-            var page = Ui.Open(() => new SmsLogsView(true));
-            Assert.Contains("16h30", Ui.Shown());
+            var page = User.Open(() => new SmsLogsView(true));
+            Assert.Contains("16h30", User.Shown());
             Assert.Single(Vm<RemindersSummaryViewModel>(page).Traces);
 
             HostPlatform.Run(() => ((StackLayout)((StackLayout)page.Content).Children[1]).Children.OfType<Switch>().Single().IsToggled = true);
             HostPlatform.Idle();
             Assert.Equal(new[] { 2, 0 }, Vm<RemindersSummaryViewModel>(page).Traces.Select(x => x.SmsSent));
 
-            Ui.Do("tap", "Effacer l'historique");
-            Ui.Do("answer", "Effacer");
+            User.Do("tap", "Effacer l'historique");
+            User.Do("answer", "Effacer");
             Assert.Empty(Vm<RemindersSummaryViewModel>(page).Traces);
             Assert.Empty(await DbAccessor.Current.GetAllAsync<SmsBulkLog>());
         }
@@ -169,7 +142,7 @@ namespace LannoTix.Tests.Screens7
         {
             AppConfig.IsSmsApp = true;
             UserSettings.Current.OfficePhysicians = new OfficePhysicians { Physicians = new[] { new OfficePhysician { Id = "p2", Name = "Dr Leroy", HasReaderAccess = true }, new OfficePhysician { Id = "p3", Name = "Dr Sans Accès" } }.ToList() };
-            return Vm<SmsParametersViewModel>(Ui.Open(() => new PageWrapper<SmsParametersView>()));
+            return Vm<SmsParametersViewModel>(User.Open(() => new PageWrapper<SmsParametersView>()));
         }
 
         [Fact]
@@ -182,7 +155,7 @@ namespace LannoTix.Tests.Screens7
                 (vm.DelayBetweenSms, vm.SelectedTrigger, vm.CustomSmsReminderText) = (3, vm.Trigger.Last(), "Rdv %%d avec %%p");
                 vm.SimMapping.Single().Sim1 = false;
             });
-            Ui.Do("tap", "Configurer le texte du sms de rappel");
+            User.Do("tap", "Configurer le texte du sms de rappel");
             HostPlatform.Run(() => HostPlatform.CurrentPage.SendDisappearing());
             HostPlatform.Idle();
 
@@ -199,14 +172,14 @@ namespace LannoTix.Tests.Screens7
         {
             await using CoreRun run = await CoreRun.Start();
             var vm = OpenSmsParameters();
-            Ui.Do("tap", "Activer les rappel SMS automatiques");
+            User.Do("tap", "Activer les rappel SMS automatiques");
             Assert.True(UserSettings.Current.IsAutoSmsReminderActivated);
-            Ui.Do("tap", "Ne pas envoyer pour les domiciles");
-            Ui.Do("tap", "Ne pas envoyer pour les domiciles");
+            User.Do("tap", "Ne pas envoyer pour les domiciles");
+            User.Do("tap", "Ne pas envoyer pour les domiciles");
             Assert.Equal((true, false), (UserSettings.Current.IsAutoSmsReminderActivated, UserSettings.Current.ExcludeHome));
 
             MobileUnity.RegisterInstance(FakeDevice.Create<IDeviceSmsService>(("CanSendSms", true), ("RequestSmsPermission", Task.FromResult(false))));
-            Ui.Do("tap", "Envoyer les SMS de tous les praticiens");
+            User.Do("tap", "Envoyer les SMS de tous les praticiens");
             Assert.Equal((false, false, true), (vm.IsAutoSmsReminderActivated, UserSettings.Current.IsAutoSmsReminderActivated, UserSettings.Current.SendOfficeReminder));
         }
 
@@ -217,16 +190,16 @@ namespace LannoTix.Tests.Screens7
             CrossCurrentActivity.Current.Activity = new MainActivity();
             MobileUnity.RegisterInstance(FakeDevice.Create<IDeviceApi>(("IsBatteryOptimized", true), ("HasBatteryPage", true)));
             Permissions.Granted.Add(typeof(Plugin.Permissions.PhonePermission));
-            var vm = Vm<SmsPermissionCheckViewModel>(Ui.Open(() => new PageWrapper<SmsPermissionCheckView>()));
+            var vm = Vm<SmsPermissionCheckViewModel>(User.Open(() => new PageWrapper<SmsPermissionCheckView>()));
             Assert.Equal((true, false, true, true, false), (vm.HasReadPhoneStatePermission, vm.HasSmsPermission, vm.IsBatteryOptimized, vm.HasBatteryParameters, vm.HasScheduleExactAlarmPermission));
-            Assert.Contains("Refusé", Ui.Shown());
+            Assert.Contains("Refusé", User.Shown());
 
-            Ui.Do("tap", "Vérifier");
+            User.Do("tap", "Vérifier");
             Assert.False(vm.HasSmsPermission);
             AndroidDevice.AnswerPermissions(true);
             HostPlatform.Idle();
             Assert.True(vm.HasSmsPermission);
-            Assert.DoesNotContain("Refusé", Ui.Shown());
+            Assert.DoesNotContain("Refusé", User.Shown());
         }
     }
 }

@@ -148,12 +148,11 @@ namespace LannoTix.Tests.Screens8
         {
             await using CoreRun run = await Start(null);
             HostPlatform.Start(() => new AppWpf { MainPage = new NavigationPage(new WpfParametersView()) });
-            var user = new User();
-            user.Do("tap", "Synchronisation");
-            Assert.Contains("Logiciel introuvable", user.Text);
+            User.Do("tap", "Synchronisation");
+            Assert.Contains("Logiciel introuvable", User.Shown());
             Practice(Software(new[] { "Odbc" }));
-            user.Do("tap", "Vérifier à nouveau");
-            Assert.Contains("Vérifier les nouveaux patients", user.Text);
+            User.Do("tap", "Vérifier à nouveau");
+            Assert.Contains("Vérifier les nouveaux patients", User.Shown());
         }
     }
 }

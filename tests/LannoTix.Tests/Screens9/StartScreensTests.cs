@@ -23,26 +23,6 @@ namespace LannoTix.Tests.Screens9
 {
     public class StartScreensTests
     {
-        private sealed class Ui : Screen
-        {
-            public Ui() : base(TextReader.Null, TextWriter.Null)
-            {
-            }
-
-            public static void Do(string verb, string target)
-            {
-                HostPlatform.Run(() => Task.FromResult(new Ui().Execute(verb, target)));
-                HostPlatform.Idle();
-            }
-        }
-
-        private static void Open(Func<Page> create)
-        {
-            HostPlatform.Init();
-            HostPlatform.Start(() => new AppWpf { MainPage = new NavigationPage(create()) });
-            HostPlatform.Idle();
-        }
-
         [Fact]
         public async Task LoginRefusesEmptyFieldsAndAWrongPasswordThenOpensTheUsersData()
         {
@@ -98,7 +78,7 @@ namespace LannoTix.Tests.Screens9
             var home = new HomeViewModel();
             Assert.True(await home.Initialize(false));
 
-            Open(() => new ContentPage());
+            User.Open(() => new ContentPage());
             HostPlatform.Run(() => Application.Current.MainPage.Navigation.PushModalAsync(new SynchronizationView(true)));
             HostPlatform.Idle();
             Assert.Empty(Application.Current.NavigationProxy.ModalStack);
@@ -122,9 +102,9 @@ namespace LannoTix.Tests.Screens9
                 store["versions"] = new JArray(JObject.FromObject(new { VersionCode = 2, VersionName = "9.0" }));
             });
             ((AppConfig)MobileUnity.Resolve<IAppInfo>()).VersionName = "1.0";
-            Open(() => new HomeView(null));
+            User.Open(() => new HomeView(null));
             Assert.IsType<ActivatePushNotificationsView>(((ContentPage)HostPlatform.CurrentPage).Content);
-            Ui.Do("tap", "Plus tard");
+            User.Do("tap", "Plus tard");
             Assert.Empty(Application.Current.NavigationProxy.ModalStack);
             Assert.True(UserSettings.Current.HasPopNotificationsParameters && UserSettings.Current.HasConfiguredApplication);
             // Still on home once the prompt is closed: the synced counts and the update tile show.
@@ -147,10 +127,10 @@ namespace LannoTix.Tests.Screens9
         public async Task ContactSendsTheMessageAndCloses()
         {
             await using var run = await CoreRun.Start();
-            Open(() => new ContentPage());
+            User.Open(() => new ContentPage());
             HostPlatform.Run(() => Application.Current.MainPage.Navigation.PushModalAsync(new ContactView()));
-            Ui.Do("type", "Message Bonjour, une question.");
-            Ui.Do("tap", "Envoyer");
+            User.Do("type", "Message Bonjour, une question.");
+            User.Do("tap", "Envoyer");
             Assert.Equal("Votre message a bien été envoyé.", HostPlatform.Dialog.Message);
             HostPlatform.Answer("Ok");
             HostPlatform.Idle();

@@ -44,7 +44,7 @@ namespace LannoTix.Host.Droid
         protected override string Help => base.Help + "\ndevice: launch | boot | alarms | fire <n> | work | service | push <channel> <title> [| <body>] | token <token>"
             + " | set radio <ok|generic|noservice|nullpdu|radiooff>"
             + " | grant <send_sms|read_phone_state|post_notifications|schedule_exact_alarm> | allow | deny | touch <down|move|up> <x> <y> | renderers | device"
-            + " | set <tz|sdk|airplane|network|battery-exempt|manufacturer> <value> | install <package> <scheme|action|class>... | uninstall <package>";
+            + " | set <tz|sdk|airplane|network|battery-exempt|manufacturer|sims> <value> | install <package> <scheme|action|class>... | uninstall <package>";
 
         protected override bool Execute(string verb, string rest)
         {

@@ -24,7 +24,7 @@ namespace LannoTix.Tests.Core
             HostPlatform.Init();
             T page = null;
             HostPlatform.Start(() => new AppWpf { MainPage = new NavigationPage(page = create()) });
-            HostPlatform.Idle();
+            Assert.True(HostPlatform.Idle());
             return page;
         }
 

@@ -44,8 +44,7 @@ namespace LannoTix.Tests.Screens5
             });
             UserSettings.Current.OfficePhysicians = new OfficePhysicians { Current = new OfficePhysician { Id = "p1" } };
             await new SynchronizationViewModel(false).RefreshAll();
-            HostPlatform.Start(() => new AppWpf { MainPage = new NavigationPage(page()) });
-            Assert.True(HostPlatform.Idle());
+            User.Open(page);
             return run;
         }
 

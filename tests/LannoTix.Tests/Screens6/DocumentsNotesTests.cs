@@ -44,8 +44,7 @@ namespace LannoTix.Tests.Screens6
 
         private static T Show<T>(Func<T> page) where T : Page
         {
-            HostPlatform.Start(() => new AppWpf { MainPage = new NavigationPage(page()) });
-            Assert.True(HostPlatform.Idle());
+            User.Open(page);
             return (T)HostPlatform.CurrentPage;
         }
 

@@ -147,7 +147,7 @@ namespace LannoTix.Tests.Screens8
         public async Task WithNoSoftwareFoundTheCheckCanBeMadeAgain()
         {
             await using CoreRun run = await Start(null);
-            HostPlatform.Start(() => new AppWpf { MainPage = new NavigationPage(new WpfParametersView()) });
+            User.Open(() => new WpfParametersView());
             User.Do("tap", "Synchronisation");
             Assert.Contains("Logiciel introuvable", User.Shown());
             Practice(Software(new[] { "Odbc" }));

@@ -6,6 +6,7 @@ using LannoTix.AndroidSMS.Helpers;
 using LannoTix.AndroidSMS.Models;
 using LannoTix.Helpers;
 using LannoTix.Models.Api.Push;
+using LannoTix.Models.Local;
 using LannoTix.Services;
 using Firebase.Messaging;
 using Xamarin.Forms;
@@ -20,8 +21,14 @@ namespace LannoTix.AndroidSMS.Services
         public override async void OnNewToken(string p0)
         {
             base.OnNewToken(p0);
-            // Token refresh can arrive while no UI has started, so the remembered user's session is
-            // loaded, as at boot, before the token is saved and sent.
+            // Token refresh can arrive while no UI has started, so services and settings are set
+            // up before the token is saved.
+            if (GlobalSettings.Current == null)
+            {
+                MainActivity.RegisterServices();
+                GlobalSettings.Initialize(true);
+            }
+            // The remembered user's session is loaded too, as at boot, so the token goes to the server.
             await RepoService.Initialize();
             await PushTokenService.SaveAndSendToken(p0);
         }

@@ -80,6 +80,7 @@ namespace LannoTix.Services
         /// The reminder day's appointments from the locally stored data, by patient: confirmed
         /// ones, plus those to confirm when the settings say so, without home visits when excluded.
         /// A patient already reminded today is left out, so later runs the same day send nothing twice.
+        /// Without office reminders, only the signed-in physician's appointments are reminded.
         /// </summary>
         public static async Task<List<PatientAppointmentSummary>> AppointmentsToRemindFromService()
         {
@@ -87,7 +88,7 @@ namespace LannoTix.Services
             DateTime day = ReminderDay(settings.MobileSmsTrigger);
             List<int> reminded = (await DbAccessor.Current.GetAllAsync<SmsLogItem>()).Where(x => x.SmsType == SmsType.Reminder && x.Date >= DateTime.Today).Select(x => x.PatientId).ToList();
             Dictionary<int, Patient> patients = (await DbAccessor.Current.GetAllAsync<Patient>()).ToDictionary(x => x.Id);
-            return (await DbAccessor.Current.GetAllAsync<Appointment>()).Where(x => x.StartDateTime.Date == day && !(settings.ExcludeHome && x.IsAtHome))
+            return (await DbAccessor.Current.GetAllAsync<Appointment>()).Where(x => x.StartDateTime.Date == day && !(settings.ExcludeHome && x.IsAtHome) && (settings.SendOfficeReminder || x.PhysicianId == settings.OfficePhysicians?.Current?.Id))
                                .Where(x => x.Status == AppointmentStatus.Confirmed || (settings.SendSmsForNotConfirmed && x.Status == AppointmentStatus.ToBeConfirmed))
                                .Where(x => !reminded.Contains(x.PatientId) && patients.ContainsKey(x.PatientId))
                                .GroupBy(x => x.PatientId)

@@ -4,10 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using LannoTix.Interfaces;
-using LannoTix.Interfaces.WebServices;
 using LannoTix.Models.Local;
 using LannoTix.Server;
 using LannoTix.Services;
+using LannoTix.ViewModels;
 using Microsoft.AspNetCore.Builder;
 using Mobile.Core.Helpers;
 using Newtonsoft.Json;
@@ -55,11 +55,8 @@ namespace LannoTix.Tests.Core
         public static async Task<CoreRun> Start(Action<JObject> fill = null)
         {
             var run = new CoreRun(fill ?? (_ => { }));
-            await MobileUnity.Resolve<IAccountWebService>().SignIn(run.Username, "pw");
             GlobalSettings.Initialize(true);
-            GlobalSettings.Current.LastUsername = run.Username;
-            GlobalSettings.Save();
-            Assert.True(await RepoService.Initialize());
+            Assert.True(await new LoginViewModel { Username = run.Username, Password = "pw" }.SignIn());
             UserSettings.Current.DelayBetweenSms = 0;
             return run;
         }

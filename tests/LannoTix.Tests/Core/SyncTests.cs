@@ -29,6 +29,7 @@ namespace LannoTix.Tests.Core
             Assert.Equal(new[] { 1, 2, 3, 4 }, (await DbAccessor.Current.GetAllAsync<Appointment>()).Select(x => x.Id));
 
             Assert.Equal(new[] { 1, 3 }, await Remind());
+            Models.Local.UserSettings.Current.SendOfficeReminder = true;
             await sync.RefreshOffice();
             Assert.Equal(new[] { 2, 3 }, await Remind());
 

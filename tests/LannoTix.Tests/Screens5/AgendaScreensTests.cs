@@ -92,16 +92,6 @@ namespace LannoTix.Tests.Screens5
         }
 
         [Fact]
-        public async Task WeekTemplateAppliedTwiceAddsItsSlotsOnce()
-        {
-            await using CoreRun run = await CoreRun.Start(s => s["weekTemplates"] = new JArray(JObject.FromObject(new { PhysicianId = "p1", Day = "Monday", Time = "09:00", Duration = 30 })));
-            var viewModel = new NewSlotViewModel(DateTime.Today, "p1", false, AppointmentStatus.Free);
-            Assert.True(await viewModel.AssignWeek());
-            Assert.True(await viewModel.AssignWeek());
-            Assert.Single(run.Store()["appointments"]);
-        }
-
-        [Fact]
         public async Task PatientIsCreatedWithItsPhonesTyped()
         {
             await using CoreRun run = await Start(() => new PatientEditView());

@@ -86,7 +86,6 @@ namespace LannoTix.Tests.Screens7
             });
             await RepoService.Initialize();
             UserSettings.Current.IsAutoSmsReminderActivated = false;
-            await new SynchronizationViewModel(true).RefreshAll();
             var page = User.Open(() => new SendRemindersView());
             Assert.Equal(new[] { 1, 3 }, Vm<SendRemindersViewModel>(page).Appointments.Select(x => x.PatientId).OrderBy(x => x));
 
@@ -98,6 +97,27 @@ namespace LannoTix.Tests.Screens7
             User.Do("tap", "Envoyer les rappels");
             Assert.Equal(2, AndroidDevice.Outbox.Count);
             Assert.Contains("0 rappels SMS envoyés", User.Shown());
+        }
+
+        [Fact]
+        public async Task RemindersPageRefreshesAsThePassDoesAndRemindsOtherPhysiciansPatientsOnlyWithOfficeReminders()
+        {
+            DateTime tomorrow = DateTime.Today.AddDays(1).AddHours(9);
+            await using CoreRun run = await CoreRun.Start(store =>
+            {
+                store["patients"] = new JArray(CoreRun.Patient(1, "06 11 11 11 11"), CoreRun.Patient(4, "06 44 44 44 44"));
+                store["appointments"] = new JArray(CoreRun.Appointment(1, 1, tomorrow), CoreRun.Appointment(2, 4, tomorrow, physicianId: "p2"));
+            });
+            UserSettings.Current.SyncOffice = true;
+            User.Open(() => new SendRemindersView());
+            User.Do("tap", "Envoyer les rappels");
+            Assert.Equal(2, (await DbAccessor.Current.GetAllAsync<Appointment>()).Count);
+            Assert.Equal(new[] { "0611111111" }, run.Sent.Select(x => x.Phone));
+
+            (UserSettings.Current.SyncOffice, UserSettings.Current.SendOfficeReminder) = (false, true);
+            User.Open(() => new SendRemindersView());
+            User.Do("tap", "Envoyer les rappels");
+            Assert.Equal(new[] { "0611111111", "0644444444" }, run.Sent.Select(x => x.Phone));
         }
 
         [Fact]

@@ -1,13 +1,8 @@
-using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
-using LannoTix.DataAccessLayer;
-using LannoTix.Interfaces;
 using LannoTix.Models.Api;
 using LannoTix.Models.Db;
 using LannoTix.Services;
-using Mobile.Core.Helpers;
 using Mobile.Core.Models.Api;
 
 namespace LannoTix.ViewModels.Reminders {
@@ -28,7 +23,12 @@ namespace LannoTix.ViewModels.Reminders {
             set => Set(ref _feedBack, value);
         }
 
+        /// <summary>
+        /// Refreshed first as the automatic pass does; when the server can't be reached the stored data is listed.
+        /// </summary>
         public async Task Initialize() {
+            SynchronizationViewModel sync = new SynchronizationViewModel(false);
+            await (UserSettings.SendOfficeReminder ? sync.RefreshOffice() : sync.RefreshAll());
             Appointments = await SmsService.AppointmentsToRemindFromService();
         }
 
@@ -51,7 +51,7 @@ namespace LannoTix.ViewModels.Reminders {
                 SmsBulkLog log = await SmsService.SendBulkSmsReminder(await SmsService.AppointmentsToRemindFromService(), UserSettings.SendOfficeReminder, true, UserSettings.MobileSmsTrigger);
                 await SmsTraceService.Send(log);
                 FeedBack = log.SmsSent == 1 ? "Un rappel SMS envoyé." : $"{log.SmsSent} rappels SMS envoyés";
-                await Initialize();
+                Appointments = await SmsService.AppointmentsToRemindFromService();
             } finally {
                 IsRunning = false;
             }

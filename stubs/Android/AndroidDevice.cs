@@ -138,7 +138,7 @@ namespace AndroidStandIn
             lock (Services)
                 if (!Services.TryGetValue(intent.ComponentType, out service))
                     Services[intent.ComponentType] = service = (Service)Create(intent.ComponentType);
-            return service.OnStartCommand(intent, 0, Interlocked.Increment(ref _startId));
+            return service.OnStartCommand(intent, 0, service.LastStartId = Interlocked.Increment(ref _startId));
         }
 
         public static ListenableWorker.Result RunWork(string name)
@@ -147,7 +147,8 @@ namespace AndroidStandIn
             return ((Worker)Activator.CreateInstance(Work[name].WorkerType, Application.Context, new WorkerParameters())).DoWork();
         }
 
-        public static void Push(IDictionary<string, string> data) => Messaging().OnMessageReceived(new RemoteMessage(data));
+        /// <summary>Delivered on a background thread, as Firebase does.</summary>
+        public static void Push(IDictionary<string, string> data) => Task.Run(() => Messaging().OnMessageReceived(new RemoteMessage(data))).Wait();
 
         public static void NewToken(string token) => Messaging().OnNewToken(token);
 

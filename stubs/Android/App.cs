@@ -46,6 +46,16 @@ namespace Android.App
     {
         public abstract IBinder OnBind(Intent intent);
         public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
+
+        internal int LastStartId;
+
+        /// <summary>As on Android, the service stops only if <paramref name="startId"/> is its latest start.</summary>
+        public void StopSelf(int startId)
+        {
+            lock (AndroidDevice.Services)
+                if (startId == LastStartId && AndroidDevice.Services.Remove(GetType()))
+                    Log.Debug("ActivityManager", $"{GetType().Name} stopped");
+        }
     }
 
     /// <summary>As on Android, the same kind, request code and intent (extras aside) give the same token, so its alarm replaces the earlier one.</summary>

@@ -70,6 +70,7 @@ namespace Android.Net
         private Uri(string uri) => _uri = uri;
 
         public static Uri Parse(string uriString) => new(uriString);
+        public static string Encode(string s) => System.Uri.EscapeDataString(s);
         public string Scheme => _uri.IndexOf(':') is var colon and > 0 ? _uri[..colon] : null;
         public override string ToString() => _uri;
     }
@@ -133,7 +134,16 @@ namespace Android.Media
         private Android.Net.Uri _uri;
 
         public static MediaPlayer Create(Context context, Android.Net.Uri uri) => new() { _uri = uri };
-        public void Start() => AndroidDevice.Add(AndroidDevice.Sounds, _uri.ToString());
+        public event EventHandler Completion;
+
+        /// <summary>The sound plays at once, to its end.</summary>
+        public void Start()
+        {
+            AndroidDevice.Add(AndroidDevice.Sounds, _uri.ToString());
+            Completion?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void Release() { }
     }
 }
 

@@ -123,7 +123,7 @@ namespace LannoTix.AndroidSMS.Dependencies
         {
             // "geo:0,0?q=" makes the map app search for the address instead of showing a fixed
             // point.
-            var gmmIntentUri = Uri.Parse("geo:0,0?q=" + address);
+            var gmmIntentUri = Uri.Parse("geo:0,0?q=" + Uri.Encode(address));
             var mapIntent = new Intent(Intent.ActionView);
             mapIntent.SetFlags(ActivityFlags.NewTask);
             mapIntent.SetData(gmmIntentUri);
@@ -170,7 +170,7 @@ namespace LannoTix.AndroidSMS.Dependencies
             }
             else
             {
-                OpenUrl("https://play.google.com/store/apps/details?id=" + _packageName);
+                OpenUrl("https://play.google.com/store/apps/details?id=" + packageName);
             }
         }
 

@@ -185,7 +185,8 @@ namespace LannoTix.AndroidSMS.Renderers
 
         protected override void Dispose(bool disposing)
         {
-            Control.CheckedChange -= OnCheckedChange;
+            if (Control != null)
+                Control.CheckedChange -= OnCheckedChange;
             
             base.Dispose(disposing);
         }
@@ -200,6 +201,8 @@ namespace LannoTix.AndroidSMS.Renderers
                 // state: green when on, grey when off.
                 Control.ThumbDrawable.SetColorFilter(Control.Checked ? _greenColor : _greyColor, PorterDuff.Mode.SrcAtop);
 
+                // Unhooked first, so a renderer reused for another switch keeps one handler.
+                Control.CheckedChange -= OnCheckedChange;
                 Control.CheckedChange += OnCheckedChange;
             }
         }

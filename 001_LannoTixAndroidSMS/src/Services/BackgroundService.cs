@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 
 using Android.App;
 using Android.Content;
@@ -65,18 +66,23 @@ namespace LannoTix.AndroidSMS.Services
 
         public override StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId)
         {
-            try
+            // Android calls this on the main thread, so the sync runs on a pool thread; BackgroundTask
+            // already serialises concurrent runs with its semaphore. The service stops once it ends.
+            Task.Run(async () =>
             {
-                var ctsToken = new System.Threading.CancellationTokenSource();
-                // Blocks the calling thread until the sync finishes; BackgroundTask already
-                // serialises concurrent runs with its semaphore.
-                SyncService.BackgroundTask(ctsToken.Token).GetAwaiter().GetResult();
-            }
-            catch (Exception ex)
-            {
-                DebugHelper.DebugMessage("Background Exception", $"{ex.GetType()}", false);
-                MainActivity.SendException(ex, "Background service v1");
-            }
+                try
+                {
+                    var ctsToken = new System.Threading.CancellationTokenSource();
+                    await SyncService.BackgroundTask(ctsToken.Token);
+                }
+                catch (Exception ex)
+                {
+                    DebugHelper.DebugMessage("Background Exception", $"{ex.GetType()}", false);
+                    MainActivity.SendException(ex, "Background service v1");
+                }
+
+                StopSelf(startId);
+            });
 
             // Sticky asks the system to restart the service if it is killed.
             return StartCommandResult.Sticky;

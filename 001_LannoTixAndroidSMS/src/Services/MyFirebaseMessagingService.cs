@@ -42,11 +42,16 @@ namespace LannoTix.AndroidSMS.Services
             // otherwise they are ignored.
             if (currentPage is not NavigationPage navigationPage) return;
 
-            // Last throws if no page on the stack has a ViewModelBase binding context.
-            var lastPage = navigationPage.Navigation.NavigationStack.Last(x => x.BindingContext is ViewModels.ViewModelBase);
-            var lastPageBindingBase = (ViewModels.ViewModelBase)lastPage.BindingContext;
-            lastPageBindingBase.MessageBox.SetMessage(pushData);
-            PlaySound(pushData);
+            // Messages arrive on a background thread, so the page is read and updated on the main
+            // thread. No page on the stack with a ViewModelBase binding context: ignored as well.
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                var lastPage = navigationPage.Navigation.NavigationStack.LastOrDefault(x => x.BindingContext is ViewModels.ViewModelBase);
+                if (lastPage == null) return;
+                var lastPageBindingBase = (ViewModels.ViewModelBase)lastPage.BindingContext;
+                lastPageBindingBase.MessageBox.SetMessage(pushData);
+                PlaySound(pushData);
+            });
         }
 
         private static void PlaySound(PushNotificationDataModel pushData)
@@ -54,13 +59,12 @@ namespace LannoTix.AndroidSMS.Services
             var soundId = ChannelSound(pushData);
 
             var alarmSoundUri = Android.Net.Uri.Parse("android.resource://" + global::Android.App.Application.Context.PackageName + "/" + soundId.ToString());
-            // Disposing right after Start can stop the sound before it plays fully.
-            using (var player = MediaPlayer.Create(global::Android.App.Application.Context, alarmSoundUri))
-            {
+            var player = MediaPlayer.Create(global::Android.App.Application.Context, alarmSoundUri);
+            // Released once the sound has played to its end, not right after Start.
+            player.Completion += (sender, e) => player.Release();
 #pragma warning disable CA1416    // This call site is reachable on all platforms. 'MediaPlayer.Start()' is unsupported on: 'ios'
-                player.Start();
+            player.Start();
 #pragma warning restore CA1416
-            }
         }
 
         // Unknown or empty channel ids fall back to the normal ringtone.

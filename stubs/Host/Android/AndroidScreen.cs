@@ -74,7 +74,8 @@ namespace LannoTix.Host.Droid
                     Background("work", () => string.Join(", ", AndroidDevice.Work.Keys.ToList().Select(name => $"{name} {AndroidDevice.RunWork(name)}")));
                     return true;
                 case "service":
-                    Background("service", () => AndroidDevice.StartService(new Intent(AndroidDevice.StartProcess(), typeof(BackgroundService))));
+                    // Android starts a service on the main thread.
+                    _output.WriteLine($"[service] {AndroidDevice.StartService(new Intent(AndroidDevice.StartProcess(), typeof(BackgroundService)))}");
                     return true;
                 case "push":
                     var parts = rest.Substring(args[0].Length).Split('|');

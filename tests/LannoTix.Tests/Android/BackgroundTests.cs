@@ -7,6 +7,7 @@ using AndroidStandIn;
 using LannoTix.AndroidSMS.Dependencies;
 using LannoTix.AndroidSMS.Services;
 using LannoTix.AndroidSMS.Services.Receivers;
+using LannoTix.Host;
 using LannoTix.Interfaces.WebServices;
 using LannoTix.Models.Enums;
 using LannoTix.Models.Local;
@@ -177,7 +178,11 @@ namespace LannoTix.Tests.AndroidSms
             new ServiceManagerImplementation().StartBackgroundService();
             Assert.Equal("Success", AndroidDevice.RunWork(nameof(BackgroundWorker)).ToString());
             Assert.Single(AndroidDevice.Outbox);
-            Assert.Equal(StartCommandResult.Sticky, AndroidDevice.StartService(AndroidDevice.Alarms.First(a => a.Operation.IsService).Operation.Intent));
+            var service = AndroidDevice.Alarms.First(a => a.Operation.IsService).Operation.Intent;
+            HostPlatform.Init(Xamarin.Forms.Device.Android, Xamarin.Forms.TargetIdiom.Phone);
+            Assert.Equal(StartCommandResult.Sticky, HostPlatform.Run(() => Task.FromResult(AndroidDevice.StartService(service))));
+            for (var i = 0; i < 100 && AndroidDevice.Services.ContainsKey(typeof(BackgroundService)); i++)
+                await Task.Delay(100);
             Assert.Equal(4, GlobalSettings.Current.SyncTraces.Count);
         }
 

@@ -69,17 +69,26 @@ namespace LannoTix.Tests.AndroidSms
             HostPlatform.Init(Device.Android, TargetIdiom.Phone);
             var viewModel = new ViewModelBase();
             Xamarin.Forms.Application.Current = new Xamarin.Forms.Application { MainPage = new NavigationPage(new ContentPage { BindingContext = viewModel }) };
+            var shownOnTheMainThread = false;
+            viewModel.MessageBox.PropertyChanged += (s, e) => shownOnTheMainThread = HostPlatform.Loop.IsCurrent;
             AndroidDevice.Push(new Dictionary<string, string> { ["title"] = "Cabinet", ["body"] = "Fermé", ["channelId"] = channel });
-            Assert.Equal("Cabinet\nFermé", viewModel.MessageBox.Message);
+            HostPlatform.Idle();
+            Assert.Equal(("Cabinet\nFermé", true), (viewModel.MessageBox.Message, shownOnTheMainThread));
             Assert.EndsWith("/" + sound, AndroidDevice.Sounds.Single());
+
+            Xamarin.Forms.Application.Current.MainPage = new NavigationPage(new ContentPage());
+            AndroidDevice.Push(new Dictionary<string, string> { ["title"] = "Cabinet", ["channelId"] = channel });
+            HostPlatform.Idle();
+            Assert.Single(AndroidDevice.Sounds);
         }
 
         [Theory]
         [InlineData("Phone", "VIEW dat=tel:06 12 flg=0x10000000")]
         [InlineData("PhoneInvalid", "Numéro de téléphone invalide.")]
+        [InlineData("TextInvalid", "Numéro de téléphone invalide.")]
         [InlineData("Text", "SENDTO dat=smsto:06 flg=0x10000000 sms_body=Bonjour")]
         [InlineData("Mail", "dat=mailto:a@b.fr flg=0x10000000 android.intent.extra.SUBJECT=Sujet android.intent.extra.TEXT=Salut")]
-        [InlineData("Map", "VIEW dat=geo:0,0?q=1 rue Haute")]
+        [InlineData("Map", "VIEW dat=geo:0,0?q=1%20rue%20Haute")]
         [InlineData("OpenSettings", "APPLICATION_DETAILS_SETTINGS dat=package:lannotix.androidsms")]
         [InlineData("RateApp", "dat=market://details?id=lannotix.androidsms")]
         [InlineData("RateAppWeb", "dat=https://play.google.com/store/apps/details?id=lannotix.androidsms")]
@@ -99,7 +108,8 @@ namespace LannoTix.Tests.AndroidSms
             Action run = action switch
             {
                 "Phone" => () => api.Phone("06 12"),
-                "PhoneInvalid" => () => api.Text("abc", ""),
+                "PhoneInvalid" => () => api.Phone("abc"),
+                "TextInvalid" => () => api.Text("abc", ""),
                 "Text" => () => api.Text("06", "Bonjour"),
                 "Mail" => () => api.Mail("a@b.fr", "Sujet", "<b>Salut</b>", true),
                 "Map" => () => api.Map("", "1 rue Haute"),

@@ -26,8 +26,8 @@ namespace LannoTix.Extensions
         public static int ToSkiaCoordinate(this int point, View canvas)
         {
             float scalingFactorX = (canvas as SKCanvasView == null ? (canvas as SKGLView).CanvasSize.Width : (canvas as SKCanvasView).CanvasSize.Width) / (float)canvas.Width;
-            // The factor is cut to an integer before multiplying, so a factor of 2.75 scales as 2.
-            return (int)scalingFactorX * point;
+            // The product is cut to an integer, so a factor of 2.75 scales 10 to 27.
+            return (int)(scalingFactorX * point);
 
 
         }

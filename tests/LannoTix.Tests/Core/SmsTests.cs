@@ -52,6 +52,8 @@ namespace LannoTix.Tests.Core
             ConnectivityImplementation.Connected = false;
             await vm.Initialize();
             Assert.Equal((false, null, MessageType.Error), (vm.IsRefreshing, vm.Items, vm.MessageBox.MessageType));
+            await vm.SendAll();
+            Assert.Equal(2, run.Sent.Count);
         }
     }
 }

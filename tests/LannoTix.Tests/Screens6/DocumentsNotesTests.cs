@@ -100,6 +100,7 @@ namespace LannoTix.Tests.Screens6
             await using var run = await Start();
             MediaPicker.PhotoPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".jpg");
             File.WriteAllBytes(MediaPicker.PhotoPath, new byte[] { 1, 2, 3 });
+            File.WriteAllBytes(Path.Combine(FileSystem.CacheDirectory, Path.GetFileName(MediaPicker.PhotoPath)), new byte[] { 9, 9, 9, 9, 9 });
             Permissions.Granted.Add(typeof(Permissions.Photos));
             Show(() => new NewDocumentView(false));
             User.Do("type", "\"Titre (facultatif)\" Ordonnance");

@@ -78,9 +78,9 @@ namespace LannoTix.Tests.Screens7
         [Fact]
         public async Task RemindersPageSendsTheDueRemindersOncePerPatientWithTheirTraceWhateverTheAutomaticSettings()
         {
-            DateTime tomorrow = DateTime.Today.AddDays(1).AddHours(9);
             await using CoreRun run = await Phone.Start(10, store =>
             {
+                DateTime tomorrow = DateTime.Today.AddDays(1).AddHours(9);
                 store["patients"] = new JArray(CoreRun.Patient(1, "06 11 11 11 11"), CoreRun.Patient(3, "06 33 33 33 33"));
                 store["appointments"] = new JArray(CoreRun.Appointment(1, 1, tomorrow), CoreRun.Appointment(2, 1, tomorrow.AddHours(2)), CoreRun.Appointment(3, 3, tomorrow), CoreRun.Appointment(4, 3, tomorrow.AddDays(1)));
             });
@@ -195,12 +195,11 @@ namespace LannoTix.Tests.Screens7
             User.Do("tap", "Activer les rappel SMS automatiques");
             Assert.True(UserSettings.Current.IsAutoSmsReminderActivated);
             User.Do("tap", "Ne pas envoyer pour les domiciles");
-            User.Do("tap", "Ne pas envoyer pour les domiciles");
-            Assert.Equal((true, false), (UserSettings.Current.IsAutoSmsReminderActivated, UserSettings.Current.ExcludeHome));
+            Assert.Equal((true, true), (UserSettings.Current.IsAutoSmsReminderActivated, UserSettings.Current.ExcludeHome));
 
             MobileUnity.RegisterInstance(FakeDevice.Create<IDeviceSmsService>(("CanSendSms", true), ("RequestSmsPermission", Task.FromResult(false))));
-            User.Do("tap", "Envoyer les SMS de tous les praticiens");
-            Assert.Equal((false, false, true), (vm.IsAutoSmsReminderActivated, UserSettings.Current.IsAutoSmsReminderActivated, UserSettings.Current.SendOfficeReminder));
+            User.Do("tap", "Ne pas envoyer pour les domiciles");
+            Assert.Equal((false, false, false), (vm.IsAutoSmsReminderActivated, UserSettings.Current.IsAutoSmsReminderActivated, UserSettings.Current.ExcludeHome));
         }
 
         [Fact]

@@ -147,12 +147,12 @@ namespace LannoTix.ViewModels.Parameters {
         }
 
         /// <summary>
-        /// The three boxes that call this pass their own new state, so the decision rests on
-        /// IsAutoSmsReminderActivated: reminders stay on only where SMS can be sent and the
-        /// permission is granted. Saved at once, so the next background pass follows.
+        /// The three boxes that call this pass the automatic-reminder flag: reminders stay on only
+        /// where SMS can be sent and the permission is granted. Saved at once, so the next
+        /// background pass follows.
         /// </summary>
         public async Task ActivateAutomaticReminders(bool value) {
-            if (IsAutoSmsReminderActivated && !(SmsService.CanSendSms() && await SmsService.AskPermissions())) {
+            if (value && !(SmsService.CanSendSms() && await SmsService.AskPermissions())) {
                 IsAutoSmsReminderActivated = false;
             }
 

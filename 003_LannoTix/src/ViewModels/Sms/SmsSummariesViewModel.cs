@@ -138,7 +138,7 @@ namespace LannoTix.ViewModels.Sms {
                 // Only physicians with reader access are persisted, matching the picker list;
                 // Current is carried over from the previous settings.
                 UserSettings.OfficePhysicians = new OfficePhysicians() {
-                                                                            Physicians = physicians.Where(x => x.HasReaderAccess).ToList(),
+                                                                            Physicians = physicians?.Where(x => x.HasReaderAccess).ToList(),
                                                                             Current = UserSettings.OfficePhysicians?.Current
                                                                         };
                 UserSettings.Save();
@@ -241,7 +241,7 @@ namespace LannoTix.ViewModels.Sms {
 
                 FeedBack = "Envoi en cours";
                 // Only selected rows with a phone are sent; the count also fills the bulk log.
-                List<SelectionViewModel<PatientAppointmentSummary>> patientAppointmentSummaries = Items.Where(x => x.IsSelected && x.HasPhone)
+                List<SelectionViewModel<PatientAppointmentSummary>> patientAppointmentSummaries = (Items ?? new List<SelectionViewModel<PatientAppointmentSummary>>()).Where(x => x.IsSelected && x.HasPhone)
                                                                                                         .ToList();
                 // The office entry ("-1") sends no physician name or id into the log.
                 bool isForOffice = SelectedPhysician?.Key == "-1";

@@ -36,7 +36,10 @@ namespace LannoTix.Views.WPF.SyncViews
 
         private async void Retry_OnClicked(object sender, EventArgs e)
         {
-            await _syncVerificationViewModel.Retry();
+            if (_syncVerificationViewModel != null)
+            {
+                await _syncVerificationViewModel.Retry();
+            }
         }
 
         private async void UploadDataFilesButton_OnClicked(object sender, EventArgs e)

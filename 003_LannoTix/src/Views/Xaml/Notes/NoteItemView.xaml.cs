@@ -26,17 +26,17 @@ namespace LannoTix.Views.Xaml.Notes
         {
             base.OnBindingContextChanged();
 
+            // Unhook the previous view model first, so a recycled or cleared card stops re-rendering
+            // for a note it no longer shows.
+            if (_vm != null)
+            {
+                _vm.PropertyChanged -= ViewModelOnPropertyChanged;
+            }
+
             if (BindingContext is NoteItemViewModel vm)
             {
                 TitleLabel.TextColor = vm.IsAppointment ? UserControls.Theme.SecondaryText : MaterialColorEnum.BLUE_GREY_500.EnumToColor();
                 SetText(vm);
-
-                // Unhook the previous view model first, so a recycled card stops re-rendering for
-                // a note it no longer shows.
-                if (_vm != null)
-                {
-                    _vm.PropertyChanged -= ViewModelOnPropertyChanged;
-                }
 
                 _vm = vm;
                 vm.PropertyChanged += ViewModelOnPropertyChanged;

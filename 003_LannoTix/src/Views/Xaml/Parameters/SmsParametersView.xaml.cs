@@ -64,15 +64,14 @@ namespace LannoTix.Views.Xaml.Parameters
         
         /// <summary>
         /// Shared by three check boxes (automatic reminders, home exclusion, office reminders).
-        /// Each one calls ActivateAutomaticReminders with its own new state, not the
-        /// automatic-reminder flag.
+        /// Each one calls ActivateAutomaticReminders with the automatic-reminder flag, not its
+        /// own new state.
         /// </summary>
         private async void Switch_OnToggled(object sender, ToggledEventArgs e)
         {
-            bool newValue = e.Value;
             if (((SmsParametersViewModel) BindingContext) is SmsParametersViewModel viewModel)
             {
-                await viewModel.ActivateAutomaticReminders(newValue);
+                await viewModel.ActivateAutomaticReminders(viewModel.IsAutoSmsReminderActivated);
             }
         }
 

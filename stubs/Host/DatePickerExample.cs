@@ -1,4 +1,4 @@
-// Example of the library 002_MobileFormsCoreViews (Mobile.Forms.Core): a page with one NullableDatePicker and a label with the date it holds, on the text screen (`Host datepicker`).
+// Example of the library Mobile.Forms.Core: a page with one NullableDatePicker and a label with the date it holds, on the text screen (`Host datepicker`).
 using System;
 using Mobile.Forms.Core.Views.UserControls;
 using Xamarin.Forms;

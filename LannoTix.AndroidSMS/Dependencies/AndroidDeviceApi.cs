@@ -107,7 +107,7 @@ namespace LannoTix.AndroidSMS.Dependencies
             {
                 // The HTML is turned into styled text so the mail app receives the formatting
                 // rather than raw tags.
-                emailIntent.PutExtra(Intent.ExtraText, (Java.Lang.ICharSequence)MText.Html.FromHtml(body));
+                emailIntent.PutExtra(Intent.ExtraText, MText.Html.FromHtml(body));
             }
             else
             {
@@ -141,7 +141,7 @@ namespace LannoTix.AndroidSMS.Dependencies
 
         public Task<bool> OpenSettings()
         {
-            var intent = new Intent(global::Android.Provider.Settings.ActionApplicationDetailsSettings);
+            var intent = new Intent(Android.Provider.Settings.ActionApplicationDetailsSettings);
             intent.SetData(Uri.Parse("package:" + _packageName));
             intent.SetFlags(ActivityFlags.NewTask);
             Application.Context.StartActivity(intent);
@@ -176,7 +176,7 @@ namespace LannoTix.AndroidSMS.Dependencies
 
         public Task OpenUrl(string url, bool insideApp = false)
         {
-            var uri = global::Android.Net.Uri.Parse(url);
+            var uri = Uri.Parse(url);
             var openIntent = new Intent(Intent.ActionView, uri);
             openIntent.SetFlags(ActivityFlags.NewTask);
             Application.Context.StartActivity(openIntent);
@@ -255,9 +255,9 @@ namespace LannoTix.AndroidSMS.Dependencies
         /// </summary>
         public bool IsBatteryOptimized()
         {
-            var context = global::Android.App.Application.Context;
+            var context = Application.Context;
             var packageName = context.PackageName;
-            var pm = (PowerManager)context.GetSystemService(global::Android.Content.Context.PowerService);
+            var pm = (PowerManager)context.GetSystemService(Context.PowerService);
             
             if (pm.IsIgnoringBatteryOptimizations(packageName))
             {
@@ -271,21 +271,21 @@ namespace LannoTix.AndroidSMS.Dependencies
         public bool DisableBatteryOptimization()
         {
             var intent = new Intent();
-            var context = global::Android.App.Application.Context;
+            var context = Application.Context;
             var packageName = context.PackageName;
-            var pm = (PowerManager)context.GetSystemService(global::Android.Content.Context.PowerService);
+            var pm = (PowerManager)context.GetSystemService(Context.PowerService);
             
             // When the app is already exempt, nothing is shown and true is returned. Otherwise the
             // system prompt opens and false is returned, because the user's answer is not known
             // yet.
             if (pm.IsIgnoringBatteryOptimizations(packageName))
             {
-                intent.SetAction(global::Android.Provider.Settings.ActionIgnoreBatteryOptimizationSettings);
+                intent.SetAction(Android.Provider.Settings.ActionIgnoreBatteryOptimizationSettings);
                 return true;
             }
             else
             {
-                intent.SetAction(global::Android.Provider.Settings.ActionRequestIgnoreBatteryOptimizations);
+                intent.SetAction(Android.Provider.Settings.ActionRequestIgnoreBatteryOptimizations);
                 intent.SetData(Uri.Parse("package:" + packageName));
                 intent.SetFlags(ActivityFlags.NewTask);
                 context.StartActivity(intent);
@@ -300,7 +300,7 @@ namespace LannoTix.AndroidSMS.Dependencies
             // leaves it null.
             error = null;
 
-            var context = global::Android.App.Application.Context;
+            var context = Application.Context;
 
             try
             {
@@ -325,9 +325,9 @@ namespace LannoTix.AndroidSMS.Dependencies
             if (dir != null && dir.IsDirectory)
             {
                 var children = dir.List();
-                foreach (var t in children)
+                foreach (var child in children)
                 {
-                    var success = DeleteDir(new File(dir, t));
+                    var success = DeleteDir(new File(dir, child));
                     if (!success)
                     {
                         ret = false;
@@ -362,7 +362,7 @@ namespace LannoTix.AndroidSMS.Dependencies
                 {
                     OpenBatteryPermission(androidPowerManager);
                 }
-                catch (Android.Content.ActivityNotFoundException)
+                catch (ActivityNotFoundException)
                 {
                 }
             }
@@ -374,9 +374,9 @@ namespace LannoTix.AndroidSMS.Dependencies
                 var intent = new Intent();
                 intent.SetAction(Android.Provider.Settings.ActionIgnoreBatteryOptimizationSettings);
                 intent.SetFlags(ActivityFlags.NewTask);
-                global::Android.App.Application.Context.StartActivity(intent);
+                Application.Context.StartActivity(intent);
             }
-            catch (Android.Content.ActivityNotFoundException)
+            catch (ActivityNotFoundException)
             {
             }
         }
@@ -391,13 +391,13 @@ namespace LannoTix.AndroidSMS.Dependencies
             
             if (!string.IsNullOrEmpty(androidPowerManager.Uri))
             {
-                intent.SetData(Android.Net.Uri.Parse(androidPowerManager.Uri));
+                intent.SetData(Uri.Parse(androidPowerManager.Uri));
             }
  
             // Vendor screens that read "package_name" then open on this app's entry.
             intent.PutExtra("package_name", _packageName);
             intent.SetFlags(ActivityFlags.NewTask);
-            var context = global::Android.App.Application.Context;
+            var context = Application.Context;
             context.StartActivity(intent);
         }
 

@@ -105,7 +105,7 @@ namespace LannoTix.AndroidSMS.Services
                 return;
 
             var notificationManager = (AndroidNotificationManager)AndroidApplication.Context.GetSystemService(Context.NotificationService);
-            var test = notificationManager.GetNotificationChannel(channelInfo.Id) ?? CreateChannel(notificationManager, channelInfo.Name, channelInfo.Id, channelInfo.Importance, channelInfo.ResourceId);
+            _ = notificationManager.GetNotificationChannel(channelInfo.Id) ?? CreateChannel(notificationManager, channelInfo.Name, channelInfo.Id, channelInfo.Importance, channelInfo.ResourceId);
         }
 
         #endregion

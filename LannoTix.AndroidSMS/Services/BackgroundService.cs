@@ -38,10 +38,6 @@ namespace LannoTix.AndroidSMS.Services
                 return;
             IsLaunched = true;
 
-            var localNow = DateTime.Now;
-            var utcNow = DateTime.UtcNow;
-            var timeZoneOffset = localNow.Hour - utcNow.Hour;
-
             // Three alarms at 08:05, 14:05 and 19:05 local time.
             SetAlarm(8);
             SetAlarm(14);

@@ -9,7 +9,7 @@ namespace LannoTix.AndroidSMS.Services
     /// WorkManager entry point; the work always reports success, even when the sync fails, so it is
     /// never retried by WorkManager.
     /// </summary>
-    public class BackgroundWorker : AndroidX.Work.Worker
+    public class BackgroundWorker : Worker
     {
 
         public BackgroundWorker(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)

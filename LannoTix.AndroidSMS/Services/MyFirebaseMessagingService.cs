@@ -18,9 +18,9 @@ namespace LannoTix.AndroidSMS.Services
     public class MyFirebaseMessagingService : FirebaseMessagingService
     {
         // async void, so any exception from saving the token is not observed by the caller.
-        public override async void OnNewToken(string p0)
+        public override async void OnNewToken(string token)
         {
-            base.OnNewToken(p0);
+            base.OnNewToken(token);
             // Token refresh can arrive while no UI has started, so services and settings are set
             // up before the token is saved.
             if (GlobalSettings.Current == null)
@@ -30,7 +30,7 @@ namespace LannoTix.AndroidSMS.Services
             }
             // The remembered user's session is loaded too, as at boot, so the token goes to the server.
             await RepoService.Initialize();
-            await PushTokenService.SaveAndSendToken(p0);
+            await PushTokenService.SaveAndSendToken(token);
         }
 
         public override void OnMessageReceived(RemoteMessage remoteMessage)
@@ -58,8 +58,8 @@ namespace LannoTix.AndroidSMS.Services
         {
             var soundId = ChannelSound(pushData);
 
-            var alarmSoundUri = Android.Net.Uri.Parse("android.resource://" + global::Android.App.Application.Context.PackageName + "/" + soundId.ToString());
-            var player = MediaPlayer.Create(global::Android.App.Application.Context, alarmSoundUri);
+            var alarmSoundUri = Android.Net.Uri.Parse("android.resource://" + Android.App.Application.Context.PackageName + "/" + soundId.ToString());
+            var player = MediaPlayer.Create(Android.App.Application.Context, alarmSoundUri);
             // Released once the sound has played to its end, not right after Start.
             player.Completion += (sender, e) => player.Release();
 #pragma warning disable CA1416    // This call site is reachable on all platforms. 'MediaPlayer.Start()' is unsupported on: 'ios'

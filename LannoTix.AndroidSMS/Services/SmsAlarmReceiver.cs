@@ -129,7 +129,7 @@ namespace LannoTix.AndroidSMS.Services
             try
             {
                 var intent = new Intent("android.settings.REQUEST_SCHEDULE_EXACT_ALARM");
-                intent.SetData(global::Android.Net.Uri.Parse("package:" + global::Android.App.Application.Context.PackageName));
+                intent.SetData(Android.Net.Uri.Parse("package:" + Android.App.Application.Context.PackageName));
                 intent.SetFlags(ActivityFlags.NewTask);
                 Android.App.Application.Context.StartActivity(intent);
             }

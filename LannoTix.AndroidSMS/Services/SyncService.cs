@@ -41,22 +41,21 @@ namespace LannoTix.AndroidSMS.Services
         /// <summary>
         /// Returns 0 on success, 2 when BackgroundTask reports failure, and 1 on an exception.
         /// </summary>
-        public static int RunBackgroundTask(string currentVersionStr)
+        public static int RunBackgroundTask(string source)
         {
             try
             {
-                var ctsToken = new System.Threading.CancellationTokenSource();
+                var ctsToken = new CancellationTokenSource();
                 var result = Task.Run(async () =>
                 {
-                    var result = await BackgroundTask(ctsToken.Token);
-                    return result;
+                    return await BackgroundTask(ctsToken.Token);
                 }).GetAwaiter().GetResult();
                 return result ? 0 : 2;
             }
             catch (Exception ex)
             {
                 DebugHelper.DebugMessage("Background Exception", $"{ex.GetType()}", false);
-                MainActivity.SendException(ex, currentVersionStr).GetAwaiter();
+                MainActivity.SendException(ex, source).GetAwaiter();
                 return 1;
             }
         }
@@ -251,15 +250,15 @@ namespace LannoTix.AndroidSMS.Services
 
             // Afternoon mode sends from 16:00 and morning mode from 08:00; no mode sends after
             // 20:59.
-            var isNotTheTimeToSend = now.Hour < SmsMinHour && userSettings.MobileSmsTrigger != MobileSmsTrigger.Morning;
-            var isNotTheTimeToSend2 = now.Hour < 08 && userSettings.MobileSmsTrigger == MobileSmsTrigger.Morning;
-            var isNotTheTimeToSend3 = now.Hour > SmsMaxHour;
-            if (isNotTheTimeToSend || isNotTheTimeToSend2 || isNotTheTimeToSend3)
+            var isTooEarlyForAfternoon = now.Hour < SmsMinHour && userSettings.MobileSmsTrigger != MobileSmsTrigger.Morning;
+            var isTooEarlyForMorning = now.Hour < 08 && userSettings.MobileSmsTrigger == MobileSmsTrigger.Morning;
+            var isTooLate = now.Hour > SmsMaxHour;
+            if (isTooEarlyForAfternoon || isTooEarlyForMorning || isTooLate)
             {
-                syncTrace?.AddStep($"Not the time {isNotTheTimeToSend} {isNotTheTimeToSend2} {isNotTheTimeToSend3}");
+                syncTrace?.AddStep($"Not the time {isTooEarlyForAfternoon} {isTooEarlyForMorning} {isTooLate}");
                 // After the window closes, a missed day is reported only once, because
                 // LastSmsBackground is set to now.
-                if (isNotTheTimeToSend3 && globalSettings.LastSmsBackground.Date < now.Date)
+                if (isTooLate && globalSettings.LastSmsBackground.Date < now.Date)
                 {
                     MobileUnity.Resolve<ILocalNotifications>().Show("Rappels SMS automatique", $"Le service SMS ne s'est pas enclenché à temps. Pas de SMS envoyé aujourd'hui.", globalSettings.GetNotificationId());
                     globalSettings.LastSmsBackground = now;
@@ -297,7 +296,7 @@ namespace LannoTix.AndroidSMS.Services
             int airplaneMode;
             // Below API 17 the airplane setting is in Settings.System, and later it is in
             // Settings.Global.
-            if (global::Android.OS.Build.VERSION.SdkInt < global::Android.OS.BuildVersionCodes.JellyBeanMr1)
+            if (Android.OS.Build.VERSION.SdkInt < Android.OS.BuildVersionCodes.JellyBeanMr1)
             {
 #pragma warning disable CA1422   // Valider la compatibilité de plateforme. 'Settings.System.GetInt(ContentResolver?, string)' est déconseillé sur : 'android' 17.0 et versions ultérieures : 'Uri.Authority' a été déconseillé dans l’API 17.
 #pragma warning disable CA1416   // Cet appel avec état de validation est déconseillé. 'Settings.System.GetInt(ContentResolver?, string)' est déconseillé sur : 'android' 17.0 et versions ultérieures : 'Uri.Authority' a été déconseillé dans l’API 17.

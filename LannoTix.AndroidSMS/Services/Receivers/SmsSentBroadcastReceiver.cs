@@ -14,8 +14,6 @@ namespace LannoTix.AndroidSMS.Services.Receivers
             switch ((int) ResultCode)
             {
                 case (int) Result.Ok: 
-                    var values = new ContentValues();
-
                     Toast.MakeText(Android.App.Application.Context, "SMS sent",ToastLength.Short).Show();
                     break;
                 case 1: // RESULT_ERROR_GENERIC_FAILURE

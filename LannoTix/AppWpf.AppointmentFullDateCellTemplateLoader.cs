@@ -131,11 +131,11 @@ namespace LannoTix
 
 				// Zero spacing keeps the one-pixel separator directly on top of the grid with no
 				// gap.
-				var root = new StackLayout { Spacing = 0d };
-				root.Children.Add (separator);
-				root.Children.Add (grid);
+				var container = new StackLayout { Spacing = 0d };
+				container.Children.Add (separator);
+				container.Children.Add (grid);
 
-				return new ViewCell { View = root };
+				return new ViewCell { View = container };
 			}
 		}
 	}

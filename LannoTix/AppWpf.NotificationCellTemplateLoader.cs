@@ -17,14 +17,14 @@ namespace LannoTix
             internal object LoadDataTemplate()
             {
                 var cell = new ViewCell();
-                var root = new StackLayout { Spacing = 0d };
+                var container = new StackLayout { Spacing = 0d };
 
                 var separator = new BoxView
                 {
                     BackgroundColor = (Color)Resource("LightGray"),
                     HeightRequest = 1d
                 };
-                root.Children.Add(separator);
+                container.Children.Add(separator);
 
                 var grid = new Grid();
                 grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(40) });
@@ -113,8 +113,8 @@ namespace LannoTix
                 date.TextColor = (Color)Resource("CellTimeColor");
                 grid.Children.Add(date);
 
-                root.Children.Add(grid);
-                cell.View = root;
+                container.Children.Add(grid);
+                cell.View = container;
                 return cell;
             }
 

@@ -119,7 +119,7 @@ namespace LannoTix {
 
             var secondaryButton = new Style(typeof(Button));
             var secondaryButtonColor = new MaterialExtension { Color = MaterialColorEnum.Grey500 };
-            secondaryButton.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = ((IMarkupExtension<Color>)secondaryButtonColor).ProvideValue(null) });
+            secondaryButton.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = secondaryButtonColor.ProvideValue(null) });
             secondaryButton.Setters.Add(new Setter { Property = Button.TextColorProperty, Value = Color.White });
             resources.Add("SecondaryButton", secondaryButton);
 

@@ -36,11 +36,11 @@ namespace LannoTix.Extensions
         {
             // Only the Photos status decides the result; the StorageWrite status is read but never
             // requested or checked.
-            var cameraStatus = await Permissions.CheckStatusAsync<Xamarin.Essentials.Permissions.Photos>();
+            var photosStatus = await Permissions.CheckStatusAsync<Xamarin.Essentials.Permissions.Photos>();
             var storageStatus = await Permissions.CheckStatusAsync<Xamarin.Essentials.Permissions.StorageWrite>();
-            if (cameraStatus != Xamarin.Essentials.PermissionStatus.Granted)
-                cameraStatus = await Permissions.RequestAsync<Xamarin.Essentials.Permissions.Photos>();
-            return cameraStatus==Xamarin.Essentials.PermissionStatus.Granted ;
+            if (photosStatus != Xamarin.Essentials.PermissionStatus.Granted)
+                photosStatus = await Permissions.RequestAsync<Xamarin.Essentials.Permissions.Photos>();
+            return photosStatus==Xamarin.Essentials.PermissionStatus.Granted ;
         }
         public static async Task PickPhoto(this IHaveAttachments vm)
         {

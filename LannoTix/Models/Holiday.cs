@@ -12,7 +12,7 @@ namespace LannoTix.Models
         /// </summary>
         public Holiday()
         {
-            //here to initialize a holiday for serialeptor
+            //here to initialize a holiday for serializer
             Date = MobileUnity.Resolve<IDateTimeService>().Now.Date;
         }
 

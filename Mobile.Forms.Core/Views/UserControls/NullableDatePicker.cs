@@ -48,7 +48,7 @@ namespace Mobile.Forms.Core.Views.UserControls
 		{
 			InitializeComponent();
 
-            if (Device.RuntimePlatform == "WPF")
+            if (Device.RuntimePlatform == Device.WPF)
             {
                 Entry.HeightRequest = 40;
             }

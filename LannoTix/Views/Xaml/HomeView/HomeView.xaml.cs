@@ -56,7 +56,7 @@ namespace LannoTix.Views.Xaml.HomeView
             // The view model is created by the XAML binding context, so it exists only after
             // InitializeComponent.
             _homeViewModel = (HomeViewModel) BindingContext;
-            _homeViewModel.Disconnect += (e, s) =>
+            _homeViewModel.Disconnect += (sender, args) =>
             {
                 // The event may be raised off the UI thread, so the page swap to login is
                 // marshalled to the main thread; with no current application there is nothing to
@@ -65,7 +65,7 @@ namespace LannoTix.Views.Xaml.HomeView
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        Application.Current.MainPage = (new LoginView(null));
+                        Application.Current.MainPage = new LoginView(null);
                     });
                 }
             };
@@ -199,7 +199,7 @@ namespace LannoTix.Views.Xaml.HomeView
         {
             // WPF skips the rating setup entirely, so the settings accessor and keys stay unset
             // there; ManageRateItem also returns early on WPF, which keeps them unused.
-            if (Device.RuntimePlatform == "WPF")
+            if (Device.RuntimePlatform == Device.WPF)
             {
                 return;
             }
@@ -238,7 +238,7 @@ namespace LannoTix.Views.Xaml.HomeView
                 return;
             }
 
-            if (Device.RuntimePlatform == "WPF")
+            if (Device.RuntimePlatform == Device.WPF)
             {
                 return;
             }
@@ -378,9 +378,9 @@ namespace LannoTix.Views.Xaml.HomeView
             await Navigation.PushAsync(new DocumentsView());
         }
 
-        private async Task NewAppointmentPatientsCallBack(Patient x)
+        private async Task NewAppointmentPatientsCallBack(Patient patient)
         {
-            await Navigation.PushAsync(new NewAppointment(x.Id, true));
+            await Navigation.PushAsync(new NewAppointment(patient.Id, true));
         }
 
         private async void NavigateToUpdates_OnTapped(object sender, EventArgs e)
@@ -459,7 +459,7 @@ namespace LannoTix.Views.Xaml.HomeView
             // Logout finishes before the root page is replaced with login, which discards the
             // whole navigation stack.
             await HomeViewModel.Logout();
-            Application.Current.MainPage = (new LoginView(null));
+            Application.Current.MainPage = new LoginView(null);
         }
 
         private async void Contact_OnTapped(object sender, EventArgs e)

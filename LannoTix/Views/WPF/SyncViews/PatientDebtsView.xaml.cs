@@ -1,47 +1,55 @@
+using System;
+using System.Threading.Tasks;
+using LannoTix.Interfaces.Views;
+using LannoTix.ViewModels.Sync;
+using LannoTix.Views.PagesBase;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
 namespace LannoTix.Views.WPF.SyncViews {
-[global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-public partial class PatientDebtsView : global::Xamarin.Forms.Grid, global::LannoTix.Interfaces.Views.IWrappedView {
-    private readonly global::LannoTix.ViewModels.Sync.PatientDebtsViewModel _patientDebtsViewModel;
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class PatientDebtsView : Grid, IWrappedView {
+    private readonly PatientDebtsViewModel _patientDebtsViewModel;
     private bool _isInitialized;
-    private global::LannoTix.Views.PagesBase.ContentPageBase _parentPage;
+    private ContentPageBase _parentPage;
     public PatientDebtsView() {
         InitializeComponent();
-        _patientDebtsViewModel = (global::LannoTix.ViewModels.Sync.PatientDebtsViewModel)this.BindingContext;
+        _patientDebtsViewModel = (PatientDebtsViewModel)BindingContext;
     }
     public string Title {
         get {
             return "Patients à facturer";
         }
     }
-    public async global::System.Threading.Tasks.Task OnAppearing() {
+    public async Task OnAppearing() {
         if (_isInitialized) {
             return;
         }
         _isInitialized = true;
         await _patientDebtsViewModel.Initialize();
     }
-    public global::System.Threading.Tasks.Task OnDisappearing() {
-        return global::System.Threading.Tasks.Task.FromResult(0);
+    public Task OnDisappearing() {
+        return Task.FromResult(0);
     }
-    public global::LannoTix.Views.PagesBase.ContentPageBase ParentPage {
+    public ContentPageBase ParentPage {
         get {
-            return this._parentPage;
+            return _parentPage;
         }
         set {
-            if (object.Equals(this._parentPage, value)) {
+            if (Equals(_parentPage, value)) {
                 return;
             }
-            this._parentPage = value;
-            this.OnPropertyChanged("ParentPage");
+            _parentPage = value;
+            OnPropertyChanged(nameof(ParentPage));
         }
     }
-    private void Picker_OnSelectedIndexChanged(object sender, global::System.EventArgs e) {
+    private void Picker_OnSelectedIndexChanged(object sender, EventArgs e) {
         _patientDebtsViewModel?.FilterPatientDebts();
     }
-    private async void RefreshButton_OnClicked(object sender, global::System.EventArgs e) {
+    private async void RefreshButton_OnClicked(object sender, EventArgs e) {
         await _patientDebtsViewModel.Refresh();
     }
-    private async void UploadDataFilesButton_OnClicked(object sender, global::System.EventArgs e) {
+    private async void UploadDataFilesButton_OnClicked(object sender, EventArgs e) {
         await _patientDebtsViewModel.UploadViewModel.Upload();
     }
 }

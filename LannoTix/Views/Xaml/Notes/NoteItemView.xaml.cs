@@ -47,9 +47,9 @@ namespace LannoTix.Views.Xaml.Notes
         {
             // The toggle panel appears only when this flag is set; otherwise the full message is
             // shown.
-            var sbLess = vm.Message.Insight(400, out bool sbLessFinished, 8, " [...]");
+            var shortMessage = vm.Message.Insight(400, out bool truncated, 8, " [...]");
             SetIcons(vm);
-            if (sbLessFinished)
+            if (truncated)
             {
                 // Show the panel
                 TogglePanel.IsVisible = true;
@@ -63,7 +63,7 @@ namespace LannoTix.Views.Xaml.Notes
                 {
                     ToggleText.Text = "Voir la suite";
                     ToggleIcon.Icon = AwesomeCharV5.ANGLE_DOWN;
-                    MessageLabel.Text = sbLess;
+                    MessageLabel.Text = shortMessage;
                 }
             }
             else

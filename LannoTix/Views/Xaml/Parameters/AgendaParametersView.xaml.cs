@@ -48,7 +48,7 @@ namespace LannoTix.Views.Xaml.Parameters
 
         public Task OnAppearing()
         {
-            CheckBox.IsToggled = Models.Local.UserSettings.Current.SyncOffice;
+            OfficeSyncCheckBox.IsToggled = Models.Local.UserSettings.Current.SyncOffice;
             return Task.FromResult(0);
         }
 

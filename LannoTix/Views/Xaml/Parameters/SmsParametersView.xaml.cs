@@ -69,7 +69,7 @@ namespace LannoTix.Views.Xaml.Parameters
         /// </summary>
         private async void Switch_OnToggled(object sender, ToggledEventArgs e)
         {
-            if (((SmsParametersViewModel) BindingContext) is SmsParametersViewModel viewModel)
+            if (BindingContext is SmsParametersViewModel viewModel)
             {
                 await viewModel.ActivateAutomaticReminders(viewModel.IsAutoSmsReminderActivated);
             }

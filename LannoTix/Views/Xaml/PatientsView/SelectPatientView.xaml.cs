@@ -57,13 +57,13 @@ namespace LannoTix.Views.Xaml.PatientsView
 			if (_tapLock) return;
 			_tapLock = true;
 			await Mobile.Forms.Core.Views.Utils.AnimationHelper.TapButtonAnimation(sender);
-			await Navigation.PushModalAsync( new SelectPatientPopupView(NewDocumentCallBack));
+			await Navigation.PushModalAsync( new SelectPatientPopupView(PatientSelectedCallBack));
 			_tapLock = false;
 		}
 	
-		private Task NewDocumentCallBack(Patient arg)
+		private Task PatientSelectedCallBack(Patient patient)
 		{
-			_vm.SetPatient(arg);
+			_vm.SetPatient(patient);
 			return Task.FromResult(0);
 		}
 

@@ -35,8 +35,8 @@ namespace LannoTix.Views.Xaml.Videos
 
         private async void ListView_OnItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var docAPi = e.Item as DocumentationArticleApi;
-            if (docAPi == null)
+            var article = e.Item as DocumentationArticleApi;
+            if (article == null)
                 return;
 
             // When offline, the player is never pushed and the user stays on the list after the
@@ -46,7 +46,7 @@ namespace LannoTix.Views.Xaml.Videos
                 await DisplayAlert("Hors ligne", "Merci de bien vouloir vous connecter à internet pour visualiser la vidéo.", "Ok");
                 return;
             }
-            await Navigation.PushAsync(new PlayerView(docAPi.Url, docAPi.Title));
+            await Navigation.PushAsync(new PlayerView(article.Url, article.Title));
         }
     }
 }

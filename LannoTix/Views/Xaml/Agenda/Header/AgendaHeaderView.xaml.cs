@@ -52,16 +52,16 @@ namespace LannoTix.Views.Xaml.Agenda.Header
             // Clearing first keeps repeated SetInfo calls from stacking duplicate note views.
             Notes.Children.Clear();
 
-            var cnt = model.Notes.Count();
-            if (cnt > 0)
+            var noteCount = model.Notes.Count();
+            if (noteCount > 0)
             {
-                // Two means each note gets the value 2 when the day has one or two notes, and 1
-                // when it has three or more (e.g. 3 notes give 1).
-                var res = cnt <= 2 ? 2 : 1;
+                // Each note gets two lines when the day has one or two notes, and one line when
+                // it has three or more.
+                var maxLines = noteCount <= 2 ? 2 : 1;
                 foreach(var note in model.Notes)
                 {
                     var noteView = new NoteHeaderSummaryView();
-                    noteView.SetNote(note, res);
+                    noteView.SetNote(note, maxLines);
                     Notes.Children.Add(noteView);
                 }
             }

@@ -1,4 +1,3 @@
-using LannoTix.Models.Local;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -7,8 +6,6 @@ namespace LannoTix.Views.Xaml.Agenda.Header
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AgendaStatsSummaryHeaderView : Grid
     {
-        private AgendaDayModel _model;
-
         /// <summary>
         /// Width 40 is the 10-unit marker column plus the 30-unit count column; four 20-unit rows
         /// give 80.

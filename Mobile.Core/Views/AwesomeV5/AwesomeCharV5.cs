@@ -1,14 +1,9 @@
-using System;
-using System.ComponentModel;
-using System.Globalization;
-
 namespace Mobile.Core.Views.AwesomeV5
 {
     /// <summary>
     /// Font Awesome 5 glyphs by name; each value is the glyph's code point. Both PascalCase and
     /// UPPER_SNAKE names occur in the views, so the second style is an alias of the first.
     /// </summary>
-    [TypeConverter(typeof(AwesomeCharV5Converter))]
     public enum AwesomeCharV5
     {
         AddressBook = 0xf2b9,
@@ -69,29 +64,5 @@ namespace Mobile.Core.Views.AwesomeV5
         /// <summary>home-lg is not in the free fonts, so it shows the plain home glyph.</summary>
         HOME_LG = Home,
         TRASH_ALT = 0xf2ed
-    }
-
-    /// <summary>
-    /// Lets XAML give an icon by name or by number. Some views still give the numbers of an older
-    /// sequential numbering (Icon="245"), which are mapped to their glyphs here.
-    /// </summary>
-    public class AwesomeCharV5Converter : EnumConverter
-    {
-        public AwesomeCharV5Converter() : base(typeof(AwesomeCharV5))
-        {
-        }
-
-        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
-        {
-            switch ((value as string)?.Trim())
-            {
-                case "245": return AwesomeCharV5.CalendarAlt;
-                case "435": return AwesomeCharV5.Comments;
-                case "697": return AwesomeCharV5.Flag;
-                case "935": return AwesomeCharV5.InfoCircle;
-                case "1590": return AwesomeCharV5.Sync;
-                default: return base.ConvertFrom(context, culture, value);
-            }
-        }
     }
 }

@@ -1,13 +1,9 @@
-using System.ComponentModel;
-
 namespace Mobile.Core.Views.Materials
 {
     /// <summary>
     /// Material palette colours numbered in palette order (16 hues of 14 shades, then Brown, Grey and
-    /// BlueGrey of 10 shades), so the numbers used in XAML (238 = Grey400, 239 = Grey500) keep
-    /// their colour. Only the colours the views use are named; the extras follow the palette.
+    /// BlueGrey of 10 shades). Only the colours the views use are named; the extras follow the palette.
     /// </summary>
-    [TypeConverter(typeof(MaterialColorEnumConverter))]
     public enum MaterialColorEnum
     {
         Red500 = 5,
@@ -35,15 +31,5 @@ namespace Mobile.Core.Views.Materials
         Shade300 = 258,
         Green = Green500,
         Red = Red500
-    }
-
-    /// <summary>
-    /// Lets XAML give a colour by name or by number (Color=239).
-    /// </summary>
-    public class MaterialColorEnumConverter : EnumConverter
-    {
-        public MaterialColorEnumConverter() : base(typeof(MaterialColorEnum))
-        {
-        }
     }
 }

@@ -1,10 +1,8 @@
 using System;
-using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using LannoTix.Host;
 using Mobile.Core.Views.AwesomeV5;
-using Mobile.Core.Views.Materials;
 using Mobile.Forms.Core.Converters;
 using Mobile.Forms.Core.Views;
 using Xamarin.Forms;
@@ -42,24 +40,6 @@ namespace LannoTix.Tests.MobileFormsCore
         public void ConvertsWhatItsBindingFeedsIt(IValueConverter converter, object value, object parameter, object expected)
         {
             Assert.Equal(expected, converter.Convert(value, typeof(object), parameter, CultureInfo.InvariantCulture));
-        }
-
-        [Theory]
-        [InlineData("239", MaterialColorEnum.Grey500)]
-        [InlineData("Grey300", MaterialColorEnum.Grey300)]
-        [InlineData("BLUE_GREY_500", MaterialColorEnum.BLUE_GREY_500)]
-        public void MaterialColorsComeFromNumbersAndNames(string text, MaterialColorEnum expected)
-        {
-            Assert.Equal(expected, TypeDescriptor.GetConverter(typeof(MaterialColorEnum)).ConvertFrom(text));
-        }
-
-        [Theory]
-        [InlineData("935", AwesomeCharV5.InfoCircle)]
-        [InlineData("Times", AwesomeCharV5.Times)]
-        [InlineData("TRASH_ALT", AwesomeCharV5.TRASH_ALT)]
-        public void IconsComeFromNumbersAndNames(string text, AwesomeCharV5 expected)
-        {
-            Assert.Equal(expected, TypeDescriptor.GetConverter(typeof(AwesomeCharV5)).ConvertFrom(text));
         }
 
         [Fact]
